@@ -1,0 +1,164 @@
+using System.Collections.Generic;
+using DG.Tweening;
+using EvbeRo.State;
+using EvbeRo.State.Common;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace EvbeRo.UI
+{
+	/// <summary>
+	/// Chest reward dialog. The first tap opens the chest and flies rewards in, and the get button
+	/// appears only after that.
+	/// </summary>
+	public class ChestWindow : MonoBehaviour, IPointerClickHandler
+	{
+		[Header("Icons")]
+		public Sprite liveSprite;
+		public Sprite liveImmortal;
+		public Sprite coinsSprite;
+
+		private List<ChestRewardPlaceHolder> phs = new List<ChestRewardPlaceHolder>();
+		private WindowController _controller;
+		private Button getBtn;
+		private bool openedOnce;
+		public Animator BoxOpener;
+		public GameObject tapText, LittleChest, BigChest;
+
+		private RewardInfo reward;
+		private ChestRewardPlaceHolder rewardHolder;
+		private SemiEllipseLayout Layout;
+
+		public void OnPointerClick(PointerEventData eventData)
+		{
+			// Later taps are ignored, so the open trigger and reward sequence run once.
+			if (openedOnce)
+				return;
+			openedOnce = true;
+			tapText.SetActive(false);
+			BoxOpener.SetTrigger("OpenChest");
+			AnimateRewards();
+		}
+
+		public void Show()
+		{
+			SetGetBtn();
+			SetRewards();
+			_controller = this.GetComponent<WindowController>();
+			_controller.Show();
+		}
+
+		private void SetRewards()
+		{
+			Layout = GetComponentInChildren<SemiEllipseLayout>();
+			reward = ChapterChestController.Instance.GetRewardInfo();
+			// The last chest uses the big chest art.
+			LittleChest.SetActive(!reward.IsLast);
+			BigChest.SetActive(reward.IsLast);
+
+			// Inactive template, found including inactive children. Each reward is a clone of it.
+			rewardHolder = GetComponentInChildren<ChestRewardPlaceHolder>(true);
+			for (int i = 0; i < reward.Boosters.Count; i++) {
+				var s = BoostersController.GetSprite(
+					(BoosterName)System.Enum.Parse(typeof(BoosterName), reward.Boosters[i].Name), "big");
+				SetPlaceHolder(s, reward.Boosters[i].Value.ToString(), true);
+			}
+			if (reward.Immortality > 0)
+			{
+				TimeDelta t = TimeDelta.FromSec(reward.Immortality);
+				string vv;
+				// Span.Hours and Span.Minutes are components. For example, 5400 s shows 1 h 30 min
+				// and 7200 s shows hours only.
+				if (t.Span.Hours > 0)
+				{
+					if (t.Span.Minutes > 0)
+						vv = LocaleController.Instance.TransFormat("Lives.TimeHoursMins", t.Span.Hours, t.Span.Minutes);
+					else
+						vv = LocaleController.Instance.TransFormat("Lives.TimeHours", t.Span.Hours);
+				}
+				else
+				{
+					vv = LocaleController.Instance.TransFormat("Lives.TimeMins", t.Span.Minutes);
+				}
+				SetPlaceHolder(liveImmortal, vv);
+			}
+			if (reward.Coins > 0)
+			{
+				SetPlaceHolder(coinsSprite, reward.Coins.ToString());
+			}
+		}
+
+		private void AnimateRewards()
+		{
+			var seq = DG.Tweening.DOTween.Sequence();
+			// Fly moves are appended, so they run one after another at 0.3 s each. The get button
+			// fades in only after the last one.
+			seq.SetDelay(1.5f);
+			for (int i = 0; i < phs.Count; i++)
+			{
+				phs[i].GetComponent<Animation>().Play();
+				seq.SetDelay(0.02f).Append(phs[i].FLY.DOLocalMove(Vector3.zero, 0.3f));
+			}
+			seq.Append(ShowGetButton());
+			seq.Play();
+		}
+
+		private void SetGetBtn()
+		{
+			getBtn = GetComponentInChildren<Button>(true);
+			getBtn.onClick.AddListener(OnGetBtnClicked);
+			// The button starts hidden and disabled, so the reward can't be claimed before the
+			// chest opens.
+			getBtn.interactable = false;
+			getBtn.GetComponent<CanvasGroup>().alpha = 0f;
+			getBtn.gameObject.SetActive(false);
+			tapText.SetActive(true);
+		}
+
+		private DG.Tweening.Sequence ShowGetButton()
+		{
+			var seq = DG.Tweening.DOTween.Sequence();
+			seq.PrependCallback(() => {
+				getBtn.gameObject.SetActive(true);
+			});
+			seq.Append(getBtn.GetComponent<CanvasGroup>().DOFade(1f, 0.3f));
+			seq.AppendCallback(() => {
+				// Clicks are enabled only once the fade has finished.
+				getBtn.interactable = true;
+			});
+			return seq;
+		}
+
+		private void OnGetBtnClicked()
+		{
+			ChapterChestController.Instance.GainReward();
+			_controller.Hide();
+		}
+
+		private void SetPlaceHolder(Sprite sprite, string val, bool isBoost = false)
+		{
+			GameObject lil = Object.Instantiate(rewardHolder.gameObject, Layout.transform);
+			lil.SetActive(true);
+			ChestRewardPlaceHolder cr = lil.GetComponent<ChestRewardPlaceHolder>();
+			// Each clone's FLY starts at the template's position and later moves to its own local
+			// origin.
+			cr.FLY.localPosition = rewardHolder.transform.localPosition;
+			if (isBoost)
+			{
+				cr.BoostIcon.sprite = sprite;
+				cr.BoostIcon.transform.parent.gameObject.SetActive(true);
+				cr.SimpleIcon.gameObject.SetActive(false);
+			}
+			else
+			{
+				cr.SimpleIcon.sprite = sprite;
+				cr.SimpleIcon.gameObject.SetActive(true);
+				cr.BoostIcon.transform.parent.gameObject.SetActive(false);
+			}
+			cr.counter.text = val;
+			phs.Add(cr);
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace EvbeRo.UI
+{
+	public enum WindowContentType
+	{
+		Resources,
+		Common
+	}
+}
