@@ -1,4 +1,5 @@
 using EvbeRo.Utils.XmlUtils;
+using XmlUtils = EvbeRo.Utils.XmlUtils;
 using System;
 using System.Collections.Generic;
 using System.Xml;

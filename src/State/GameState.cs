@@ -10,6 +10,7 @@ using EvbeRo.State.Notifications;
 using EvbeRo.State.Common;
 using UnityEngine;
 using EvbeRo.Utils;
+using EvbeRo.Utils.XmlUtils;
 
 namespace EvbeRo.State
 {

@@ -1,6 +1,7 @@
 using EvbeRo.Events;
 using EvbeRo.State.Locale;
 using EvbeRo.Utils;
+using EvbeRo.Utils.XmlUtils;
 using System;
 using System.Collections.Generic;
 using System.IO;

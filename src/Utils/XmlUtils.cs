@@ -8,7 +8,7 @@ using UnityEngine;
 
 using EvbeRo.State.Common;
 
-namespace EvbeRo.Utils
+namespace EvbeRo.Utils.XmlUtils
 {
   //  ***************************************************
   //  Работа с (де)сериализацией UnityEngine объектов
@@ -181,7 +181,7 @@ namespace EvbeRo.Utils
     }
     //  ***************************************************
 
-    public static bool HasAttrValue(XmlNode node, string name)
+    public static bool HasAttrValue(this XmlNode node, string name)
     {
       string res = null;
       // True even for an empty attribute; only absence gives false.
@@ -193,7 +193,7 @@ namespace EvbeRo.Utils
     /// The GetAttrValue overloads return def both when the attribute is missing and when its text
     /// does not parse. Use TryGetAttrValue to tell those cases apart.
     /// </summary>
-    public static bool GetAttrValue(XmlNode node, string name, bool def)
+    public static bool GetAttrValue(this XmlNode node, string name, bool def)
     {
       bool res;
       if (!TryGetAttrValue(node, name, out res))
@@ -202,7 +202,7 @@ namespace EvbeRo.Utils
       return res;
     }
 
-    public static uint GetAttrValue(XmlNode node, string name, uint def)
+    public static uint GetAttrValue(this XmlNode node, string name, uint def)
     {
       uint res;
       if (!TryGetAttrValue(node, name, out res))
@@ -211,7 +211,7 @@ namespace EvbeRo.Utils
       return res;
     }
 
-    public static int GetAttrValue(XmlNode node, string name, int def)
+    public static int GetAttrValue(this XmlNode node, string name, int def)
     {
       int res;
       if (!TryGetAttrValue(node, name, out res))
@@ -220,7 +220,7 @@ namespace EvbeRo.Utils
       return res;
     }
 
-    public static ulong GetAttrValue(XmlNode node, string name, ulong def)
+    public static ulong GetAttrValue(this XmlNode node, string name, ulong def)
     {
       ulong res;
       if (!TryGetAttrValue(node, name, out res))
@@ -229,7 +229,7 @@ namespace EvbeRo.Utils
       return res;
     }
 
-    public static long GetAttrValue(XmlNode node, string name, long def)
+    public static long GetAttrValue(this XmlNode node, string name, long def)
     {
       long res;
       if (!TryGetAttrValue(node, name, out res))
@@ -238,7 +238,7 @@ namespace EvbeRo.Utils
       return res;
     }
 
-    public static float GetAttrValue(XmlNode node, string name, float def)
+    public static float GetAttrValue(this XmlNode node, string name, float def)
     {
       float res;
       if (!TryGetAttrValue(node, name, out res))
@@ -247,7 +247,7 @@ namespace EvbeRo.Utils
       return res;
     }
 
-    public static double GetAttrValue(XmlNode node, string name, double def)
+    public static double GetAttrValue(this XmlNode node, string name, double def)
     {
       double res;
       if (!TryGetAttrValue(node, name, out res))
@@ -256,16 +256,16 @@ namespace EvbeRo.Utils
       return res;
     }
 
-    public static string GetAttrValue(XmlNode node, string name, string def)
+    public static string GetAttrValue(this XmlNode node, string name, string _default)
     {
       string res;
       if (!TryGetAttrValue(node, name, out res))
-        return def;
+        return _default;
 
       return res;
     }
 
-    public static string GetNotEmptyStringAttr(XmlNode node, string name)
+    public static string GetNotEmptyStringAttr(this XmlNode node, string name)
     {
       string res;
       // Missing and empty are both rejected with an exception; there is no default.
@@ -275,7 +275,7 @@ namespace EvbeRo.Utils
       return res;
     }
 
-    public static DateTime GetAttrValue(XmlNode node, string name, DateTime def)
+    public static DateTime GetAttrValue(this XmlNode node, string name, DateTime def)
     {
       DateTime res;
       if (!TryGetAttrValue(node, name, out res))
@@ -284,7 +284,7 @@ namespace EvbeRo.Utils
       return res;
     }
 
-    public static TimeDelta GetAttrValue(XmlNode node, string name, TimeDelta def)
+    public static TimeDelta GetAttrValue(this XmlNode node, string name, TimeDelta def)
     {
       TimeDelta res;
       if (!TryGetAttrValue(node, name, out res))
@@ -293,7 +293,7 @@ namespace EvbeRo.Utils
       return res;
     }
 
-    public static SystemLanguage GetAttrValue(XmlNode node, string name, SystemLanguage def)
+    public static SystemLanguage GetAttrValue(this XmlNode node, string name, SystemLanguage def)
     {
       SystemLanguage res;
       if (!TryGetAttrValue(node, name, out res))
@@ -305,7 +305,7 @@ namespace EvbeRo.Utils
     /// <summary>
     /// bool.TryParse ignores case, so the "True" or "False" written by bool.ToString reads back.
     /// </summary>
-    public static bool TryGetAttrValue(XmlNode node, string name, out bool result)
+    public static bool TryGetAttrValue(this XmlNode node, string name, out bool result)
     {
       // XmlNode.Attributes is null for non-element nodes such as text or comments. Every
       // TryGetAttrValue therefore needs an element node and throws otherwise.
@@ -317,7 +317,7 @@ namespace EvbeRo.Utils
       return false;
     }
 
-    public static bool TryGetAttrValue(XmlNode node, string name, out uint result)
+    public static bool TryGetAttrValue(this XmlNode node, string name, out uint result)
     {
       var attr = node.Attributes[name];
       // NumberStyles.Any with the invariant culture accepts thousands separators and surrounding
@@ -330,7 +330,7 @@ namespace EvbeRo.Utils
       return false;
     }
 
-    public static bool TryGetAttrValue(XmlNode node, string name, out int result)
+    public static bool TryGetAttrValue(this XmlNode node, string name, out int result)
     {
       var attr = node.Attributes[name];
       if (attr != null && int.TryParse(attr.Value, NumberStyles.Any, CultureInfo.InvariantCulture, out result))
@@ -340,7 +340,7 @@ namespace EvbeRo.Utils
       return false;
     }
 
-    public static bool TryGetAttrValue(XmlNode node, string name, out ulong result)
+    public static bool TryGetAttrValue(this XmlNode node, string name, out ulong result)
     {
       var attr = node.Attributes[name];
       if (attr != null && ulong.TryParse(attr.Value, NumberStyles.Any, CultureInfo.InvariantCulture, out result))
@@ -350,7 +350,7 @@ namespace EvbeRo.Utils
       return false;
     }
 
-    public static bool TryGetAttrValue(XmlNode node, string name, out long result)
+    public static bool TryGetAttrValue(this XmlNode node, string name, out long result)
     {
       var attr = node.Attributes[name];
       if (attr != null && long.TryParse(attr.Value, NumberStyles.Any, CultureInfo.InvariantCulture, out result))
@@ -360,7 +360,7 @@ namespace EvbeRo.Utils
       return false;
     }
 
-    public static bool TryGetAttrValue(XmlNode node, string name, out float result)
+    public static bool TryGetAttrValue(this XmlNode node, string name, out float result)
     {
       var attr = node.Attributes[name];
       if (attr != null && float.TryParse(attr.Value, NumberStyles.Any, CultureInfo.InvariantCulture, out result))
@@ -370,7 +370,7 @@ namespace EvbeRo.Utils
       return false;
     }
 
-    public static bool TryGetAttrValue(XmlNode node, string name, out double result)
+    public static bool TryGetAttrValue(this XmlNode node, string name, out double result)
     {
       var attr = node.Attributes[name];
       if (attr != null && double.TryParse(attr.Value, NumberStyles.Any, CultureInfo.InvariantCulture, out result))
@@ -380,7 +380,7 @@ namespace EvbeRo.Utils
       return false;
     }
 
-    public static bool TryGetAttrValue(XmlNode node, string name, out string result)
+    public static bool TryGetAttrValue(this XmlNode node, string name, out string result)
     {
       var attr = node.Attributes[name];
       if (attr != null)
@@ -393,7 +393,7 @@ namespace EvbeRo.Utils
       return false;
     }
 
-    public static bool TryGetAttrValue(XmlNode node, string name, out DateTime result)
+    public static bool TryGetAttrValue(this XmlNode node, string name, out DateTime result)
     {
       long timeStamp;
       // A purely numeric value is taken as a timestamp first. The two text formats are tried only
@@ -419,7 +419,7 @@ namespace EvbeRo.Utils
       return false;
     }
 
-    public static bool TryGetAttrValue(XmlNode node, string name, out TimeDelta result)
+    public static bool TryGetAttrValue(this XmlNode node, string name, out TimeDelta result)
     {
       long ms_long;
       if (TryGetAttrValue(node, name, out ms_long))
@@ -432,7 +432,7 @@ namespace EvbeRo.Utils
       return false;
     }
 
-    public static bool TryGetAttrValue(XmlNode node, string name, out SystemLanguage result)
+    public static bool TryGetAttrValue(this XmlNode node, string name, out SystemLanguage result)
     {
       string str;
       if (TryGetAttrValue(node, name, out str))
@@ -453,18 +453,18 @@ namespace EvbeRo.Utils
    }
     //  ***************************************************
 
-    public static void AddAttrValue(XmlElement elem, string name, bool value) => AddAttrValue(elem, name, value.ToString());
-    public static void AddAttrValue(XmlElement elem, string name, uint value) => AddAttrValue(elem, name, value.ToString());
-    public static void AddAttrValue(XmlElement elem, string name, int value) => AddAttrValue(elem, name, value.ToString());
-    public static void AddAttrValue(XmlElement elem, string name, ulong value) => AddAttrValue(elem, name, value.ToString());
-    public static void AddAttrValue(XmlElement elem, string name, long value) => AddAttrValue(elem, name, value.ToString());
+    public static void AddAttrValue(this XmlElement elem, string name, bool value) => AddAttrValue(elem, name, value.ToString());
+    public static void AddAttrValue(this XmlElement elem, string name, uint value) => AddAttrValue(elem, name, value.ToString());
+    public static void AddAttrValue(this XmlElement elem, string name, int value) => AddAttrValue(elem, name, value.ToString());
+    public static void AddAttrValue(this XmlElement elem, string name, ulong value) => AddAttrValue(elem, name, value.ToString());
+    public static void AddAttrValue(this XmlElement elem, string name, long value) => AddAttrValue(elem, name, value.ToString());
     /// <summary>
     /// Float and double are written with the invariant culture, so the decimal separator matches
     /// the invariant parse in TryGetAttrValue.
     /// </summary>
-    public static void AddAttrValue(XmlElement elem, string name, float value) => AddAttrValue(elem, name, value.ToString(CultureInfo.InvariantCulture));
-    public static void AddAttrValue(XmlElement elem, string name, double value) => AddAttrValue(elem, name, value.ToString(CultureInfo.InvariantCulture));
-    public static void AddAttrValue(XmlElement elem, string name, string value)
+    public static void AddAttrValue(this XmlElement elem, string name, float value) => AddAttrValue(elem, name, value.ToString(CultureInfo.InvariantCulture));
+    public static void AddAttrValue(this XmlElement elem, string name, double value) => AddAttrValue(elem, name, value.ToString(CultureInfo.InvariantCulture));
+    public static void AddAttrValue(this XmlElement elem, string name, string value)
     {
         XmlAttribute attr = elem.OwnerDocument.CreateAttribute(name);
         // value must not be null, since value.ToString() throws on null.
@@ -474,13 +474,13 @@ namespace EvbeRo.Utils
         elem.Attributes.Append(attr);
     }
 
-    public static void AddAttrValue(XmlElement elem, string name, DateTime value) => AddAttrValue(elem, name, TimeUtils.ConvertToUnixTimestamp(value));
-    public static void AddAttrValue(XmlElement elem, string name, TimeDelta value) => AddAttrValue(elem, name, value.MsLong);
-    public static void AddAttrValue(XmlElement elem, string name, SystemLanguage value) => AddAttrValue(elem, name, value.ToString());
+    public static void AddAttrValue(this XmlElement elem, string name, DateTime value) => AddAttrValue(elem, name, TimeUtils.ConvertToUnixTimestamp(value));
+    public static void AddAttrValue(this XmlElement elem, string name, TimeDelta value) => AddAttrValue(elem, name, value.MsLong);
+    public static void AddAttrValue(this XmlElement elem, string name, SystemLanguage value) => AddAttrValue(elem, name, value.ToString());
 
     //  ***************************************************
 
-    public static bool TryChangeAttr(XmlNode node, string name, Func<bool, bool> map_func)
+    public static bool TryChangeAttr(this XmlNode node, string name, Func<bool, bool> map_func)
     {
       bool val;
       //  Если атрибут дотупен для чтения, то его можно и изменить
@@ -494,7 +494,7 @@ namespace EvbeRo.Utils
       return false;
     }
 
-    public static bool TryChangeAttr(XmlNode node, string name, Func<uint, uint> map_func)
+    public static bool TryChangeAttr(this XmlNode node, string name, Func<uint, uint> map_func)
     {
       uint val;
       //  Если атрибут дотупен для чтения, то его можно и изменить
@@ -507,7 +507,7 @@ namespace EvbeRo.Utils
       return false;
     }
 
-    public static bool TryChangeAttr(XmlNode node, string name, Func<int, int> map_func)
+    public static bool TryChangeAttr(this XmlNode node, string name, Func<int, int> map_func)
     {
       int val;
       //  Если атрибут дотупен для чтения, то его можно и изменить
@@ -520,7 +520,7 @@ namespace EvbeRo.Utils
       return false;
     }
 
-    public static bool TryChangeAttr(XmlNode node, string name, Func<ulong, ulong> map_func)
+    public static bool TryChangeAttr(this XmlNode node, string name, Func<ulong, ulong> map_func)
     {
       ulong val;
       //  Если атрибут дотупен для чтения, то его можно и изменить
@@ -533,7 +533,7 @@ namespace EvbeRo.Utils
       return false;
     }
 
-    public static bool TryChangeAttr(XmlNode node, string name, Func<long, long> map_func)
+    public static bool TryChangeAttr(this XmlNode node, string name, Func<long, long> map_func)
     {
       long val;
       //  Если атрибут дотупен для чтения, то его можно и изменить
@@ -546,7 +546,7 @@ namespace EvbeRo.Utils
       return false;
     }
 
-    public static bool TryChangeAttr(XmlNode node, string name, Func<float, float> map_func)
+    public static bool TryChangeAttr(this XmlNode node, string name, Func<float, float> map_func)
     {
       float val;
       //  Если атрибут дотупен для чтения, то его можно и изменить
@@ -559,7 +559,7 @@ namespace EvbeRo.Utils
       return false;
     }
 
-    public static bool TryChangeAttr(XmlNode node, string name, Func<double, double> map_func)
+    public static bool TryChangeAttr(this XmlNode node, string name, Func<double, double> map_func)
     {
       double val;
       //  Если атрибут дотупен для чтения, то его можно и изменить
@@ -572,7 +572,7 @@ namespace EvbeRo.Utils
       return false;
     }
 
-    public static bool TryChangeAttr(XmlNode node, string name, Func<string, string> map_func)
+    public static bool TryChangeAttr(this XmlNode node, string name, Func<string, string> map_func)
     {
       string val;
       //  Если атрибут дотупен для чтения, то его можно и изменить
@@ -587,7 +587,7 @@ namespace EvbeRo.Utils
 
     //  ***************************************************
 
-    public static XmlNode SelectSingleNode(XmlNode parent, string name)
+    public static XmlNode SelectSingleNode(this XmlNode parent, string name)
     {
       if (parent == null)
         return null;
@@ -601,7 +601,7 @@ namespace EvbeRo.Utils
       return null;
     }
 
-    public static XmlNode SelectSingleNode(XmlNode parent, string parentName, string name)
+    public static XmlNode SelectSingleNode(this XmlNode parent, string parentName, string name)
     {
       //  Work with easiest variant !
       foreach (XmlNode node in parent.ChildNodes)
@@ -628,7 +628,7 @@ namespace EvbeRo.Utils
     /// XPath. A null init is returned as is. Otherwise the result is whatever Load returns, which
     /// may be a different object from init.
     /// </summary>
-    public static T LoadFromXPath<T>(XmlNode parent, string name, T init) where T : XmlNodeLoadable<T>
+    public static T LoadFromXPath<T>(this XmlNode parent, string name, T init) where T : XmlNodeLoadable<T>
     {
       XmlNode node = null;
 
@@ -648,7 +648,7 @@ namespace EvbeRo.Utils
       return init.Load(node);
     }
 
-    public static T LoadFromXPath<T>(XmlNode parent, string parentName, string name, T init) where T : XmlNodeLoadable<T>
+    public static T LoadFromXPath<T>(this XmlNode parent, string parentName, string name, T init) where T : XmlNodeLoadable<T>
     {
       XmlNode node = null;
 
@@ -677,7 +677,7 @@ namespace EvbeRo.Utils
       return init.Load(node);
     }
 
-    public static T LoadFromXPathStrict<T>(XmlNode parent, string xpath, T init) where T : XmlNodeLoadable<T>
+    public static T LoadFromXPathStrict<T>(this XmlNode parent, string xpath, T init) where T : XmlNodeLoadable<T>
     {
       // Unlike the other loaders, this takes a real XPath expression, so it can reach nodes at any
       // depth.
@@ -688,7 +688,7 @@ namespace EvbeRo.Utils
       return init.Load(node);
     }
 
-    public static List<int> LoadNodeList(XmlNode node, string name, string attrName, int attrDef)
+    public static List<int> LoadNodeList(this XmlNode node, string name, string attrName, int attrDef)
     {
       var res = new List<int>();
       foreach (XmlNode child in node.ChildNodes)
@@ -702,7 +702,7 @@ namespace EvbeRo.Utils
       return res;
     }
 
-    public static List<int> LoadNodeList(XmlNode node, string parentName, string name, string attrName, int attrDef)
+    public static List<int> LoadNodeList(this XmlNode node, string parentName, string name, string attrName, int attrDef)
     {
         var res = new List<int>();
 
@@ -722,7 +722,7 @@ namespace EvbeRo.Utils
         return res;
     }
 
-    public static List<string> LoadNodeList(XmlNode node, string name, string attrName)
+    public static List<string> LoadNodeList(this XmlNode node, string name, string attrName)
     {
         var res = new List<string>();
         foreach (XmlNode child in node.ChildNodes)
@@ -736,7 +736,7 @@ namespace EvbeRo.Utils
 
     //  ***************************************************
 
-    public static List<T> LoadNodeList<T>(XmlNode node, string name, Func<int, T> factory) where T : XmlNodeLoadable<T>
+    public static List<T> LoadNodeList<T>(this XmlNode node, string name, Func<int, T> factory) where T : XmlNodeLoadable<T>
     {
       var res = new List<T>();
       foreach (XmlNode child in node.ChildNodes)
@@ -759,7 +759,7 @@ namespace EvbeRo.Utils
       return res;
     }
 
-    public static List<T> LoadNodeList<T>(XmlNode node, string parentName, string name, Func<int, T> factory) where T : XmlNodeLoadable<T>
+    public static List<T> LoadNodeList<T>(this XmlNode node, string parentName, string name, Func<int, T> factory) where T : XmlNodeLoadable<T>
     {
         var res = new List<T>();
 
@@ -786,7 +786,7 @@ namespace EvbeRo.Utils
         return res;
     }
 
-    public static List<T> LoadNodeRawList<T>(XmlNode node, string name, Func<XmlNode, T> factory)
+    public static List<T> LoadNodeRawList<T>(this XmlNode node, string name, Func<XmlNode, T> factory)
     {
       var res = new List<T>();
       foreach (XmlNode child in node.ChildNodes)
@@ -802,7 +802,7 @@ namespace EvbeRo.Utils
       return res;
     }
 
-    public static List<T> LoadNodeRawList<T>(XmlNode node, string parentName, string name, Func<XmlNode, T> factory)
+    public static List<T> LoadNodeRawList<T>(this XmlNode node, string parentName, string name, Func<XmlNode, T> factory)
     {
         var res = new List<T>();
 
@@ -829,7 +829,7 @@ namespace EvbeRo.Utils
 
     //  ***************************************************
 
-    public static void SaveNodeList(XmlElement elem, string name, string attr_name, List<int> value)
+    public static void SaveNodeList(this XmlElement elem, string name, string attr_name, List<int> value)
     {
       // Items are appended in list order, which is the order LoadNodeList reads them back.
       foreach (var val in value)
@@ -840,7 +840,7 @@ namespace EvbeRo.Utils
       }
     }
 
-    public static void SaveNodeList(XmlElement elem, string name, string attr_name, List<string> value)
+    public static void SaveNodeList(this XmlElement elem, string name, string attr_name, List<string> value)
     {
         foreach (var val in value)
         {
@@ -850,7 +850,7 @@ namespace EvbeRo.Utils
         }
     }
 
-    public static void SaveNodeList<T>(XmlElement elem, string name, List<T> value) where T : XmlNodeSaveable<T>
+    public static void SaveNodeList<T>(this XmlElement elem, string name, List<T> value) where T : XmlNodeSaveable<T>
     {
       foreach (var val in value)
       {
@@ -862,7 +862,7 @@ namespace EvbeRo.Utils
 
     //  ***************************************************
 
-    public static Dictionary<string, bool> LoadNodeDict(XmlNode node, string name, bool def)
+    public static Dictionary<string, bool> LoadNodeDict(this XmlNode node, string name, bool def)
     {
       var res = new Dictionary<string, bool>();
       foreach (XmlNode child in node.ChildNodes)
@@ -880,7 +880,7 @@ namespace EvbeRo.Utils
       return res;
     }
 
-    public static Dictionary<string, bool> LoadNodeDict(XmlNode node, string parentName, string name, bool def)
+    public static Dictionary<string, bool> LoadNodeDict(this XmlNode node, string parentName, string name, bool def)
     {
         var res = new Dictionary<string, bool>();
 
@@ -904,7 +904,7 @@ namespace EvbeRo.Utils
         return res;
     }
 
-    public static Dictionary<string, int> LoadNodeDict(XmlNode node, string name, int def)
+    public static Dictionary<string, int> LoadNodeDict(this XmlNode node, string name, int def)
     {
       var res = new Dictionary<string, int>();
       foreach (XmlNode child in node.ChildNodes)
@@ -920,7 +920,7 @@ namespace EvbeRo.Utils
       return res;
     }
 
-    public static Dictionary<string, int> LoadNodeDict(XmlNode node, string parentName, string name, int def)
+    public static Dictionary<string, int> LoadNodeDict(this XmlNode node, string parentName, string name, int def)
     {
         var res = new Dictionary<string, int>();
 
@@ -944,7 +944,7 @@ namespace EvbeRo.Utils
         return res;
     }
 
-    public static Dictionary<string, long> LoadNodeDict(XmlNode node, string name, long def)
+    public static Dictionary<string, long> LoadNodeDict(this XmlNode node, string name, long def)
     {
       var res = new Dictionary<string, long>();
       foreach (XmlNode child in node.ChildNodes)
@@ -962,7 +962,7 @@ namespace EvbeRo.Utils
 
     //  ***************************************************
 
-    public static Dictionary<string, T> LoadNodeDict<T>(XmlNode node, string name, Func<string, T> factory) where T : XmlNodeLoadable<T>
+    public static Dictionary<string, T> LoadNodeDict<T>(this XmlNode node, string name, Func<string, T> factory) where T : XmlNodeLoadable<T>
     {
       var res = new Dictionary<string, T>();
       foreach (XmlNode child in node.ChildNodes)
@@ -980,7 +980,7 @@ namespace EvbeRo.Utils
       return res;
     }
 
-    public static Dictionary<string, T> LoadNodeDict<T>(XmlNode node, string parentName, string name, Func<string, T> factory) where T : XmlNodeLoadable<T>
+    public static Dictionary<string, T> LoadNodeDict<T>(this XmlNode node, string parentName, string name, Func<string, T> factory) where T : XmlNodeLoadable<T>
     {
         var res = new Dictionary<string, T>();
 
@@ -1005,7 +1005,7 @@ namespace EvbeRo.Utils
         return res;
     }
 
-    public static Dictionary<string, T> LoadNodeDict<T>(XmlNode node, string parentName, string name, Func<string, int, T> factory) where T : XmlNodeLoadable<T>
+    public static Dictionary<string, T> LoadNodeDict<T>(this XmlNode node, string parentName, string name, Func<string, int, T> factory) where T : XmlNodeLoadable<T>
     {
         int counter = 0;
         var res = new Dictionary<string, T>();
@@ -1036,7 +1036,7 @@ namespace EvbeRo.Utils
 
     //  ***************************************************
 
-    public static void SaveNodeDict(XmlElement elem, string name, Dictionary<string, bool> value)
+    public static void SaveNodeDict(this XmlElement elem, string name, Dictionary<string, bool> value)
     {
       foreach (var item_value in value)
       {
@@ -1047,7 +1047,7 @@ namespace EvbeRo.Utils
       }
     }
 
-    public static void SaveNodeDict(XmlElement elem, string name, Dictionary<string, int> value)
+    public static void SaveNodeDict(this XmlElement elem, string name, Dictionary<string, int> value)
     {
       foreach (var item_value in value)
       {
@@ -1058,7 +1058,7 @@ namespace EvbeRo.Utils
       }
     }
 
-    public static void SaveNodeDict(XmlElement elem, string name, Dictionary<string, long> value)
+    public static void SaveNodeDict(this XmlElement elem, string name, Dictionary<string, long> value)
     {
       foreach (var item_value in value)
       {
@@ -1071,7 +1071,7 @@ namespace EvbeRo.Utils
 
     //  ***************************************************
 
-    public static void SaveNodeDict<T>(XmlElement elem, string name, Dictionary<string, T> value) where T : XmlNodeSaveable<T>
+    public static void SaveNodeDict<T>(this XmlElement elem, string name, Dictionary<string, T> value) where T : XmlNodeSaveable<T>
     {
       foreach (var item_value in value)
       {
@@ -1086,43 +1086,29 @@ namespace EvbeRo.Utils
 
     //  ***************************************************
 
-    public interface XmlNodeLoadable<T>
-    {
-      /// <summary>
-      /// Only LoadFromXPath and LoadFromXPathStrict use the returned value. The list and dictionary
-      /// loaders keep the instance they passed in.
-      /// </summary>
-      T Load(XmlNode node);
-    }
-
-    public interface XmlNodeSaveable<T>
-    {
-      void Save(XmlElement elem);
-    }
-
     //  ***************************************************
 
-    public static XmlElement AddNewChild(XmlElement parent, string name)
+    public static XmlElement AddNewChild(this XmlElement parent, string name)
     {
       var item = parent.OwnerDocument.CreateElement(name);
       parent.AppendChild(item);
       return item;
     }
 
-    public static void SaveToNewChild<T>(XmlElement parent, string name, XmlNodeSerializable<T> node)
+    public static void SaveToNewChild<T>(this XmlElement parent, string name, XmlNodeSerializable<T> node)
     {
       var item = parent.OwnerDocument.CreateElement(name);
       node.Save(item);
       parent.AppendChild(item);
     }
 
-    public static void SaveToNewChild(XmlElement parent, string name)
+    public static void SaveToNewChild(this XmlElement parent, string name)
     {
       var item = parent.OwnerDocument.CreateElement(name);
       parent.AppendChild(item);
     }
 
-    public static void SaveToNewChild(XmlElement parent, string name, int val)
+    public static void SaveToNewChild(this XmlElement parent, string name, int val)
     {
       var item = parent.OwnerDocument.CreateElement(name);
       // The value is written as element text rather than as an attribute; GetDirectNode reads it
@@ -1133,7 +1119,7 @@ namespace EvbeRo.Utils
 
     //  ***************************************************
 
-    public static Vector2 CreateVectorFromNode(XmlNode node)
+    public static Vector2 CreateVectorFromNode(this XmlNode node)
     {
       // The literal 0 selects the int overload, so coordinates are read as whole numbers. "2.0"
       // reads as 2, while "1.5" fails to parse and becomes 0.
@@ -1143,7 +1129,7 @@ namespace EvbeRo.Utils
       return new Vector2(x, y);
     }
 
-    public static int GetDirectNode(XmlNode node, string name, int def)
+    public static int GetDirectNode(this XmlNode node, string name, int def)
     {
       var res = def;
       // Every matching child is read, and the last one that parses wins. A failed parse is logged
@@ -1167,7 +1153,7 @@ namespace EvbeRo.Utils
     }
 
 
-    public static string GetDirectNode(XmlNode node, string name, string def)
+    public static string GetDirectNode(this XmlNode node, string name, string def)
     {
       var res = def;
       foreach (XmlNode child in node.ChildNodes)
@@ -1189,4 +1175,20 @@ namespace EvbeRo.Utils
     }
 
   }
+
+  public interface XmlNodeLoadable<T>
+  {
+    /// <summary>
+    /// Only LoadFromXPath and LoadFromXPathStrict use the returned value. The list and dictionary
+    /// loaders keep the instance they passed in.
+    /// </summary>
+    T Load(XmlNode node);
+  }
+
+  public interface XmlNodeSaveable<T>
+  {
+    void Save(XmlElement elem);
+  }
+
+  public interface XmlNodeSerializable<T> : XmlNodeLoadable<T>, XmlNodeSaveable<T> {}
 }

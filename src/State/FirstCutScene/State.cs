@@ -1,5 +1,7 @@
 using System.Xml;
 using EvbeRo.Utils;
+using EvbeRo.Utils.XmlUtils;
+using XmlUtils = EvbeRo.Utils.XmlUtils;
 
 namespace EvbeRo.State.FirstCutScene
 {

@@ -1,0 +1,399 @@
+// Stand-in for Unity's player loop (Unity is a host program and is not rebuilt). Engine is the one entry
+// outside Unity's API: the host and the tests call Engine.RunFrame(s) to run frames, Engine.Focus/Pause/
+// Quit to deliver the application messages, and Engine.Reset to start from an empty world. A frame runs
+// Start for new behaviours, Update, the coroutines and invokes that are due, LateUpdate, the
+// end-of-frame coroutines, then the destroys of the frame. Time, the coroutine yield types and
+// AsyncOperation live here too.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class Engine
+    {
+        static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
+        static readonly List<Coroutine> _coroutines = new List<Coroutine>();
+        static readonly List<Invocation> _invokes = new List<Invocation>();
+        static readonly List<Object> _destroyQueue = new List<Object>();
+        static readonly List<(float at, Action action)> _scheduled = new List<(float, Action)>();
+        static readonly List<Action> _nextFrame = new List<Action>();
+
+        /// <summary>Frame length used by RunFrame() when none is given.</summary>
+        public const float DefaultDeltaTime = 1f / 30f;
+
+        /// <summary>Called with a scene's name when SceneManager loads it, so that whoever plays the
+        /// engine's part (host, test) builds that scene's objects.</summary>
+        public static event Action<string> SceneLoading;
+
+        internal static void RaiseSceneLoading(string scene) => SceneLoading?.Invoke(scene);
+
+        internal static void Register(MonoBehaviour b) => _behaviours.Add(b);
+
+        /// <summary>Destroys every object and starts again from an empty active scene at time zero.</summary>
+        public static void Reset()
+        {
+            foreach (var go in GameObject.All.ToArray()) go.DestroyNow();
+            _behaviours.Clear();
+            _coroutines.Clear();
+            _invokes.Clear();
+            _destroyQueue.Clear();
+            _scheduled.Clear();
+            _nextFrame.Clear();
+            SceneLoading = null;
+            SceneManager.ResetScenes();
+            Time.ResetClock();
+        }
+
+        public static void RunFrames(int count, float deltaTime = DefaultDeltaTime)
+        {
+            for (int i = 0; i < count; i++) RunFrame(deltaTime);
+        }
+
+        /// <summary>Runs frames of deltaTime until the given unscaled seconds have passed.</summary>
+        public static void RunFor(float seconds, float deltaTime = DefaultDeltaTime)
+        {
+            var end = Time.unscaledTime + seconds - deltaTime * 0.01f;
+            while (Time.unscaledTime < end) RunFrame(deltaTime);
+        }
+
+        public static void RunFrame(float deltaTime = DefaultDeltaTime)
+        {
+            Time.Advance(deltaTime);
+            var pending = _nextFrame.ToArray();
+            _nextFrame.Clear();
+            foreach (var action in pending) action();
+            foreach (var b in Live())
+            {
+                if (!b.started && b.isActiveAndEnabled)
+                {
+                    b.started = true;
+                    b.Send("Start");
+                }
+            }
+            foreach (var b in Live())
+            {
+                if (!b.isActiveAndEnabled) continue;
+                if (!b.started)
+                {
+                    b.started = true;
+                    b.Send("Start");
+                }
+                b.Send("Update");
+            }
+            RunScheduled();
+            RunInvokes();
+            ResumeCoroutines(false);
+            foreach (var b in Live())
+                if (b.started && b.isActiveAndEnabled) b.Send("LateUpdate");
+            ResumeCoroutines(true);
+            FlushDestroys();
+        }
+
+        static MonoBehaviour[] Live()
+        {
+            _behaviours.RemoveAll(b => b.destroyed);
+            return _behaviours.ToArray();
+        }
+
+        // ---- application messages ----
+
+        public static void Focus(bool hasFocus) => Broadcast("OnApplicationFocus", hasFocus);
+
+        public static void Pause(bool paused) => Broadcast("OnApplicationPause", paused);
+
+        public static void Quit() => Broadcast("OnApplicationQuit");
+
+        static void Broadcast(string message, params object[] args)
+        {
+            foreach (var b in Live())
+                if (b.isActiveAndEnabled) b.Send(message, args);
+        }
+
+        // ---- destroy ----
+
+        internal static void QueueDestroy(Object obj)
+        {
+            if (!_destroyQueue.Contains(obj)) _destroyQueue.Add(obj);
+        }
+
+        static void FlushDestroys()
+        {
+            while (_destroyQueue.Count > 0)
+            {
+                var batch = _destroyQueue.ToArray();
+                _destroyQueue.Clear();
+                foreach (var o in batch) Object.DestroyImmediate(o);
+            }
+        }
+
+        internal static void NextFrame(Action action) => _nextFrame.Add(action);
+
+        internal static void Schedule(float delay, Action action) => _scheduled.Add((Time.time + delay, action));
+
+        static void RunScheduled()
+        {
+            foreach (var s in _scheduled.Where(s => s.at <= Time.time).ToArray())
+            {
+                _scheduled.Remove(s);
+                s.action();
+            }
+        }
+
+        // ---- coroutines ----
+
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            var co = new Coroutine(owner, routine);
+            _coroutines.Add(co);
+            Step(co);
+            return co;
+        }
+
+        // A coroutine that no behaviour owns, such as a scene load.
+        internal static Coroutine StartDetached(IEnumerator routine)
+        {
+            var co = new Coroutine(null, routine) { detached = true };
+            _coroutines.Add(co);
+            Step(co);
+            return co;
+        }
+
+        internal static void StopCoroutine(Coroutine co)
+        {
+            if (co == null) return;
+            co.done = true;
+            _coroutines.Remove(co);
+        }
+
+        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            foreach (var co in _coroutines.Where(c => c.owner == owner && c.stack.Count > 0 && c.stack.First() == routine).ToArray())
+                StopCoroutine(co);
+        }
+
+        internal static void StopCoroutinesOf(MonoBehaviour owner)
+        {
+            foreach (var co in _coroutines.Where(c => ReferenceEquals(c.owner, owner)).ToArray()) StopCoroutine(co);
+        }
+
+        static void ResumeCoroutines(bool endOfFrame)
+        {
+            foreach (var co in _coroutines.ToArray())
+            {
+                if (co.done || co.startFrame == Time.frameCount && !endOfFrame) continue;
+                if (co.waitEndOfFrame != endOfFrame) continue;
+                if (co.IsWaiting()) continue;
+                Step(co);
+            }
+        }
+
+        // Runs the coroutine up to its next yield and records what it waits for.
+        static void Step(Coroutine co)
+        {
+            co.ClearWait();
+            co.startFrame = Time.frameCount;
+            while (!co.done)
+            {
+                if (!co.detached && !co.owner)
+                {
+                    StopCoroutine(co);
+                    return;
+                }
+                var top = co.stack.Last();
+                bool more;
+                try
+                {
+                    more = top.MoveNext();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                    StopCoroutine(co);
+                    return;
+                }
+                if (!more)
+                {
+                    co.stack.RemoveAt(co.stack.Count - 1);
+                    if (co.stack.Count == 0) StopCoroutine(co);
+                    continue;
+                }
+                var current = top.Current;
+                switch (current)
+                {
+                    case IEnumerator nested:
+                        co.stack.Add(nested);
+                        continue;
+                    case WaitForSeconds w:
+                        co.resumeAt = Time.time + w.seconds;
+                        break;
+                    case WaitForEndOfFrame _:
+                        co.waitEndOfFrame = true;
+                        break;
+                    case Coroutine other:
+                        co.waitFor = other;
+                        break;
+                    case AsyncOperation op:
+                        co.waitOp = op;
+                        break;
+                }
+                return;
+            }
+        }
+
+        // ---- Invoke ----
+
+        class Invocation
+        {
+            public MonoBehaviour owner;
+            public string method;
+            public float at;
+            public float repeat;
+        }
+
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat) =>
+            _invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time, repeat = repeat });
+
+        internal static void CancelInvoke(MonoBehaviour owner, string method) =>
+            _invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
+
+        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
+            _invokes.Any(i => ReferenceEquals(i.owner, owner) && i.method == method);
+
+        static void RunInvokes()
+        {
+            foreach (var inv in _invokes.ToArray())
+            {
+                if (!inv.owner)
+                {
+                    _invokes.Remove(inv);
+                    continue;
+                }
+                if (inv.at > Time.time || !inv.owner.isActiveAndEnabled) continue;
+                if (inv.repeat > 0f) inv.at += inv.repeat;
+                else _invokes.Remove(inv);
+                inv.owner.Send(inv.method);
+            }
+        }
+    }
+
+    public static class Time
+    {
+        public static float timeScale { get; set; } = 1f;
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float time { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float realtimeSinceStartup => unscaledTime;
+        public static float timeSinceLevelLoad => time - _levelLoadTime;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static int frameCount { get; private set; }
+
+        static float _levelLoadTime;
+
+        internal static void Advance(float dt)
+        {
+            frameCount++;
+            unscaledDeltaTime = dt;
+            unscaledTime += dt;
+            deltaTime = dt * timeScale;
+            time += deltaTime;
+        }
+
+        internal static void MarkLevelLoad() => _levelLoadTime = time;
+
+        internal static void ResetClock()
+        {
+            timeScale = 1f;
+            deltaTime = unscaledDeltaTime = time = unscaledTime = _levelLoadTime = 0f;
+            frameCount = 0;
+        }
+    }
+
+    public class YieldInstruction { }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal readonly MonoBehaviour owner;
+        internal readonly List<IEnumerator> stack = new List<IEnumerator>();
+        internal bool done;
+        internal bool detached;
+        internal int startFrame;
+        internal float resumeAt = float.MinValue;
+        internal bool waitEndOfFrame;
+        internal Coroutine waitFor;
+        internal AsyncOperation waitOp;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            this.owner = owner;
+            stack.Add(routine);
+        }
+
+        internal void ClearWait()
+        {
+            resumeAt = float.MinValue;
+            waitEndOfFrame = false;
+            waitFor = null;
+            waitOp = null;
+        }
+
+        internal bool IsWaiting() =>
+            Time.time < resumeAt || (waitFor != null && !waitFor.done) || (waitOp != null && !waitOp.isDone);
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) => this.seconds = seconds;
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public void Reset() { }
+    }
+
+    public class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        readonly float _until;
+        public WaitForSecondsRealtime(float time) => _until = Time.realtimeSinceStartup + time;
+        public override bool keepWaiting => Time.realtimeSinceStartup < _until;
+    }
+
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> _predicate;
+        public WaitUntil(Func<bool> predicate) => _predicate = predicate;
+        public override bool keepWaiting => !_predicate();
+    }
+
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> _predicate;
+        public WaitWhile(Func<bool> predicate) => _predicate = predicate;
+        public override bool keepWaiting => _predicate();
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; internal set; }
+        public float progress { get; internal set; }
+        public bool allowSceneActivation { get; set; } = true;
+        public int priority { get; set; }
+        public event Action<AsyncOperation> completed;
+
+        internal void Complete()
+        {
+            progress = 1f;
+            isDone = true;
+            completed?.Invoke(this);
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Each test starts from an empty engine world and its own persistent data folder.
+    /// </summary>
+    public abstract class World : IDisposable
+    {
+        protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "evbero-tests", Guid.NewGuid().ToString("N"));
+
+        protected World()
+        {
+            Directory.CreateDirectory(DataPath);
+            Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
+            Engine.Reset();
+        }
+
+        public virtual void Dispose()
+        {
+            Engine.Reset();
+            try { Directory.Delete(DataPath, true); } catch (IOException) { }
+        }
+    }
+}
