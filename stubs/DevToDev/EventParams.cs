@@ -1,0 +1,28 @@
+// Stand-in for DevToDev's event parameters (DevToDev.Data): plain holders that tests read back.
+using System.Collections.Generic;
+
+namespace DevToDev.Data
+{
+    public class CustomEventParams
+    {
+        public readonly Dictionary<string, object> Params = new Dictionary<string, object>();
+
+        public void AddParam(string key, string value) => Params[key] = value;
+        public void AddParam(string key, int value) => Params[key] = value;
+        public void AddParam(string key, long value) => Params[key] = value;
+        public void AddParam(string key, double value) => Params[key] = value;
+    }
+
+    public class LocationEventParams
+    {
+        public bool SuccessfulCompletion { get; private set; }
+        public int Duration { get; private set; }
+        public Dictionary<string, int> Spent { get; private set; }
+        public Dictionary<string, int> Earned { get; private set; }
+
+        public void SetSuccessfulCompletion(bool value) => SuccessfulCompletion = value;
+        public void SetDuration(int value) => Duration = value;
+        public void SetSpent(Dictionary<string, int> value) => Spent = value;
+        public void SetEarned(Dictionary<string, int> value) => Earned = value;
+    }
+}
