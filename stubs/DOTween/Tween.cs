@@ -3,7 +3,6 @@
 // Sequence runs its tweens and callbacks at their places on its timeline, in time order.
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace DG.Tweening
 {
