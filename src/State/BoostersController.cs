@@ -176,7 +176,7 @@ namespace EvbeRo.State {
         public static bool IsBoosterAvailable(BoosterName booster)
         {
             // none is never available, whatever the level.
-            if (booster == BoosterName.none)
+            if (booster == BoosterName.None)
             {
                 return false;
             }

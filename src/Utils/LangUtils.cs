@@ -20,6 +20,12 @@ namespace EvbeRo.Utils
             dict.TryGetValue(key, out var value) ? value : def;
 
         /// <summary>
+        /// For string keys, so that a caller names only the value type.
+        /// </summary>
+        public static TValue GetFromDict<TValue>(Dictionary<string, TValue> dict, string key, TValue def) =>
+            GetFromDict<string, TValue>(dict, key, def);
+
+        /// <summary>
         /// A missing key gets the factory's value, which is inserted and returned.
         /// </summary>
         public static TValue GetOrCreateFromDict<TKey, TValue>(Dictionary<TKey, TValue> dict, TKey key, Func<TValue> factory)

@@ -26,7 +26,7 @@ namespace EvbeRo.State.Locale
         /// Unsupported languages fall back to DefaultLanguage. Supported ones pass through
         /// unchanged.
         /// </summary>
-        public static SystemLanguage FixLanguage(SystemLanguage lang)
+        public static SystemLanguage FixLanguage(this SystemLanguage lang)
         {
             if (!_supportedLanguages.Contains(lang))
                 return DefaultLanguage;
