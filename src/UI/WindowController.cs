@@ -130,7 +130,7 @@ namespace EvbeRo.UI
 
 		void CheckDescription()
 		{
-			if (Type == WindowType.Unknown)
+			if (Type == WindowType.None)
 			{
 				Debug.Log("WindowController: Unknown window type!");
 			}
@@ -393,7 +393,7 @@ namespace EvbeRo.UI
 
 		void PlayAppearSounds()
 		{
-			if (ShowSounds != AudioEvent.None)
+			if (ShowSounds != AudioEvent.Unknown)
 			{
 				Sound.PlayAll(ShowSounds);
 			}
@@ -401,7 +401,7 @@ namespace EvbeRo.UI
 
 		void PlayHideSounds()
 		{
-			if (HideSounds != AudioEvent.None)
+			if (HideSounds != AudioEvent.Unknown)
 			{
 				Sound.PlayAll(HideSounds);
 			}

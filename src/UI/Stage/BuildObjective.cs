@@ -30,17 +30,17 @@ namespace EvbeRo.UI.Stage
         public override void Init(LevelInfo levelInfo)
         {
             // Hidden when the level has no build goal, and then no subscriptions are made.
-            if (levelInfo.Build == null || String.IsNullOrEmpty(levelInfo.Build.EventName))
+            if (levelInfo.Custom == null || String.IsNullOrEmpty(levelInfo.Custom.EventName))
             {
                 gameObject.SetActive(false);
                 return;
             }
 
-            eventName = levelInfo.Build.EventName;
-            maxCount = levelInfo.Build.Count;
+            eventName = levelInfo.Custom.EventName;
+            maxCount = levelInfo.Custom.Count;
             // count starts at the goal's Count and goes down. maxCount keeps the original value
             // for the lose window.
-            count = levelInfo.Build.Count;
+            count = levelInfo.Custom.Count;
             counter.GetComponentInChildren<TMP_Text>().text =   count.ToString();
             gameObject.SetActive(true);
             
