@@ -93,7 +93,7 @@ namespace EvbeRo.Game.Routines
         /// Every delivery fires "item-received". The item is kept, and later consumed, only when
         /// there is one and the guest has an item slot.
         /// </summary>
-        public virtual void OnItemReceived(ItemType itemReceived, Item item)
+        public virtual void OnItemReceived(ItemType itemReceived, Item item = null)
         {
             guest.RoutineBehavior.SendEvent("item-received");
 

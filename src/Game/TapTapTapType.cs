@@ -1,0 +1,4 @@
+namespace EvbeRo.Game
+{
+    public enum TapTapTapType { Clean }
+}
