@@ -13,7 +13,7 @@ namespace EvbeRo.Game
             public float amount;
         }
 
-        [Tooltip("Operating this interactable spends specified fuel amount")]
+        [UnityEngine.Tooltip("Operating this interactable spends specified fuel amount")]
         public FuelSource fuelSource;
 
         public float operationTime = 1;
