@@ -1,7 +1,8 @@
-// Stand-in for Unity's Application, SystemInfo, Debug and UnityException (Unity is a host program and
-// is not rebuilt). persistentDataPath comes from the environment variable PERSISTENT_DATA_PATH (default: a
-// folder under the temp folder), systemLanguage from SYSTEM_LANGUAGE, deviceUniqueIdentifier from
-// DEVICE_ID; Debug writes the game's log to standard output.
+// Stand-in for Unity's Application, SystemInfo, TouchScreenKeyboard, Debug and UnityException (Unity is
+// a host program and is not rebuilt). persistentDataPath comes from the environment variable
+// PERSISTENT_DATA_PATH (default: a folder under the temp folder), systemLanguage from SYSTEM_LANGUAGE,
+// version from APP_VERSION (default 1.0), deviceUniqueIdentifier from DEVICE_ID (default: the machine's
+// name); OpenURL and Debug write to standard output; the host has no on-screen keyboard.
 using System;
 using System.IO;
 
@@ -24,6 +25,21 @@ namespace UnityEngine
             Enum.TryParse(Environment.GetEnvironmentVariable("SYSTEM_LANGUAGE"), out SystemLanguage lang) ? lang : SystemLanguage.English;
 
         public static bool isPlaying => true;
+
+        public static string version => Environment.GetEnvironmentVariable("APP_VERSION") ?? "1.0";
+
+        public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
+    }
+
+    public static class SystemInfo
+    {
+        public static string deviceUniqueIdentifier => Environment.GetEnvironmentVariable("DEVICE_ID") ?? Environment.MachineName;
+    }
+
+    public static class TouchScreenKeyboard
+    {
+        public static bool isSupported => false;
+        public static bool visible => false;
     }
 
     public enum SystemLanguage { English, Russian, Unknown }

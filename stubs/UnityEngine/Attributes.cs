@@ -8,6 +8,23 @@ namespace UnityEngine
 
     public sealed class HideInInspector : Attribute { }
 
+    public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
+
+    public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
+
+    public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
+
+    public sealed class SelectionBaseAttribute : Attribute { }
+
+    public sealed class ExecuteInEditMode : Attribute { }
+
+    public sealed class CreateAssetMenuAttribute : Attribute
+    {
+        public string menuName { get; set; }
+        public string fileName { get; set; }
+        public int order { get; set; }
+    }
+
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {

@@ -175,5 +175,37 @@ namespace UnityEngine
         }
 
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
+
+        public Vector2 offsetMin
+        {
+            get => anchoredPosition - Vector2.Scale(sizeDelta, pivot);
+            set
+            {
+                var d = value - offsetMin;
+                sizeDelta -= d;
+                anchoredPosition += Vector2.Scale(d, Vector2.one - pivot);
+            }
+        }
+
+        public Vector2 offsetMax
+        {
+            get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot);
+            set
+            {
+                var d = value - offsetMax;
+                sizeDelta += d;
+                anchoredPosition += Vector2.Scale(d, pivot);
+            }
+        }
+
+        /// <summary>Bottom-left, top-left, top-right and bottom-right corners of rect in world space.</summary>
+        public void GetWorldCorners(Vector3[] fourCornersArray)
+        {
+            var r = rect;
+            fourCornersArray[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
+            fourCornersArray[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
+            fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
+            fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
+        }
     }
 }
