@@ -1,11 +1,10 @@
 // Stand-in for Unity UI's Graphic and Image: plain data holders; nothing is drawn.
-using System;
-
 namespace UnityEngine.UI
 {
     public class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
+        public Material material;
 
         public RectTransform rectTransform => transform as RectTransform;
     }
@@ -20,7 +19,9 @@ namespace UnityEngine.UI
 
         public float fillAmount { get => _fillAmount; set => _fillAmount = Mathf.Clamp01(value); }
 
-        // Sizes the rect to the sprite's pixel size, which needs Sprite.rect from the engine stand-in.
-        public void SetNativeSize() => throw new NotImplementedException();
+        public void SetNativeSize()
+        {
+            if (sprite) rectTransform.sizeDelta = sprite.rect.size;
+        }
     }
 }
