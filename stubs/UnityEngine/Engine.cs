@@ -44,6 +44,7 @@ namespace UnityEngine
             _nextFrame.Clear();
             SceneLoading = null;
             SceneManager.ResetScenes();
+            Prefabs.ClearCache();
             Time.ResetClock();
         }
 

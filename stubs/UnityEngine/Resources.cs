@@ -1,6 +1,7 @@
 // Stand-in for Unity's Resources, TextAsset and ScriptableObject (Unity is a host program and is not
 // rebuilt). Resources.Load reads the game's data from the Resources folder beside the program: a
-// TextAsset from <path>.xml, .txt or .json. A missing resource gives null, as in Unity.
+// TextAsset from <path>.xml, .txt or .json, a prefab or asset as Prefabs.cs says. A missing resource
+// gives null, as in Unity.
 using System;
 using System.IO;
 
@@ -25,7 +26,7 @@ namespace UnityEngine
                     if (File.Exists(file)) return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
                 }
             }
-            return null;
+            return Prefabs.Load(path, type);
         }
     }
 
