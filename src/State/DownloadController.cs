@@ -85,7 +85,7 @@ namespace EvbeRo.State
                 var body = File.ReadAllText(GameState.GetStatePath(false));
                 if (body.Length > 0)
                 {
-                    HttpUtils.PostRequest(url, body, null);
+                    HttpUtils.PostRequest(url, body, resp => { if (resp.IsSuccessStatusCode) act?.Invoke(new Download_SaveUploaded()); });
                     return true;
                 }
             }

@@ -205,6 +205,7 @@ namespace EvbeRo.State
             _controllers.Add("objectives", new ObjectivesController(this));
             _controllers.Add("immortality", new ImmortalityController(this));
             _controllers.Add("version", new VersionController(this));
+            _controllers.Add("first_cut_scene", new FirstCutSceneController(this));
 
             // Order matters. All Init and PostInit calls run before any file is read, so the
             // values they set act as defaults that loaded data overrides. The local file loads

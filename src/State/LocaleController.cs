@@ -249,7 +249,6 @@ namespace EvbeRo.State
 
             return localeState != null
                 && localeState.Crc32 != 0
-                && localeState.Client != 0
                 && localeState.Crc32 == GetDownloadedLocaleCrc32(lang)
                 && localeState.Client == 0;
         }

@@ -1,6 +1,8 @@
-using System;
+using System.Collections.Generic;
 using System.Xml;
+using EvbeRo.Events;
 using EvbeRo.State.Common;
+using UnityEngine;
 
 namespace EvbeRo.State
 {
@@ -17,6 +19,8 @@ namespace EvbeRo.State
         }
 
         Progress.State _state = new Progress.State();
+        string _outroScene;
+        float _levelStartTime;
 
         public JustCompleted levelJustCompleted = new JustCompleted();
 
@@ -42,11 +46,77 @@ namespace EvbeRo.State
 
         public LevelId LevelId => _state.LevelId;
 
-        public string OutroScene => throw new NotImplementedException();
+        /// <summary>
+        /// The outro of the level won last; null when it has none.
+        /// </summary>
+        public string OutroScene => _outroScene;
 
+        /// <summary>
+        /// True once the last configured level has been won.
+        /// </summary>
         public bool IsLevelsEnded()
         {
-            throw new NotImplementedException();
+            return LevelId.CompareTo(StateController<ConfsController>.Instance.GetLastLevel()) > 0;
+        }
+
+        /// <summary>
+        /// The current level begins: it takes a life, starts its objectives and its analytics
+        /// progression.
+        /// </summary>
+        public void StartLevel()
+        {
+            _levelStartTime = Time.realtimeSinceStartup;
+            StateController<LivesController>.Instance.DropLive();
+            StateController<AnalyticsController>.Instance.StartProgressionEvent(LevelId);
+            var objectives = StateController<ObjectivesController>.Instance;
+            objectives.BuildObjectives(StateController<ConfsController>.Instance.FindLevelInfo(LevelId));
+            objectives.StartObjectives();
+        }
+
+        /// <summary>
+        /// The current level ends. The boosters used are spent. A win gives back the life taken at
+        /// the start, checks the chapter chest and moves on to the next level (next chapter and
+        /// location when one runs out); a loss keeps the life taken.
+        /// </summary>
+        public void EndLevel(bool win)
+        {
+            var boosters = StateController<BoostersController>.Instance;
+            var lives = StateController<LivesController>.Instance;
+            ObjectivesController.TimeObjective?.Stop();
+            StateController<AnalyticsController>.Instance.EndProgressionEvent(LevelId, win,
+                (int)(Time.realtimeSinceStartup - _levelStartTime), boosters.GetActivatedBoostersPerLevel(), new Dictionary<string, int>());
+            boosters.DeactivateAllBoosters();
+            levelJustCompleted.ChestBar = levelJustCompleted.MenuTutorOnce = win;
+
+            if (!win)
+            {
+                if (!StateController<ImmortalityController>.Instance.IsImmortal)
+                    lives.AdjustLivesAfterLostLevel();
+                Owner.Save();
+                return;
+            }
+
+            var confs = StateController<ConfsController>.Instance;
+            lives.RestoreDroppedLive();
+            _outroScene = confs.FindLevelInfo(LevelId).OutroScene;
+            StateController<ChapterChestController>.Instance.CheckReward(LevelId);
+
+            var next = new LevelId(LevelId.Location, LevelId.Chapter, LevelId.Level + 1, 0, 0);
+            if (confs.FindLevelInfo(next) == null)
+            {
+                next.Chapter++;
+                next.Level = 0;
+            }
+            if (confs.FindChapterInfo(next) == null)
+            {
+                next.Location++;
+                next.Chapter = 0;
+            }
+            next.InnerLevel = next.TotalLevel = confs.GetLevelNumber(next);
+            _state.LevelId = next;
+
+            Owner.Save();
+            EventManager.Fire(new Level_Pushed());
         }
     }
 }

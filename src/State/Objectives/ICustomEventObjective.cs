@@ -58,9 +58,11 @@ namespace EvbeRo.State.Objectives
 
         /// <summary>
         /// Each decrement goes through the setter, so both the count-change and update events fire.
+        /// The last one completes the objective.
         /// </summary>
         void OnCustomEvent()
         {
+            isComplete = count <= 1;
             Count--;
         }
 
