@@ -7,6 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using EvbeRo.State.Common;
 using System;
+using EvbeRo.UI;
 
 namespace EvbeRo
 {
@@ -91,7 +92,12 @@ namespace EvbeRo
                 if (operation.progress >= 0.9f)
                 {
                     if(anim == null || !anim.isPlaying)
+                    {
+                        // The loading window covers the switch and fires Loading_Complete in
+                        // the new scene.
+                        WindowManager.ShowWindowImmediate<LoadingWindow>();
                         operation.allowSceneActivation = true;
+                    }
                 }
 
 

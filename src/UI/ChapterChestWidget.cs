@@ -127,7 +127,7 @@ namespace EvbeRo.UI
                 chestPos.x = overallLength * ((float)info.Level / (float)chapterInfo.Levels.Count - 1.0f);
                 chestGO.transform.localPosition = chestPos;
 
-                TooltipSummoner tooltip = chestGO.GetComponentInChildren<TooltipSummoner>();
+                TooltipSummoner tooltip = chestGO.GetComponentInChildren<TooltipSummoner>(true);
                 int levelsToNext = levelId.TotalLevel + (info.Level - levelId.Level);
 
                 tooltip.SetText(levelId.Level >= info.Level

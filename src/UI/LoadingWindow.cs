@@ -19,9 +19,14 @@ namespace EvbeRo.UI
 		private float minTime = 1f;
 		private AsyncOperation operation;
 
-		private void Awake()
+		private void OnEnable()
 		{
 			SceneManager.activeSceneChanged += ChangedActiveScene;
+		}
+
+		private void OnDisable()
+		{
+			SceneManager.activeSceneChanged -= ChangedActiveScene;
 		}
 
 		public void Show(string sceneName)

@@ -1,16 +1,34 @@
-using System;
+using EvbeRo.Events;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace EvbeRo.UI
 {
     /// <summary>
-    /// The main menu's play button.
+    /// The main menu's play button: opens PlayWindow for the current level and plays its
+    /// animator's "Animate" trigger on Animate_PlayButton.
     /// </summary>
     public class PlayButtonWidget : MonoBehaviour
     {
         public void Init()
         {
-            throw new NotImplementedException();
+            GetComponent<Button>().onClick.AddListener(ShowPlayWindow);
+            EventManager.Subscribe<Animate_PlayButton>(this, OnAnimatePlayButton);
+        }
+
+        private void OnDisable()
+        {
+            EventManager.Unsubscribe<Animate_PlayButton>(OnAnimatePlayButton);
+        }
+
+        private void ShowPlayWindow()
+        {
+            WindowManager.ShowWindow<PlayWindow>();
+        }
+
+        private void OnAnimatePlayButton(Animate_PlayButton e)
+        {
+            GetComponent<Animator>().SetTrigger("Animate");
         }
     }
 }

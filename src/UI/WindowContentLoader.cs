@@ -10,6 +10,8 @@ namespace EvbeRo.UI
     /// </summary>
     public class WindowContentLoader
     {
+        private Dictionary<string, GameObject> _cache = new Dictionary<string, GameObject>();
+
         public static WindowContentLoader CreateInstance()
         {
             return new WindowContentLoader();
@@ -23,29 +25,42 @@ namespace EvbeRo.UI
             get { return false; }
         }
 
+        /// <summary>
+        /// Both content types are prefabs in Resources.
+        /// </summary>
         public GameObject Load(WindowContentType type, string path)
         {
-            throw new NotImplementedException();
+            GameObject prefab;
+            if (!_cache.TryGetValue(path, out prefab) || !prefab)
+            {
+                prefab = Resources.Load<GameObject>(path);
+                _cache[path] = prefab;
+            }
+            return prefab;
         }
 
+        /// <summary>
+        /// The prefab is handed on a frame later, as an asynchronous load would.
+        /// </summary>
         public IEnumerator LoadAsync(WindowContentType type, string cityName, string path, Action<GameObject> callback)
         {
-            throw new NotImplementedException();
+            yield return null;
+            callback(Load(type, path));
         }
 
         public bool CanLoad(WindowContentType type)
         {
-            throw new NotImplementedException();
+            return true;
         }
 
         public void OnLoadFailed(string path)
         {
-            throw new NotImplementedException();
+            Debug.LogErrorFormat("WindowContentLoader. Can't load '{0}'", path);
         }
 
         public void TryFillResourcesCache(List<string> paths)
         {
-            throw new NotImplementedException();
+            paths.ForEach(p => Load(WindowContentType.Resources, p));
         }
     }
 }

@@ -74,7 +74,7 @@ namespace EvbeRo.UI
         }
         private static WindowManager _instance = null;
 
-        private WindowController loadingWindow;
+        private static WindowController loadingWindow;
 
         public static void TryInitialize()
         {
@@ -638,7 +638,7 @@ namespace EvbeRo.UI
             // skipped.
             if (type == typeof(LoadingWindow) && loadingWindow != null)
             {
-                loadingWindow.Show();
+                loadingWindow.SetActive(true);
                 return;
             }
 
@@ -834,7 +834,8 @@ namespace EvbeRo.UI
         private void OpenWindow<T>(WindowController window, Action<T> init)
             where T : Component
         {
-            SetPosition(window, CurrentUIParent);
+            // The loading window stays a root object, so it outlives the scene it is shown in.
+            SetPosition(window, window == loadingWindow ? null : CurrentUIParent);
 
             // When init is given, Show is not called; init must show the window. The component is
             // null if T is not on the window's root object.
@@ -1092,6 +1093,7 @@ namespace EvbeRo.UI
             Add<FacebookSuccessSyncWindow>(WindowContentType.Common, "Windows/FacebookSuccessSyncWindow", "Windows/FacebookSuccessSyncWindow");
             Add<NewUpdateWindow>(WindowContentType.Common, "Windows/NewUpdateWindow", "Windows/NewUpdateWindow");
             Add<EnterNameWindow>(WindowContentType.Common, "Windows/EnterNameWindow", "Windows/EnterNameWindow");
+            Add<LoadingWindow>(WindowContentType.Common, "Windows/LoadingWindow", "Windows/LoadingWindow");
 
             PathesInited = true;
 

@@ -24,9 +24,10 @@ namespace UnityEngine
 
         public GameObject(string name) : this(name, false, true) { }
 
-        public GameObject(string name, params Type[] components) : this(name, false, true)
+        /// <summary>A RectTransform among the components makes a UI object, as in Unity.</summary>
+        public GameObject(string name, params Type[] components) : this(name, components.Contains(typeof(RectTransform)), true)
         {
-            foreach (var t in components) AddComponent(t);
+            foreach (var t in components) if (t != typeof(RectTransform)) AddComponent(t);
         }
 
         internal GameObject(string name, bool rect, bool register)
