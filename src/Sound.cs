@@ -1,18 +1,29 @@
-using System;
+using System.Collections.Generic;
+using EvbeRo.State;
 using EvbeRo.Utils;
+using UnityEngine;
 
 namespace EvbeRo
 {
+    /// <summary>
+    /// Sound cues go to the device's audio output, which is plain: a cue that plays is logged.
+    /// Nothing plays while the sounds setting is off.
+    /// </summary>
     public static class Sound
     {
+        static readonly Dictionary<object, AudioEvent> _loops = new Dictionary<object, AudioEvent>();
+
+        static bool IsOn => StateController<SettingsController>.Instance.SoundsOn;
+
         public static void Play(AudioEvent sound)
         {
-            throw new NotImplementedException();
+            if (IsOn)
+                Debug.LogFormat("Sound: {0}", sound);
         }
 
         public static void PlayAll(AudioEvent sound)
         {
-            throw new NotImplementedException();
+            Play(sound);
         }
 
         /// <summary>
@@ -20,12 +31,16 @@ namespace EvbeRo
         /// </summary>
         public static void StartLoop(AudioEvent sound, object owner)
         {
-            throw new NotImplementedException();
+            _loops[owner] = sound;
+            if (IsOn)
+                Debug.LogFormat("Sound loop: {0}", sound);
         }
 
         public static void StopLoop(object owner)
         {
-            throw new NotImplementedException();
+            AudioEvent sound;
+            if (_loops.Remove(owner, out sound) && IsOn)
+                Debug.LogFormat("Sound loop stopped: {0}", sound);
         }
     }
 }
