@@ -5,7 +5,8 @@ using UnityEngine;
 namespace EvbeRo.Game
 {
     /// <summary>
-    /// Characters waiting in a room for its seats, in arrival order.
+    /// Characters waiting in a room for its seats, in arrival order. The current one, served
+    /// first, gets "queue-ready"; when it leaves, the next one does.
     /// </summary>
     public class CharacterQueueBase<T> : MonoBehaviour where T : Character
     {
@@ -15,14 +16,31 @@ namespace EvbeRo.Game
 
         protected LinkedList<T> queue = new LinkedList<T>();
 
+        /// <summary>
+        /// Returns whether the character has a seat.
+        /// </summary>
         public virtual bool Enqueue(GameObject go)
         {
-            throw new NotImplementedException();
+            var character = go.GetComponent<T>();
+            queue.AddLast(character);
+            if (!current)
+                SetCurrent(character);
+            return queue.Count <= seats.Length;
         }
 
         public virtual void Release(GameObject character)
         {
-            throw new NotImplementedException();
+            var released = character.GetComponent<T>();
+            queue.Remove(released);
+            if (current == released)
+                SetCurrent(queue.First != null ? queue.First.Value : null);
+        }
+
+        protected void SetCurrent(T character)
+        {
+            current = character;
+            if (current)
+                current.RoutineBehavior.SendEvent("queue-ready");
         }
 
         /// <summary>

@@ -13,13 +13,15 @@ namespace EvbeRo.Game
         public enum Speed { FAST, MEDIUM, SLOW }
 
         /// <summary>
-        /// Time bands: up to fast the order is FAST, up to medium MEDIUM, then SLOW.
+        /// Time bands of a servable order: below fast it is FAST, below medium MEDIUM, then SLOW;
+        /// at slow it expires unless neverExpires.
         /// </summary>
         [Serializable]
         public struct Config
         {
             public float fast;
             public float medium;
+            public float slow;
             public bool neverExpires;
         }
 
@@ -31,7 +33,10 @@ namespace EvbeRo.Game
         public float t;
         public Speed speed;
 
-        protected State _state;
+        /// <summary>
+        /// An order is on its way until its Routine tree makes it servable.
+        /// </summary>
+        protected State _state = State.TRANSLATING;
 
         /// <summary>
         /// Every change goes to OnStateChange and the guest's OnOrderUpdate; an expiry also to the
@@ -61,29 +66,60 @@ namespace EvbeRo.Game
 
         public abstract Interactable Interactable { get; }
 
+        /// <summary>
+        /// The asset's likes, and the mood's bonus when the guest is happy.
+        /// </summary>
         public virtual LikesBonus GetLikes()
         {
-            throw new NotImplementedException();
+            var likes = asset.likes;
+            var mood = guest.GetComponentInChildren<Mood>();
+            if (mood && mood.isHappy)
+                likes.Apply(new LikesBonus(mood.HappyBonus));
+            return likes;
         }
 
-        public void Update(float dt)
+        /// <summary>
+        /// The timer runs while the order is servable and not locked.
+        /// </summary>
+        public virtual void Update(float dt)
         {
-            throw new NotImplementedException();
+            if (state != State.SERVABLE || IsLocked)
+                return;
+            t += dt;
+            UpdateSpeed();
+            if (t >= config.slow && !config.neverExpires)
+                state = State.EXPIRED;
+        }
+
+        protected void UpdateSpeed()
+        {
+            var band = t < config.fast ? Speed.FAST : t < config.medium ? Speed.MEDIUM : Speed.SLOW;
+            if (band != speed)
+            {
+                speed = band;
+                guest.OnOrderDecay.Invoke(this);
+            }
         }
 
         public void Renew()
         {
-            throw new NotImplementedException();
+            t = 0;
+            UpdateSpeed();
         }
 
+        /// <summary>
+        /// The share of the current band already spent, from 0 to 1.
+        /// </summary>
         public float GetStageDecayPercent()
         {
-            throw new NotImplementedException();
+            var from = speed == Speed.FAST ? 0 : speed == Speed.MEDIUM ? config.fast : config.medium;
+            var to = speed == Speed.FAST ? config.fast : speed == Speed.MEDIUM ? config.medium : config.slow;
+            return Mathf.Clamp01((t - from) / (to - from));
         }
 
         public float GetRemainingTime()
         {
-            throw new NotImplementedException();
+            return config.neverExpires ? float.PositiveInfinity : config.slow - t;
         }
 
         public virtual void OnStateChange()
@@ -100,9 +136,25 @@ namespace EvbeRo.Game
     /// </summary>
     public abstract class RoutineOrder : Order
     {
+        protected SharedOrderState orderState;
+
+        /// <summary>
+        /// Binds the order to the tree's "orderState": the tree starts from the order's state.
+        /// </summary>
         public virtual void InitBehavior(Behavior behavior)
         {
-            throw new NotImplementedException();
+            orderState = behavior.GetVariable("orderState") as SharedOrderState;
+            orderState.Value = state;
+        }
+
+        /// <summary>
+        /// A state the tree set is taken first.
+        /// </summary>
+        public override void Update(float dt)
+        {
+            if (orderState.Value != state)
+                state = orderState.Value;
+            base.Update(dt);
         }
     }
 }

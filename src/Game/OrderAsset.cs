@@ -10,6 +10,7 @@ namespace EvbeRo.Game
         public Servant.Role servant;
         public Sprite icon;
         public Order.Config config;
+        public LikesBonus likes;
 
         public abstract Order CreateOrder(Guest guest);
     }

@@ -140,6 +140,7 @@ namespace BehaviorDesigner.Runtime
             if (loaded == externalBehavior) return;
             loaded = externalBehavior;
             awake = false;
+            if (loaded != null) foreach (var variable in loaded.Variables) Copy(variable, typeof(SharedVariable));
             root = loaded != null && loaded.RootTask != null ? (Task)Copy(loaded.RootTask, typeof(Task)) : null;
         }
 

@@ -24,9 +24,10 @@ namespace UnityEngine
 
         public GameObject(string name) : this(name, false, true) { }
 
-        public GameObject(string name, params Type[] components) : this(name, false, true)
+        // A RectTransform among the components takes the place of the Transform, as in Unity.
+        public GameObject(string name, params Type[] components) : this(name, components.Contains(typeof(RectTransform)), true)
         {
-            foreach (var t in components) AddComponent(t);
+            foreach (var t in components) if (t != typeof(RectTransform)) AddComponent(t);
         }
 
         internal GameObject(string name, bool rect, bool register)
