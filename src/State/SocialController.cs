@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Xml;
 using EvbeRo.Configs;
 using EvbeRo.State.Social;
+using EvbeRo.UI;
 using EvbeRo.Utils;
 using Facebook.Unity;
 
@@ -42,7 +44,8 @@ namespace EvbeRo.State
         public bool IsLogged => FB.IsLoggedIn;
 
         /// <summary>
-        /// act runs once the user has signed in and their profile is read.
+        /// act runs once the user has signed in and their profile is read. A save kept on the server
+        /// for this user that differs from ours asks which one to keep.
         /// </summary>
         public void TryLogin(Action act)
         {
@@ -51,6 +54,12 @@ namespace EvbeRo.State
                 if (result.Cancelled || !string.IsNullOrEmpty(result.Error))
                     return;
                 TryUpdateCurrentUser();
+                HttpUtils.GetRequest($"{GeneralConfigs.SaveLink}?user_id={CurrentUser.FacebookId}", resp =>
+                {
+                    var theirs = resp.ReadAsString();
+                    if (resp.IsSuccessStatusCode && !string.IsNullOrEmpty(theirs) && theirs != File.ReadAllText(GameState.GetStatePath(false)))
+                        WindowManager.ShowWindow<FacebookConflictWindow>();
+                });
                 act?.Invoke();
             });
         }

@@ -14,7 +14,7 @@ public class HelloCoon : MonoBehaviour
 
     //on animation end
     public void End(){
-        SceneManager.LoadScene("StartMenu");
+        SceneManager.LoadScene(ScenesController.MenuScene);
     }
 
     //on disable

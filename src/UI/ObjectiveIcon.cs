@@ -1,19 +1,33 @@
-using System;
 using EvbeRo.State;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace EvbeRo.UI
 {
     /// <summary>
-    /// A goal's icon in windows and stage widgets.
+    /// A goal's icon in windows and stage widgets: the sprite of its type (sprites in ObjectiveType
+    /// order), and a trail shown while it flies.
     /// </summary>
     public class ObjectiveIcon : MonoBehaviour
     {
-        public ObjectiveType type;
+        [SerializeField]
+        private ObjectiveType _type;
+        public Sprite[] sprites;
+        public GameObject trail;
+
+        public ObjectiveType type
+        {
+            get { return _type; }
+            set
+            {
+                _type = value;
+                GetComponent<Image>().sprite = sprites[(int)value];
+            }
+        }
 
         public void ShowTrail()
         {
-            throw new NotImplementedException();
+            trail.SetActive(true);
         }
     }
 }

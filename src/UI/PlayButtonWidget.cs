@@ -1,12 +1,13 @@
 using EvbeRo.Events;
+using EvbeRo.State;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace EvbeRo.UI
 {
     /// <summary>
-    /// The main menu's play button: opens PlayWindow for the current level and plays its
-    /// animator's "Animate" trigger on Animate_PlayButton.
+    /// The main menu's play button: opens PlayWindow for the current level, or LastLevelWindow once
+    /// every level is won, and plays its animator's "Animate" trigger on Animate_PlayButton.
     /// </summary>
     public class PlayButtonWidget : MonoBehaviour
     {
@@ -23,7 +24,10 @@ namespace EvbeRo.UI
 
         private void ShowPlayWindow()
         {
-            WindowManager.ShowWindow<PlayWindow>();
+            if (StateController<ProgressController>.Instance.IsLevelsEnded())
+                WindowManager.ShowWindow<LastLevelWindow>();
+            else
+                WindowManager.ShowWindow<PlayWindow>();
         }
 
         private void OnAnimatePlayButton(Animate_PlayButton e)

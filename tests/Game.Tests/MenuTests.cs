@@ -20,7 +20,7 @@ namespace Game.Tests
     public class MenuTests : World
     {
         /// <summary>The scenes' objects, as the engine would build them.</summary>
-        static void BuildScenes()
+        internal static void BuildScenes()
         {
             Engine.SceneLoading += scene =>
             {
@@ -33,7 +33,7 @@ namespace Game.Tests
         }
 
         /// <summary>The menu scene opened on a fresh profile of this test's folder.</summary>
-        static void Menu()
+        internal static void Menu()
         {
             GameState.TryCreate();
             GameState.Instance.Reload(false);
@@ -42,9 +42,9 @@ namespace Game.Tests
             Engine.RunFrames(2);
         }
 
-        static T Find<T>(string path) where T : Component => MainMenuController.Instance.transform.Find(path).GetComponent<T>();
+        internal static T Find<T>(string path) where T : Component => MainMenuController.Instance.transform.Find(path).GetComponent<T>();
 
-        static string Logged(Action action)
+        internal static string Logged(Action action)
         {
             var was = Console.Out;
             var log = new StringWriter();

@@ -30,7 +30,7 @@ namespace Game.Tests
             return GameState.Instance.Reload(false);
         }
 
-        static void RunUntil(Func<bool> done)
+        internal static void RunUntil(Func<bool> done)
         {
             for (int i = 0; i < 1000 && !done(); i++) { Engine.RunFrame(); Thread.Sleep(5); }
             Assert.True(done());
