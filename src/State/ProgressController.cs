@@ -76,7 +76,8 @@ namespace EvbeRo.State
         /// <summary>
         /// The current level ends. The boosters used are spent. A win gives back the life taken at
         /// the start, checks the chapter chest and moves on to the next level (next chapter and
-        /// location when one runs out); a loss keeps the life taken.
+        /// location when one runs out, past the last chapter's end when all are won); a loss keeps
+        /// the life taken.
         /// </summary>
         public void EndLevel(bool win)
         {
@@ -101,16 +102,16 @@ namespace EvbeRo.State
             _outroScene = confs.FindLevelInfo(LevelId).OutroScene;
             StateController<ChapterChestController>.Instance.CheckReward(LevelId);
 
+            // Past the last level of all, the id stays in the last chapter, where the chest bar
+            // still finds the chapter's reward.
             var next = new LevelId(LevelId.Location, LevelId.Chapter, LevelId.Level + 1, 0, 0);
             if (confs.FindLevelInfo(next) == null)
             {
-                next.Chapter++;
-                next.Level = 0;
-            }
-            if (confs.FindChapterInfo(next) == null)
-            {
-                next.Location++;
-                next.Chapter = 0;
+                var chapter = new LevelId(next.Location, next.Chapter + 1, 0, 0, 0);
+                if (confs.FindChapterInfo(chapter) == null)
+                    chapter = new LevelId(next.Location + 1, 0, 0, 0, 0);
+                if (confs.FindChapterInfo(chapter) != null)
+                    next = chapter;
             }
             next.InnerLevel = next.TotalLevel = confs.GetLevelNumber(next);
             _state.LevelId = next;

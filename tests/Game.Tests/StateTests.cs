@@ -498,7 +498,7 @@ namespace Game.Tests
             Assert.False(progress.IsLevelsEnded());
             Play(true);
             Assert.True(progress.IsLevelsEnded());
-            Assert.Equal("1-0-0", progress.LevelId.String());
+            Assert.Equal("0-1-2", progress.LevelId.String());
             Assert.Equal(5, progress.LevelId.TotalLevel);
             Assert.Null(ConfsController.Instance.FindLevelInfo(progress.LevelId));
         }
