@@ -22,7 +22,7 @@ namespace EvbeRo.State
         public static INoTrashObjective NoTrash { get; private set; }
         public static INoBanished NoBanished { get; private set; }
 
-        static IEnumerable<ILevelObjective> All => new ILevelObjective[] { ScoreObjective, CustomObjective, GuestsObjective, TimeObjective, NoExpired, NoTrash, NoBanished };
+        public static IEnumerable<ILevelObjective> All => new ILevelObjective[] { ScoreObjective, CustomObjective, GuestsObjective, TimeObjective, NoExpired, NoTrash, NoBanished };
 
         public override void Init()
         {

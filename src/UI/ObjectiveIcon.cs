@@ -1,4 +1,3 @@
-using System;
 using EvbeRo.State;
 using UnityEngine;
 
@@ -10,10 +9,14 @@ namespace EvbeRo.UI
     public class ObjectiveIcon : MonoBehaviour
     {
         public ObjectiveType type;
+        public GameObject trail;
 
+        /// <summary>
+        /// The trail behind the icon on its flight to WinWindow's coin counter.
+        /// </summary>
         public void ShowTrail()
         {
-            throw new NotImplementedException();
+            trail.SetActive(true);
         }
     }
 }

@@ -1,5 +1,6 @@
-using System;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace EvbeRo.UI
 {
@@ -8,14 +9,17 @@ namespace EvbeRo.UI
     /// </summary>
     public class ObjectiveToggle : MonoBehaviour
     {
+        public Toggle toggle;
+        public TMP_Text progress;
+
         public bool Completed
         {
-            set { throw new NotImplementedException(); }
+            set { toggle.isOn = value; }
         }
 
         public void SetScore(int score, int target)
         {
-            throw new NotImplementedException();
+            progress.text = string.Format("{0}/{1}", score, target);
         }
     }
 }

@@ -93,6 +93,7 @@ namespace EvbeRo.UI
         {
             if (e.Window == _controller)
             {
+                StateController<BalanceController>.Instance.AddCoins(additionalCoins);
                 if (!string.IsNullOrEmpty(StateController<ProgressController>.Instance.OutroScene))
                 {
                     StateController<ScenesController>.Instance.GoToScene(StateController<ProgressController>.Instance.OutroScene, true);

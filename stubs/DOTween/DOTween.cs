@@ -1,5 +1,6 @@
 // Stand-in for DOTween (DG.Tweening): the entry point, the settings and controls of a tween, and the
-// hidden runner object that advances the playing tweens on the engine's frame loop (scaled time).
+// hidden runner object that advances the playing tweens on the engine's frame loop. The game's DOTween
+// settings (editor data) make tweens independent of Time.timeScale: windows animate while paused.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -80,7 +81,7 @@ namespace DG.Tweening
             foreach (var t in _tweens.ToArray())
             {
                 if (t.killed || t.parent != null) continue;
-                t.clock += Time.deltaTime;
+                t.clock += Time.unscaledDeltaTime;
                 t.Goto(t.clock, true);
                 if (t.Done && t.autoKill) t.killed = true;
             }

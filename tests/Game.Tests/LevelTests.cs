@@ -478,7 +478,9 @@ namespace Game.Tests
         public void StageTimerHoldsTheLevelClockWhileAnyOwnerPauses()
         {
             var timer = Child(level.stageUI.transform, "timer").AddComponent<StageTimer>();
+            Engine.RunFrame(); // the level starts its clock
             var clock = ObjectivesController.TimeObjective;
+            clock.Reset();
             timer.PauseBy("bark");
             timer.UnpauseBy("bark");
             Assert.False(clock.TimerStarted);

@@ -352,7 +352,8 @@ namespace Game.Tests
         public void LevelObjectivesCountCompleteAndFail()
         {
             var level = new GameObject("level").AddComponent<LevelController>();
-            GameState.Instance.Reload(false);
+            level.enabled = false; // only the hotel's holder: no level starts, the starter drives the state
+            Fresh();
             level.hotel = ScriptableObject.CreateInstance<HotelConfig>();
             var banish = ScriptableObject.CreateInstance<OrderItemAsset>();
             HotelConfig.Instance.banishOrders = new OrderAsset[] { banish };

@@ -66,7 +66,7 @@ namespace EvbeRo.UI.Stage
 				done.SetActive(true);
 				counter.SetActive(false);
 			}
-			counter.GetComponentInChildren<TMP_Text>().text = e.Count.ToString();
+			counter.GetComponentInChildren<TMP_Text>(true).text = e.Count.ToString();
 		}
 	}
 }
