@@ -25,6 +25,9 @@ namespace EvbeRo.UI
             }
         }
 
+        /// <summary>
+        /// The trail behind the icon on its flight to WinWindow's coin counter.
+        /// </summary>
         public void ShowTrail()
         {
             trail.SetActive(true);
