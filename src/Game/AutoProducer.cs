@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using UnityEngine;
 
@@ -10,17 +9,38 @@ namespace EvbeRo.Game
     public class AutoProducer : MonoBehaviour
     {
         public ItemHeap targetHeap;
+        public float produceTime = 1;
 
         protected bool isRunning;
 
-        public virtual void TryStart()
+        void Update()
         {
-            throw new NotImplementedException();
+            TryStart();
         }
 
+        /// <summary>
+        /// Starts a run when idle and the heap has room.
+        /// </summary>
+        public virtual void TryStart()
+        {
+            if (!isRunning && targetHeap.Count < targetHeap.MaxCount)
+            {
+                isRunning = true;
+                StartCoroutine(Run());
+            }
+        }
+
+        /// <summary>
+        /// A run adds one item every produceTime until the heap is full.
+        /// </summary>
         protected IEnumerator Run()
         {
-            throw new NotImplementedException();
+            while (targetHeap.Count < targetHeap.MaxCount)
+            {
+                yield return new WaitForSeconds(produceTime);
+                targetHeap.ChangeCountBy(1);
+            }
+            isRunning = false;
         }
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 namespace EvbeRo.Game
@@ -10,7 +9,7 @@ namespace EvbeRo.Game
     {
         public void Tap()
         {
-            throw new NotImplementedException();
+            GetComponent<Animator>().SetTrigger("Tap");
         }
     }
 }

@@ -1,9 +1,9 @@
 // Stand-in for Unity's player loop (Unity is a host program and is not rebuilt). Engine is the one entry
 // outside Unity's API: the host and the tests call Engine.RunFrame(s) to run frames, Engine.Focus/Pause/
 // Quit to deliver the application messages, and Engine.Reset to start from an empty world. A frame runs
-// Start for new behaviours, Update, the coroutines and invokes that are due, LateUpdate, the
-// end-of-frame coroutines, then the destroys of the frame. Time, the coroutine yield types and
-// AsyncOperation live here too.
+// Start for new behaviours, the trigger messages (Physics.cs), Update, the coroutines and invokes that
+// are due, LateUpdate, the end-of-frame coroutines, then the destroys of the frame. Time, the coroutine
+// yield types and AsyncOperation live here too.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -74,6 +74,7 @@ namespace UnityEngine
                     b.Send("Start");
                 }
             }
+            Triggers.Step();
             foreach (var b in Live())
             {
                 if (!b.isActiveAndEnabled) continue;

@@ -81,8 +81,26 @@ namespace UnityEngine
             UpdateActivation();
         }
 
-        // Recomputes activeInHierarchy below this object and sends Awake/OnEnable/OnDisable as Unity does.
+        // Recomputes activeInHierarchy below this object, then sends Awake/OnEnable/OnDisable as Unity does
+        // (so an Awake sees its children active), skipping objects whose state a message changed back.
         internal void UpdateActivation()
+        {
+            var changed = new List<GameObject>();
+            Recompute(changed);
+            bool now = _activeInHierarchy;
+            foreach (var go in changed)
+            {
+                if (go.destroyed || go._activeInHierarchy != now) continue;
+                foreach (var c in go.components.ToArray())
+                    if (c is Behaviour b && !b.destroyed)
+                    {
+                        if (now) b.OnActivated();
+                        else b.OnDeactivated();
+                    }
+            }
+        }
+
+        void Recompute(List<GameObject> changed)
         {
             if (!_registered || destroyed) return;
             var parent = transform.parent;
@@ -90,18 +108,9 @@ namespace UnityEngine
             if (now != _activeInHierarchy)
             {
                 _activeInHierarchy = now;
-                if (now)
-                {
-                    foreach (var c in components.ToArray())
-                        if (c is Behaviour b && !b.destroyed) b.OnActivated();
-                }
-                else
-                {
-                    foreach (var c in components.ToArray())
-                        if (c is Behaviour b && !b.destroyed) b.OnDeactivated();
-                }
+                changed.Add(this);
             }
-            foreach (var child in transform.children.ToArray()) child.gameObject.UpdateActivation();
+            foreach (var child in transform.children) child.gameObject.Recompute(changed);
         }
 
         internal void Attach(Component c)

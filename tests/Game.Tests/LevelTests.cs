@@ -21,7 +21,7 @@ namespace Game.Tests
     /// A level as its scene holds it: camera, LevelController with its hotel, a floor, the stage UI
     /// with bubble pools, the reception and suites; prefabs stand under an inactive object.
     /// </summary>
-    public class LevelTests : World
+    public partial class LevelTests : World
     {
         /// <summary>The trees' sequence node (tree assets are editor data): runs its tasks in turn.</summary>
         public class Seq : Action

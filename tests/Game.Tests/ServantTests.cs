@@ -1,0 +1,332 @@
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
+using System.Collections.Generic;
+using System.Linq;
+using EvbeRo;
+using EvbeRo.Game;
+using EvbeRo.Game.Routines;
+using EvbeRo.State;
+using EvbeRo.UI;
+using TMPro;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.UI;
+using Xunit;
+using Action = BehaviorDesigner.Runtime.Tasks.Action;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The servant side of a level (issue 8), in the level that LevelTests builds: the bellboy with his
+    /// task queue, hints and hands display; tapped tasks, items, producers, stations, lifts.
+    /// </summary>
+    public partial class LevelTests
+    {
+        /// <summary>The Logic tree's first node (editor data): takes the servant's next task.</summary>
+        public class NextTask : Action
+        {
+            public override TaskStatus OnUpdate()
+            {
+                GetComponent<Servant>().GetNextTask();
+                return TaskStatus.Success;
+            }
+        }
+
+        /// <summary>The Movement tree's lift nodes (editor data): plan the next lift and queue there.</summary>
+        public class QueueAtLift : Action
+        {
+            public SharedGameObject liftStop = new SharedGameObject { Name = "liftStop" };
+
+            public override void OnStart()
+            {
+                Owner.SendEvent("plan-next-lift");
+                liftStop.Value.GetComponent<LiftStop>().QueuePerson(gameObject);
+            }
+        }
+
+        /// <summary>... then wait to arrive.</summary>
+        public class WaitLift : Action
+        {
+            bool arrived;
+
+            public override void OnAwake() => Owner.RegisterEvent("lift-arrived", () => arrived = true);
+
+            public override void OnStart() => arrived = false;
+
+            public override TaskStatus OnUpdate() => arrived ? TaskStatus.Success : TaskStatus.Running;
+        }
+
+        static Seek SeekTo(string target) => new Seek { targetTransform = new SharedTransform { Name = target }, targetObject = new SharedGameObject() };
+
+        /// <summary>Hints, the bellboy's task queue and hands display, and the bellboy at x whose Movement tree runs movement.</summary>
+        Servant Bellboy(float x = 0, Task movement = null)
+        {
+            var hints = new GameObject("hints").AddComponent<HintController>();
+            var cloud = Child(prefabs, "cloud", typeof(CanvasPin));
+            Child(cloud.transform, "content", typeof(RectTransform), typeof(Image));
+            (hints.pings, hints.clouds) = (Pool(hints.transform, Child(prefabs, "ping")), Pool(hints.transform, cloud));
+            (level.hotel.itemTypes, level.hotel.customHints) = (new HotelConfig.ItemTypeDictionary(), new HotelConfig.CustomHintDictionary());
+            level.hotel.customHints.Add("no-hands", icon);
+            var marker = Child(prefabs, "marker", typeof(Animation));
+            Child(marker.transform, "number", typeof(TMP_Text));
+            Make<TaskQueue>("bellboy tasks", 0, q => (q.servantRole, q.markerPrefab, q.specialSprites) = (Servant.Role.Bellboy, marker, new Sprite[0]));
+            var hud = new GameObject("hud").AddComponent<InventoryTest>();
+            (hud.leftPos, hud.rightPos) = (Child(hud.transform, "left", typeof(RectTransform), typeof(Image)).GetComponent<Image>(), Child(hud.transform, "right", typeof(RectTransform), typeof(Image)).GetComponent<Image>());
+            (hud.leftButton, hud.rightButton) = (Child(hud.transform, "drop left"), Child(hud.transform, "drop right"));
+
+            return Make<Servant>("bellboy", x, s =>
+            {
+                s.itemSlots = new List<Transform> { Child(s.transform, "left hand").transform, Child(s.transform, "right hand").transform };
+            }, go =>
+            {
+                go.AddComponent<NavMeshAgent>();
+                go.AddComponent<BoxCollider>();
+                Child(go.transform, "sprite", typeof(Animator));
+                var logic = go.AddComponent<BehaviorTree>();
+                logic.BehaviorName = "Logic";
+                logic.ExternalBehavior = Tree(new Seq { tasks = new Task[] { new NextTask(), new GoTo { target = new SharedTransform { Name = "nextTaskTransform" }, targetObject = new SharedGameObject() }, new Interact() } });
+                logic.ExternalBehavior.Variables.Add(new SharedGameObject { Name = "nextTask" });
+                logic.DisableBehavior();
+                var walk = go.AddComponent<BehaviorTree>();
+                walk.BehaviorName = "Movement";
+                walk.ExternalBehavior = Tree(movement ?? SeekTo("targetTransform"));
+                foreach (var name in new[] { "room", "floor", "targetFloor", "targetTransform", "queuePoint", "liftRoom", "queueRoom" })
+                    walk.ExternalBehavior.Variables.Add(new SharedTransform { Name = name });
+                walk.ExternalBehavior.Variables.Add(new SharedGameObject { Name = "liftStop" });
+                walk.DisableBehavior();
+                go.AddComponent<PersonWalker>();
+            });
+        }
+
+        /// <summary>A component of an object at x whose fields are set before it wakes, as a scene's are.</summary>
+        static T Make<T>(string name, float x, System.Action<T> setup = null, System.Action<GameObject> before = null, Transform parent = null) where T : Component
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            go.transform.SetParent(parent);
+            go.transform.position = new Vector3(x, parent ? parent.position.y : 0, 0);
+            before?.Invoke(go);
+            var c = go.AddComponent<T>();
+            setup?.Invoke(c);
+            go.SetActive(true);
+            return c;
+        }
+
+        /// <summary>An item type of the hotel: its prefab and icon.</summary>
+        ItemType Type(string key, params System.Type[] more)
+        {
+            var prefab = Child(prefabs, key, more);
+            prefab.AddComponent<Item>().type = key;
+            level.hotel.itemTypes.Add(key, new HotelConfig.ItemTypeData { prefab = prefab, icon = new Sprite { name = key } });
+            return key;
+        }
+
+        ItemHeap Heap(string type, int count, int max, float x) => Make<ItemHeap>(type + " heap", x, h =>
+        {
+            h.itemType = Type(type);
+            h.items = Enumerable.Range(0, max).Select(i => Child(h.transform, "visual " + i)).ToArray();
+            for (int i = count; i < max; i++) h.items[i].SetActive(false);
+        });
+
+        /// <summary>The servant's Logic tree runs (next task, walk there, operate it) until it ends, at most 10 s.</summary>
+        static TaskStatus Work(Servant servant)
+        {
+            servant.LogicBehavior.EnableBehavior();
+            for (int i = 0; i < 300 && servant.LogicBehavior.ExecutionStatus == TaskStatus.Running; i++)
+                Engine.RunFrame();
+            return servant.LogicBehavior.ExecutionStatus;
+        }
+
+        static string[] Markers() => HintController.Instance.GetComponentsInChildren<TMP_Text>().Select(t => t.text).ToArray();
+
+        [Fact]
+        public void TapsQueueTasksForTheServantWhilePlaying()
+        {
+            var bellboy = Bellboy();
+            var bells = Enumerable.Range(1, 4).Select(i => Make<Interactable>("bell " + i, i * 2)).ToArray();
+            level.IsPlaying = false;
+            bells[0].OnMouseDown();
+            Assert.True(TaskQueue.GetInstance(Servant.Role.Bellboy).IsEmpty());
+
+            level.IsPlaying = true;
+            foreach (var bell in bells) bell.OnMouseDown();
+            Assert.Equal(new[] { true, true, true, false }, bells.Select(b => b.isQueued));
+            Assert.Equal(new[] { "1", "2", "3" }, Markers());
+
+            Interactable.MultiTask = false;
+            try { bells[1].OnMouseDown(); }
+            finally { Interactable.MultiTask = true; }
+            Assert.False(bells[1].isQueued);
+            Assert.Equal(new[] { "1", "2" }, Markers());
+
+            Assert.Equal(TaskStatus.Success, Work(bellboy));
+            Assert.Equal(2f, bellboy.transform.position.x, 2);
+            Assert.Equal((false, true), (bells[0].isQueued, bells[2].isQueued));
+            Assert.Equal(new[] { "1" }, Markers());
+        }
+    
+        [Fact]
+        public void BellboyCarriesAnItemFromTheHeapToTheGuest()
+        {
+            routine.RootTask = new OrderRoutine { doneEvent = "item-received" };
+            var bellboy = Bellboy(-3);
+            var heap = Heap("tea", 4, 4, 3);
+            var order = Asset<OrderItemAsset>(Servant.Role.Bellboy, 10, 20, 30, 5);
+            order.itemType = "tea";
+            var guest = Spawn(Perform(order));
+            var hands = InventoryTest.Instance;
+
+            heap.OnMouseDown();
+            Assert.Equal(TaskStatus.Success, Work(bellboy));
+            Assert.Equal((3, true), (heap.Count, bellboy.HasItem("tea")));
+            Assert.Equal(("tea", true), (hands.leftPos.sprite.name, hands.leftButton.activeSelf));
+
+            BubbleOf(guest).OnMouseDown();
+            Assert.Equal(TaskStatus.Success, Work(bellboy));
+            Engine.RunFrame();
+            Assert.Equal(Order.State.COMPLETE, guest.order.state);
+            Assert.Equal((false, false), (bellboy.HasItem("tea"), hands.leftPos.enabled));
+
+            for (int i = 0; i < 3; i++) heap.OnMouseDown();
+            Assert.Equal(new[] { TaskStatus.Success, TaskStatus.Success, TaskStatus.Failure }, new[] { Work(bellboy), Work(bellboy), Work(bellboy) });
+            Assert.Equal(1, heap.Count);
+            Assert.Same(icon, HintController.Instance.clouds.pool.Last(c => c.activeSelf).transform.Find("content").GetComponent<Image>().sprite);
+        }
+
+        [Fact]
+        public void ProducersFillHeapsWhileFuelAndCountLast()
+        {
+            var bellboy = Bellboy();
+            var kettle = Make<ManualProducer>("kettle", 1, p => (p.result, p.operationTime, p.onDone) = (Type("tea"), 2, new UnityEngine.Events.UnityEvent()));
+            kettle.OnMouseDown();
+            Assert.Equal(TaskStatus.Success, Work(bellboy));
+            Assert.True(bellboy.HasItem("tea"));
+            Assert.InRange(Time.time, 2, 3);
+
+            var oven = Make<AutoProducer>("oven", 2, p => p.targetHeap = Heap("cake", 0, 3, 2));
+            Engine.RunFor(2.1f);
+            Assert.Equal(2, oven.targetHeap.Count);
+            Engine.RunFor(2);
+            Assert.Equal(3, oven.targetHeap.Count);
+
+            var full = Child(prefabs, "full");
+            var tank = Make<FuelTank>("tank", 3, t => (t.value, t.thresholds, t.bar) = (0.5f, new[] { new FuelTank.ThresholdObject { Object = full, threshold = 0.5f } },
+                Make<SpriteBar>("bar", 3, b => b.GetComponent<SpriteRenderer>().sprite = new Sprite())), go => Child(go.transform, "select", typeof(Selector)).SetActive(false));
+            var still = Make<FueledAutoProducer>("still", 3, p => (p.targetHeap, p.fuelSource) = (Heap("gin", 0, 2, 3), new TimedInteractable.FuelSource { source = tank, amount = 0.5f }));
+            Engine.RunFor(2.1f);
+            Assert.Equal((2, 0f, false), (still.targetHeap.Count, tank.bar.Progress, full.activeSelf));
+            still.targetHeap.TakeOne();
+            Engine.RunFor(1.1f);
+            Assert.Equal(1, still.targetHeap.Count);
+            Make<Refueller>("pump", 3, r => r.servantRole = Servant.Role.Bellboy).OnMouseDown();
+            Assert.Equal(TaskStatus.Running, Work(bellboy));
+            tank.GetComponentInChildren<Selector>().OnMouseDown();
+            Assert.Equal(TaskStatus.Success, Work(bellboy));
+            Assert.Equal((0.5f, true), (tank.Value, full.activeSelf));
+            Assert.False(tank.GetComponentInChildren<Selector>(true).gameObject.activeSelf);
+            Engine.RunFor(1.1f);
+            Assert.Equal(2, still.targetHeap.Count);
+
+            var press = Make<LimitedAutoProducer>("press", 4, p => (p.targetHeap, p.produceCount) = (Heap("juice", 0, 1, 4), 2));
+            for (int i = 0; i < 3; i++)
+            {
+                Engine.RunFor(1.1f);
+                press.targetHeap.TakeOne();
+            }
+            Assert.Equal((0, 0), (press.targetHeap.Count, press.ProduceCount));
+            press.ProduceCount = 1;
+            Engine.RunFor(1.1f);
+            Assert.Equal(1, press.targetHeap.Count);
+        }
+
+        [Fact]
+        public void StationsServeWithTheBellboy()
+        {
+            var bellboy = Bellboy();
+            var dirty = Heap("dirty", 1, 1, 1);
+            var laundry = Make<Laundromat>("laundry", 2, l =>
+            {
+                (l.dirtyLaundry, l.cleanLaundry, l.roomLight) = ("dirty", Type("clean"), Child(l.transform, "light"));
+                (l.animation, l.cleans) = (Child(l.transform, "drum", typeof(Animation)).GetComponent<Animation>(), new[] { Child(l.transform, "clean") });
+            }, go => go.AddComponent<BehaviorTree>());
+            int loads = 0;
+            laundry.GetComponent<BehaviorTree>().RegisterEvent("dirty-loaded", () => loads++);
+            dirty.OnMouseDown();
+            laundry.OnMouseDown();
+            Assert.Equal((TaskStatus.Success, TaskStatus.Success), (Work(bellboy), Work(bellboy)));
+            Assert.Equal((1, false, true, false), (loads, laundry.isEmpty, laundry.roomLight.activeSelf, bellboy.HasItem("dirty")));
+            laundry.SpawnClean(); // the wash cycle's end in the laundromat's tree
+            laundry.OnMouseDown();
+            Assert.Equal(TaskStatus.Success, Work(bellboy));
+            Assert.Equal((true, false), (bellboy.HasItem("clean"), laundry.cleans[0].activeSelf));
+
+            var shelf = Make<ItemKeeper>("shelf", 3, k => k.filter = new ItemType[] { "clean" });
+            shelf.OnMouseDown();
+            Assert.Equal(TaskStatus.Success, Work(bellboy));
+            Assert.Equal(("clean(Clone)", false), (shelf.item.name, bellboy.HasItem("clean")));
+            shelf.OnMouseDown();
+            Assert.Equal(TaskStatus.Success, Work(bellboy));
+            Assert.Equal((null, true), (shelf.item, bellboy.HasItem("clean")));
+
+            var papers = Make<NewspaperStand>("papers", 4, n => n.items = new[] { Child(n.transform, "paper"), Child(n.transform, "paper"), Child(n.transform, "paper") },
+                go => Child(go.transform, "raccoon", typeof(Animator), typeof(EnotScript)));
+            papers.items[2].SetActive(false);
+            Engine.RunFrame();
+            papers.OnMouseDown();
+            Assert.Equal((3, true), (papers.Count, papers.GetComponentInChildren<Animator>().GetBool("Tap")));
+            Assert.True(papers.TakeOne());
+            papers.isTapTap = false;
+            papers.OnMouseDown();
+            Assert.Equal(TaskStatus.Success, Work(bellboy));
+            Assert.Equal(3, papers.Count);
+
+            var desk = Make<ScratchStation>("desk", 5, d => (d.orderFilter, d.onSuccessfulStart, d.onScratched) = (new List<OrderAsset>(), new UnityEngine.Events.UnityEvent(), new UnityEngine.Events.UnityEvent()),
+                go => go.AddComponent<GiveAwayStation>().queue = go.AddComponent<GuestQueue>());
+            desk.GetComponent<GuestQueue>().seats = new GameObject[2];
+            routine.Variables.Add(new SharedGameObject { Name = "desk", Value = desk.gameObject });
+            var balloon = Asset<OrderItemAsset>(Servant.Role.Bellboy, 10, 20, 30, 5);
+            balloon.itemType = Type("balloon", typeof(Balloon));
+            routine.RootTask = new OrderRoutine { doneEvent = "scratched" };
+            var itchy = Spawn(Perform(balloon));
+            routine.RootTask = new OrderRoutine { doneEvent = "item-received" };
+            var child = Spawn(Perform(balloon));
+            child.itemSlot = Child(child.transform, "itemSlot", typeof(Spine.Unity.BoneFollower)).transform;
+            desk.OnMouseDown();
+            Assert.Equal(TaskStatus.Success, Work(bellboy));
+            Engine.RunFrame();
+            Assert.Equal((Order.State.COMPLETE, Order.State.SERVABLE), (itchy.order.state, child.order.state));
+            desk.Release(itchy.gameObject); // the scratched guest's tree leaves
+            var balloons = Make<ObjectPool>("balloons", 5, p => p.sample = balloon.itemType);
+            desk.GetComponent<GiveAwayStation>().GiveAway(balloons);
+            Engine.RunFrame();
+            Assert.Equal(Order.State.COMPLETE, child.order.state);
+            Assert.Same(child.transform, balloons.pool[0].transform.parent.parent);
+            Assert.NotNull(balloons.pool[0].transform.parent.GetComponent<Spine.Unity.BoneFollower>());
+
+            var glider = Make<GliderStation>("glider", 6, g => (g.glider, g.straps, g.prePad) = (Child(g.transform, "glider"), Child(g.transform, "straps"), Child(g.transform, "pad").transform),
+                go => go.AddComponent<Animation>());
+            glider.straps.SetActive(false);
+            var pilot = Spawn(null);
+            int ready = 0, landed = 0;
+            pilot.RoutineBehavior.RegisterEvent("glider-ready", () => ready++);
+            pilot.RoutineBehavior.RegisterEvent("glider-landed", () => landed++);
+            glider.OnMouseDown();
+            Assert.Equal(TaskStatus.Failure, Work(bellboy));
+            glider.StrapMe(pilot.gameObject); // the pilot's tree, as the next calls
+            glider.OnMouseDown();
+            Assert.Equal((TaskStatus.Success, 1), (Work(bellboy), ready));
+            glider.Launch(pilot.gameObject);
+            Assert.Equal((2, true, false), (ready, glider.straps.activeSelf, pilot.GetComponent<NavMeshAgent>().enabled));
+            Assert.Same(glider.glider.transform, pilot.transform.parent);
+            glider.Land();
+            Assert.Equal((1, false, true, null), (landed, glider.straps.activeSelf, pilot.GetComponent<NavMeshAgent>().enabled, pilot.transform.parent));
+
+            var firework = Make<Firework>("firework", 7, f => (f.happinessBonus, f.animation) = (2, f.gameObject.AddComponent<Animation>()));
+            firework.animation.clip = new AnimationClip { name = "boom" };
+            var mood = pilot.GetComponent<Mood>().Happiness;
+            firework.OnMouseDown();
+            Assert.Equal(TaskStatus.Success, Work(bellboy));
+            Assert.Equal((mood + 2, false), (pilot.GetComponent<Mood>().Happiness, firework.gameObject.activeSelf));
+        }
+}
+}
