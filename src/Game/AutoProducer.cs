@@ -15,7 +15,8 @@ namespace EvbeRo.Game
 
         void Update()
         {
-            TryStart();
+            if (!isRunning)
+                TryStart();
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using EvbeRo;
 using EvbeRo.Game;
 using EvbeRo.Game.Routines;
 using EvbeRo.State;
+using EvbeRo.State.Common;
 using EvbeRo.UI;
 using TMPro;
 using UnityEngine;
@@ -164,7 +165,7 @@ namespace Game.Tests
             Assert.Equal((false, true), (bells[0].isQueued, bells[2].isQueued));
             Assert.Equal(new[] { "1" }, Markers());
         }
-    
+
         [Fact]
         public void BellboyCarriesAnItemFromTheHeapToTheGuest()
         {
@@ -228,10 +229,12 @@ namespace Game.Tests
             Assert.Equal(2, still.targetHeap.Count);
 
             var press = Make<LimitedAutoProducer>("press", 4, p => (p.targetHeap, p.produceCount) = (Heap("juice", 0, 1, 4), 2));
-            for (int i = 0; i < 3; i++)
+            Engine.RunFor(1.1f);
+            Assert.Equal((1, 1), (press.targetHeap.Count, press.ProduceCount));
+            for (int i = 0; i < 2; i++)
             {
-                Engine.RunFor(1.1f);
                 press.targetHeap.TakeOne();
+                Engine.RunFor(1.1f);
             }
             Assert.Equal((0, 0), (press.targetHeap.Count, press.ProduceCount));
             press.ProduceCount = 1;
@@ -327,6 +330,200 @@ namespace Game.Tests
             firework.OnMouseDown();
             Assert.Equal(TaskStatus.Success, Work(bellboy));
             Assert.Equal((mood + 2, false), (pilot.GetComponent<Mood>().Happiness, firework.gameObject.activeSelf));
+        }
+
+        static BoxCollider Box(Transform parent, string name, float size)
+        {
+            var box = Child(parent, name, typeof(BoxCollider)).GetComponent<BoxCollider>();
+            (box.transform.localPosition, box.size) = (Vector3.zero, Vector3.one * size);
+            return box;
+        }
+
+        [Fact]
+        public void ServantRidesTheLiftsToAnotherFloor()
+        {
+            var floors = new[] { Object.FindObjectOfType<Floor>() }.Concat(Enumerable.Range(1, 2).Select(i => Make<Floor>("floor " + i, 0, f => (f.index, f.navigationArea, f.transform.position) = (i, "floor " + i, new Vector3(0, 10 * i))))).ToArray();
+            var shaft = new GameObject("shaft");
+            shaft.SetActive(false);
+            var fakes = floors.Select(f => Make<LiftStopFake>("lift " + f.index, -5, l =>
+            {
+                (l.floor, l.innerCollider, l.outerCollider) = (f, Box(l.transform, "inner", 1), Box(l.transform, "outer", 3));
+                (l.door, l.queuePoint, l.hall) = (Child(l.transform, "door", typeof(NavMeshObstacle)), Child(l.transform, "queue", typeof(Waypoint)).GetComponent<Waypoint>(), Child(l.transform, "hall", typeof(RoomBase)).GetComponent<RoomBase>());
+                l.transform.position = new Vector3(-5, f.transform.position.y);
+            }, parent: shaft.transform)).ToArray();
+            foreach (var fake in fakes) fake.shaft = fakes;
+            GlobalVariables.Instance.SetVariable("Lift", new SharedGameObject());
+            shaft.SetActive(true);
+            var bellboy = Bellboy(0, new Seq { tasks = new Task[] { new QueueAtLift(), SeekTo("liftRoom"), new WaitLift(), SeekTo("targetTransform") } });
+            var bell = Make<Interactable>("bell", 3, parent: floors[2].transform);
+
+            bell.OnMouseDown();
+            bellboy.LogicBehavior.EnableBehavior();
+            Engine.RunFrame();
+            Assert.Equal((fakes[0].gameObject, false), (((SharedGameObject)bellboy.GetComponent<PersonWalker>().behaviorTree.GetVariable("liftStop")).Value, fakes[0].door.activeSelf));
+            Assert.Equal(TaskStatus.Success, Work(bellboy));
+            Assert.Equal(new Vector3(3, 20), bellboy.transform.position);
+            Assert.Same(floors[2], bellboy.GetComponent<PersonWalker>().currentFloor);
+            Assert.Equal(new[] { true, true, true }, fakes.Select(f => f.door.activeSelf));
+
+            var stops = floors.Select(f => Make<LiftStop>("stop " + f.index, 8, s => s.door = Child(s.transform, "door"), parent: f.transform)).ToArray();
+            var currentStop = new SharedTransform { Name = "currentStop" };
+            var car = Make<LiftController>("car", 8, c => (c.floors, c.innerCollider) = (stops, Box(c.transform, "inside", 1)), go =>
+            {
+                go.AddComponent<BoxCollider>().size = Vector3.one * 3;
+                var tree = go.AddComponent<BehaviorTree>();
+                tree.ExternalBehavior = Tree(new Seq { tasks = new Task[] { new LiftMove { currentStop = currentStop }, new LiftMove { currentStop = currentStop }, new LiftArrivedTask { currentStop = currentStop } } });
+                tree.ExternalBehavior.Variables.Add(new SharedTransform { Name = "nextStop" });
+                tree.DisableBehavior();
+            });
+            foreach (var stop in stops) stop.lift = car;
+            var rider = Spawn(null).GetComponent<PersonWalker>();
+            var waiter = Spawn(null).GetComponent<PersonWalker>();
+            (rider.transform.position, waiter.transform.position) = (car.transform.position, new Vector3(14, 20));
+            rider.gameObject.AddComponent<BoxCollider>();
+            waiter.gameObject.AddComponent<BoxCollider>();
+            int arrived = 0, ready = 0;
+            rider.behaviorTree.RegisterEvent("lift-arrived", () => arrived++);
+            waiter.behaviorTree.RegisterEvent("lift-ready", () => ready++);
+            stops[2].QueuePerson(waiter.gameObject);
+            rider.targetFloor = floors[2]; // set by the rider's GoTo
+            Engine.RunFrame();
+            Assert.Equal(new[] { rider }, car.passengers);
+
+            car.UpdateDirection(); // the lift tree's nodes
+            car.GetComponent<BehaviorTree>().EnableBehavior();
+            Engine.RunFor(1.1f);
+            Assert.Equal((stops[2].transform.position, 1, 0, false), (car.transform.position, arrived, ready, stops[2].door.activeSelf));
+            Assert.Equal((floors[2], null), (rider.currentFloor, rider.transform.parent));
+            rider.transform.position = new Vector3(12, 20);
+            Engine.RunFrames(2);
+            Assert.Equal((1, true), (ready, stops[2].sendThemIn));
+            waiter.transform.position = car.transform.position;
+            Engine.RunFor(1);
+            Assert.Equal((TaskStatus.Success, true), (car.GetComponent<BehaviorTree>().ExecutionStatus, stops[2].door.activeSelf));
+            Assert.Equal(new[] { waiter }, car.passengers);
+            Assert.Empty(stops[2].queue);
+        }
+
+        [Fact]
+        public void HintPingsEveryObjectWithItAndShowsTheCloud()
+        {
+            var bellboy = Bellboy();
+            bellboy.bubblePin = Child(bellboy.transform, "pin").transform;
+            var heap = Heap("tea", 1, 1, 2);
+            Make<ManualProducer>("kettle", 4, p => p.result = "tea");
+            var counter = Make<ItemConsumerNotifier>("counter", 8, c => c.itemType = "cake");
+            Heap("cake", 1, 1, 6);
+            var bubble = Object.FindObjectsOfType<GuestBubble>().Single(b => b.GetComponent<CanvasPin>().pinnedTo == counter.transform);
+            Assert.Equal("cake", bubble.icon.sprite.name);
+            bubble.OnMouseDown();
+            Assert.True(counter.isQueued);
+
+            HintController.Show("tea", bellboy);
+            Assert.Equal(new[] { 2f, 4f }, HintController.Instance.pings.pool.Where(p => p.activeSelf).Select(p => Mathf.Round(p.transform.position.x)));
+            var cloud = HintController.Instance.clouds.pool.Single(c => c.activeSelf);
+            Assert.Same(bellboy.bubblePin, cloud.GetComponent<CanvasPin>().pinnedTo);
+            Assert.Equal("tea", cloud.transform.Find("content").GetComponent<Image>().sprite.name);
+        }
+
+        [Fact]
+        public void DroppingAHeldItemFailsTheNoTrashGoal()
+        {
+            var bellboy = Bellboy();
+            StateController<ObjectivesController>.Instance.BuildObjectives(StateController<ConfsController>.Instance.FindLevelInfo(new LevelId(0, 1, 1, 0, 0)));
+            var heap = Heap("tea", 2, 2, 2);
+            heap.OnMouseDown();
+            heap.OnMouseDown();
+            Assert.Equal((TaskStatus.Success, TaskStatus.Success), (Work(bellboy), Work(bellboy)));
+            var hands = InventoryTest.Instance;
+            Assert.Equal(("tea", "tea"), (hands.leftPos.sprite.name, hands.rightPos.sprite.name));
+
+            hands.DropLeft();
+            Assert.Equal((false, true, "tea"), (hands.leftButton.activeSelf, hands.rightButton.activeSelf, hands.rightPos.sprite.name));
+            Assert.True(bellboy.HasFreeHands());
+            Assert.Equal(1, heap.GetComponent<ObjectPool>().pool.Count(i => !i.activeSelf));
+            Assert.True(ObjectivesController.NoTrash.IsFailed);
+            hands.DropRight();
+            Assert.Equal((false, false), (bellboy.HasItem("tea"), hands.rightPos.enabled));
+        }
+
+        [Fact]
+        public void TaskGoneWhileWalkingThereFailsOnItsStandIn()
+        {
+            var bellboy = Bellboy();
+            var bell = Make<Interactable>("bell", 6);
+            bell.OnMouseDown();
+            bellboy.LogicBehavior.EnableBehavior();
+            Engine.RunFrames(5);
+            bell.gameObject.SetActive(false);
+            Assert.IsType<FailedInteractable>(bellboy.CurrentTask);
+            Assert.Equal(new[] { "1" }, Markers());
+            Assert.Equal(TaskStatus.Failure, Work(bellboy));
+            Assert.Equal(6f, bellboy.transform.position.x, 2);
+            Engine.RunFrame();
+            Assert.Equal((null, null), (bellboy.CurrentTask, Object.FindObjectOfType<FailedInteractable>()));
+            Assert.Empty(Markers());
+        }
+
+        [Fact]
+        public void HandsTakeLooseItemsKeepIndestructibleOnesAndJuggle()
+        {
+            var bellboy = Bellboy();
+            var keyType = Type("key", typeof(BoxCollider2D));
+            ((GameObject)keyType).GetComponent<Item>().indestructible = true;
+            var key = Object.Instantiate((GameObject)keyType).GetComponent<Item>();
+            key.transform.position = new Vector3(2, 0);
+            var heap = Heap("tea", 2, 2, 4);
+            key.OnMouseDown();
+            key.OnMouseDown();
+            Assert.Equal(TaskStatus.Success, Work(bellboy));
+            Assert.True(TaskQueue.GetInstance(Servant.Role.Bellboy).IsEmpty());
+            Assert.Equal((true, false), (bellboy.HasItem("key"), key.GetComponent<BoxCollider2D>().enabled));
+            InventoryTest.Instance.DropLeft();
+            Assert.True(bellboy.HasItem("key"));
+
+            InventoryTest.EnableJugglerTest = true;
+            try
+            {
+                heap.OnMouseDown();
+                heap.OnMouseDown();
+                Assert.Equal((TaskStatus.Success, TaskStatus.Success), (Work(bellboy), Work(bellboy)));
+            }
+            finally { InventoryTest.EnableJugglerTest = false; }
+            Assert.Equal((false, true, null), (bellboy.HasItem("key"), key.GetComponent<BoxCollider2D>().enabled, key.transform.parent));
+            Assert.False(bellboy.HasFreeHands());
+            Assert.Equal(("tea", "tea"), (InventoryTest.Instance.leftPos.sprite.name, InventoryTest.Instance.rightPos.sprite.name));
+        }
+
+        [Fact]
+        public void CompositeAndLongTasksRunTheirParts()
+        {
+            var bellboy = Bellboy();
+            var kettle = Make<ManualProducer>("kettle", 1, p => (p.result, p.onDone) = (Type("tea"), new UnityEngine.Events.UnityEvent()));
+            var cup = Make<ItemConsumer>("cup", 1, c => (c.itemType, c.onDone) = ("tea", new UnityEngine.Events.UnityEvent()));
+            int drunk = 0;
+            cup.onDone.AddListener(() => drunk++);
+            var brew = Make<InteractableSequence>("brew", 1, q => (q.options, q.successMode) = (new Interactable[] { cup, kettle, cup }, InteractableSequence.SuccessMode.OnAllSuccess));
+            brew.OnMouseDown();
+            Assert.Equal(TaskStatus.Failure, Work(bellboy));
+            Assert.Equal((1, false), (drunk, bellboy.HasItem("tea")));
+
+            var serve = Make<InteractableSelector>("serve", 1, q => (q.options, q.mode) = (new Interactable[] { cup, kettle }, InteractableSelector.Mode.StartUntilFirstSuccess));
+            serve.OnMouseDown();
+            serve.OnMouseDown();
+            Assert.Equal((TaskStatus.Success, true), (Work(bellboy), bellboy.HasItem("tea")));
+            Assert.Equal((TaskStatus.Success, 2, false), (Work(bellboy), drunk, bellboy.HasItem("tea")));
+
+            var repair = Make<PersistentProgressTask>("repair", 2, r => r.maxTime = 3);
+            var bell = Make<Interactable>("bell", 2);
+            repair.OnMouseDown();
+            bell.OnMouseDown();
+            Assert.Equal(TaskStatus.Success, Work(bellboy));
+            Assert.InRange(repair.totalProgress, 1, 1.1f);
+            Work(bellboy);
+            repair.OnMouseDown();
+            Assert.Equal(TaskStatus.Success, Work(bellboy));
+            Assert.Equal((false, 3f), (repair.enabled, Mathf.Round(repair.totalProgress)));
         }
 }
 }
