@@ -144,25 +144,24 @@ namespace Game.Tests
         public void TapsQueueTasksForTheServantWhilePlaying()
         {
             var bellboy = Bellboy();
-            var bells = Enumerable.Range(1, 4).Select(i => Make<Interactable>("bell " + i, i * 2)).ToArray();
+            var bells = Enumerable.Range(1, 3).Select(i => Make<Interactable>("bell " + i, i * 2)).ToArray();
             level.IsPlaying = false;
             bells[0].OnMouseDown();
             Assert.True(TaskQueue.GetInstance(Servant.Role.Bellboy).IsEmpty());
 
             level.IsPlaying = true;
-            foreach (var bell in bells) bell.OnMouseDown();
-            Assert.Equal(new[] { true, true, true, false }, bells.Select(b => b.isQueued));
-            Assert.Equal(new[] { "1", "2", "3" }, Markers());
+            foreach (var i in new[] { 0, 1, 0, 2 }) bells[i].OnMouseDown();
+            Assert.Equal(new[] { true, true, false }, bells.Select(b => b.isQueued));
+            Assert.Equal(new[] { "1+3", "2" }, Markers());
 
             Interactable.MultiTask = false;
             try { bells[1].OnMouseDown(); }
             finally { Interactable.MultiTask = true; }
             Assert.False(bells[1].isQueued);
-            Assert.Equal(new[] { "1", "2" }, Markers());
+            Assert.Equal(new[] { "1+2" }, Markers());
 
             Assert.Equal(TaskStatus.Success, Work(bellboy));
             Assert.Equal(2f, bellboy.transform.position.x, 2);
-            Assert.Equal((false, true), (bells[0].isQueued, bells[2].isQueued));
             Assert.Equal(new[] { "1" }, Markers());
         }
 
@@ -356,6 +355,7 @@ namespace Game.Tests
             shaft.SetActive(true);
             var bellboy = Bellboy(0, new Seq { tasks = new Task[] { new QueueAtLift(), SeekTo("liftRoom"), new WaitLift(), SeekTo("targetTransform") } });
             var bell = Make<Interactable>("bell", 3, parent: floors[2].transform);
+            var lounge = Make<RoomBase>("lounge", 3, before: go => go.AddComponent<BoxCollider>().size = Vector3.one * 4, parent: floors[2].transform);
 
             bell.OnMouseDown();
             bellboy.LogicBehavior.EnableBehavior();
@@ -363,7 +363,7 @@ namespace Game.Tests
             Assert.Equal((fakes[0].gameObject, false), (((SharedGameObject)bellboy.GetComponent<PersonWalker>().behaviorTree.GetVariable("liftStop")).Value, fakes[0].door.activeSelf));
             Assert.Equal(TaskStatus.Success, Work(bellboy));
             Assert.Equal(new Vector3(3, 20), bellboy.transform.position);
-            Assert.Same(floors[2], bellboy.GetComponent<PersonWalker>().currentFloor);
+            Assert.Equal((floors[2], lounge), (bellboy.GetComponent<PersonWalker>().currentFloor, bellboy.GetComponent<PersonWalker>().currentRoom));
             Assert.Equal(new[] { true, true, true }, fakes.Select(f => f.door.activeSelf));
 
             var stops = floors.Select(f => Make<LiftStop>("stop " + f.index, 8, s => s.door = Child(s.transform, "door"), parent: f.transform)).ToArray();
