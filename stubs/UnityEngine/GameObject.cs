@@ -82,18 +82,22 @@ namespace UnityEngine
         }
 
         // Recomputes activeInHierarchy below this object, then sends Awake/OnEnable/OnDisable as Unity does
-        // (so an Awake already sees its active children).
+        // (so an Awake sees its children active), skipping objects whose state a message changed back.
         internal void UpdateActivation()
         {
             var changed = new List<GameObject>();
             Recompute(changed);
+            bool now = _activeInHierarchy;
             foreach (var go in changed)
+            {
+                if (go.destroyed || go._activeInHierarchy != now) continue;
                 foreach (var c in go.components.ToArray())
                     if (c is Behaviour b && !b.destroyed)
                     {
-                        if (go._activeInHierarchy) b.OnActivated();
+                        if (now) b.OnActivated();
                         else b.OnDeactivated();
                     }
+            }
         }
 
         void Recompute(List<GameObject> changed)
@@ -124,7 +128,7 @@ namespace UnityEngine
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (t != null && GetComponent(t) == null) AddComponent(t);
-            var c = (Component)Activator.CreateInstance(type, true);
+            var c = (Component)New(type);
             Attach(c);
             if (_activeInHierarchy && c is Behaviour b) b.OnActivated();
             return c;

@@ -170,7 +170,26 @@ namespace UnityEngine
             return dst;
         }
 
-        internal static object CreateLike(object o) => Activator.CreateInstance(o.GetType(), true);
+        internal static object CreateLike(object o) => New(o.GetType());
+
+        // A new object as Unity's serializer makes it: no serialized array, list or serializable
+        // class of its is left null.
+        internal static object New(Type type, int depth = 0)
+        {
+            var o = Activator.CreateInstance(type, true);
+            if (depth > 7) return o;
+            foreach (var f in SerializedFields(type))
+            {
+                var t = f.FieldType;
+                if (f.GetValue(o) != null || typeof(Object).IsAssignableFrom(t)) continue;
+                if (t.IsArray) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(t));
+                else if (t.IsClass && t.IsSerializable && !t.IsAbstract && t.Assembly != typeof(object).Assembly
+                         && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                    f.SetValue(o, New(t, depth + 1));
+            }
+            return o;
+        }
 
         // Unity copies serialized fields only: public ones that are not [NonSerialized] and
         // [SerializeField] ones, of serializable types; references into the cloned hierarchy point at

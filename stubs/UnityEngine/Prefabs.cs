@@ -54,7 +54,7 @@ namespace UnityEngine
             Object result;
             if (root.Name == "Asset")
             {
-                var asset = (ScriptableObject)Activator.CreateInstance(FindType(root.GetAttribute("type")), true);
+                var asset = (ScriptableObject)Object.New(FindType(root.GetAttribute("type")));
                 asset.name = Path.GetFileName(path);
                 SetFields(asset, root, null, refs);
                 result = asset;
@@ -83,7 +83,7 @@ namespace UnityEngine
                 var comp = type == typeof(Transform) || type == typeof(RectTransform) ? go.transform : go.GetComponent(type);
                 if (comp == null || comp.GetType() != type)
                 {
-                    comp = (Component)Activator.CreateInstance(type, true);
+                    comp = (Component)Object.New(type);
                     go.Attach(comp);
                 }
                 if (comp is Behaviour b && c.HasAttribute("enabled")) b.SetEnabledSilently(c.GetAttribute("enabled") != "false");
@@ -158,7 +158,7 @@ namespace UnityEngine
             }
             if (e.HasChildNodes && e.FirstChild is XmlElement)
             {
-                var obj = Activator.CreateInstance(type, true);
+                var obj = Object.New(type);
                 SetFields(obj, e, root, refs);
                 return obj;
             }

@@ -47,7 +47,7 @@ namespace UnityEngine
 
         public static ScriptableObject CreateInstance(Type type)
         {
-            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            var so = (ScriptableObject)New(type);
             MonoBehaviour.FindMessage(type, "Awake")?.Invoke(so, null);
             MonoBehaviour.FindMessage(type, "OnEnable")?.Invoke(so, null);
             return so;

@@ -32,6 +32,8 @@ namespace Game.Tests
                 var objects = Resources.Load<GameObject>("Scenes/" + (scene.StartsWith("Level_") ? "Level" : scene));
                 if (objects)
                     Object.Instantiate(objects);
+                if (LevelController.Instance)
+                    LevelController.Instance.hotel = ScriptableObject.CreateInstance<HotelConfig>();
             };
             EventManager.Subscribe<Game_End>(this, e => ends.Add(e.Win));
         }

@@ -23,6 +23,8 @@ namespace Game.Tests
 
         public virtual void Dispose()
         {
+            // The level's hotel is kept in a static field of the game's HotelConfig.
+            UnityEngine.Object.DestroyImmediate(EvbeRo.Game.HotelConfig.Instance);
             Engine.Reset();
             try { Directory.Delete(DataPath, true); } catch (IOException) { }
         }
