@@ -283,7 +283,7 @@ namespace Game.Tests
             LivesController.Instance.DropLive();
             Engine.Focus(false);
             var (notification, channel) = AndroidNotificationCenter.Scheduled.Values.Single();
-            Assert.Equal("turbo_channel", channel);
+            Assert.Equal(AndroidNotificationCenter.Channels.Keys.Single(), channel);
             Assert.Contains("жизни восстановлены", notification.Text);
             Assert.InRange((notification.FireTime - DateTime.UtcNow).TotalSeconds, 1790, 1800);
 
