@@ -10,5 +10,13 @@ namespace EvbeRo.Game
     {
         public Material spriteSwapperMaterial;
         public LinkedList<SpriteSwapperBlock> spriteSwappers = new LinkedList<SpriteSwapperBlock>();
+        [Range(0f, 1f)]
+        public float swapAlpha;
+
+        void Update()
+        {
+            foreach (var swapper in spriteSwappers)
+                swapper.Sample(swapAlpha);
+        }
     }
 }

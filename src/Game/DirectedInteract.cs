@@ -13,7 +13,7 @@ namespace EvbeRo.Game {
             i = interactable.Value.GetComponent<Interactable>();
             // Queues the interactable for the nearest free servant of its role. The task finishes
             // only after something clears isQueued.
-            TaskQueue.GetInstance(i.servantRole).Enqueue(i);    
+            i.isQueued = TaskQueue.GetInstance(i.servantRole).Enqueue(i);
 
         }
 

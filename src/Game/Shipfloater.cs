@@ -33,7 +33,7 @@ namespace EvbeRo.Game
 
 			// Walkers are collected once here, so ones created later are not rolled.
 			PersonWalker[] pws = GameObject.FindObjectsOfType<PersonWalker>();
-			pivotedObjects = new Transform[pws.Length + 1];
+			pivotedObjects = new Transform[pws.Length];
 			int i = 0;
 			foreach (PersonWalker pw in pws)
 			{

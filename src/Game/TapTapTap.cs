@@ -5,6 +5,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using EvbeRo.State;
 using EvbeRo.UI;
+using EvbeRo.Events;
 
 namespace EvbeRo.Game
 {
@@ -16,6 +17,7 @@ namespace EvbeRo.Game
 		public float decayTime = 5f;
 		public float tapValue = 0.1f;
 		public int prizeLikes = 10;
+		public TapTapTapType type;
 		int state = 0;
 		public GameObject State1;
 		public GameObject State2;
@@ -100,6 +102,7 @@ namespace EvbeRo.Game
 			// could not run it itself.
 			CommonStarter<LevelController>.Instance.StartCoroutine(OnDoneAfterPauseCoroutine());
 			onDone.Invoke();
+			EventManager.Fire(new TapTapTap_OnDone(type));
 		}
 
 		public void OnMouseDown()

@@ -59,8 +59,8 @@ namespace Game.Tests
 
         static Seek SeekTo(string target) => new Seek { targetTransform = new SharedTransform { Name = target }, targetObject = new SharedGameObject() };
 
-        /// <summary>Hints, the bellboy's task queue and hands display, and the bellboy at x whose Movement tree runs movement.</summary>
-        Servant Bellboy(float x = 0, Task movement = null)
+        /// <summary>Hints, the bellboy's task queue and hands display, and the bellboy at x whose Movement tree runs movement; more adds to him before he wakes.</summary>
+        Servant Bellboy(float x = 0, Task movement = null, System.Action<GameObject> more = null)
         {
             var hints = new GameObject("hints").AddComponent<HintController>();
             var cloud = Child(prefabs, "cloud", typeof(CanvasPin));
@@ -96,6 +96,7 @@ namespace Game.Tests
                 walk.ExternalBehavior.Variables.Add(new SharedGameObject { Name = "liftStop" });
                 walk.DisableBehavior();
                 go.AddComponent<PersonWalker>();
+                more?.Invoke(go);
             });
         }
 
