@@ -65,13 +65,6 @@ namespace Game.Tests
                 wow.valkyrie.GetComponent<ObjectiveWowValkyrie>().ShowTarget();
         }
 
-        static void RunUntil(System.Func<bool> done)
-        {
-            for (int i = 0; i < 1000 && !done(); i++)
-                Engine.RunFrame();
-            Assert.True(done());
-        }
-
         static T Top<T>() where T : Component => WindowManager.Instance.CurrentWindow?.GetComponent<T>();
 
         static void Click(Component window, string button) => window.transform.Find(button).GetComponent<Button>().onClick.Invoke();

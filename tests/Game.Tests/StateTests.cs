@@ -30,12 +30,6 @@ namespace Game.Tests
             return GameState.Instance.Reload(false);
         }
 
-        internal static void RunUntil(Func<bool> done)
-        {
-            for (int i = 0; i < 1000 && !done(); i++) { Engine.RunFrame(); Thread.Sleep(5); }
-            Assert.True(done());
-        }
-
         /// <summary>Plays the current level in a scene with a level director.</summary>
         static void Play(bool win)
         {

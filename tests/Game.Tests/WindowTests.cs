@@ -196,15 +196,15 @@ namespace Game.Tests
                 server.Saves["fb42"] = File.ReadAllText(GameState.GetStatePath(false));
                 BalanceController.Instance.RemoveCoins(600);
                 SocialController.Instance.TryLogin(null);
-                StateTests.RunUntil(() => Top && Top.GetComponent<FacebookConflictWindow>());
+                RunUntil(() => Top && Top.GetComponent<FacebookConflictWindow>());
                 Engine.RunFor(0.5f);
 
                 var conflict = Top;
                 conflict.GetComponent<FacebookConflictWindow>().download.onClick.Invoke();
-                StateTests.RunUntil(() => BalanceController.Instance.Coins == 700);
+                RunUntil(() => BalanceController.Instance.Coins == 700);
                 BalanceController.Instance.RemoveCoins(50);
                 conflict.GetComponent<FacebookConflictWindow>().keep.onClick.Invoke();
-                StateTests.RunUntil(() => server.Saves["fb42"].Contains("coins=\"650\""));
+                RunUntil(() => server.Saves["fb42"].Contains("coins=\"650\""));
                 Engine.RunFor(0.5f);
                 Assert.True(Top.GetComponent<FacebookSuccessSyncWindow>());
                 Assert.False(conflict.gameObject.activeSelf);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -19,6 +20,13 @@ namespace Game.Tests
             Directory.CreateDirectory(DataPath);
             Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
             Engine.Reset();
+        }
+
+        /// <summary>Runs frames until done holds (a network answer may take a moment).</summary>
+        protected static void RunUntil(Func<bool> done)
+        {
+            for (int i = 0; i < 1000 && !done(); i++) { Engine.RunFrame(); Thread.Sleep(i < 100 ? 0 : 5); }
+            Assert.True(done());
         }
 
         public virtual void Dispose()
