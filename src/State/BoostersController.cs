@@ -175,7 +175,7 @@ namespace EvbeRo.State {
 
         public static bool IsBoosterAvailable(BoosterName booster)
         {
-            // none is never available, whatever the level.
+            // None is never available, whatever the level.
             if (booster == BoosterName.None)
             {
                 return false;

@@ -45,7 +45,7 @@ namespace EvbeRo.State
 
         /// <summary>
         /// act runs once the user has signed in and their profile is read. A save kept on the server
-        /// for this user that differs from ours asks which one to keep.
+        /// (when SAVE_LINK names one) for this user that differs from ours asks which one to keep.
         /// </summary>
         public void TryLogin(Action act)
         {
@@ -54,12 +54,13 @@ namespace EvbeRo.State
                 if (result.Cancelled || !string.IsNullOrEmpty(result.Error))
                     return;
                 TryUpdateCurrentUser();
-                HttpUtils.GetRequest($"{GeneralConfigs.SaveLink}?user_id={CurrentUser.FacebookId}", resp =>
-                {
-                    var theirs = resp.ReadAsString();
-                    if (resp.IsSuccessStatusCode && !string.IsNullOrEmpty(theirs) && theirs != File.ReadAllText(GameState.GetStatePath(false)))
-                        WindowManager.ShowWindow<FacebookConflictWindow>();
-                });
+                if (!string.IsNullOrEmpty(GeneralConfigs.SaveLink))
+                    HttpUtils.GetRequest($"{GeneralConfigs.SaveLink}?user_id={CurrentUser.FacebookId}", resp =>
+                    {
+                        var theirs = resp.ReadAsString();
+                        if (resp.IsSuccessStatusCode && !string.IsNullOrEmpty(theirs) && theirs != File.ReadAllText(GameState.GetStatePath(false)))
+                            WindowManager.ShowWindow<FacebookConflictWindow>();
+                    });
                 act?.Invoke();
             });
         }

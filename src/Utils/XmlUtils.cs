@@ -181,7 +181,7 @@ namespace EvbeRo.Utils.XmlUtils
     }
     //  ***************************************************
 
-    public static bool HasAttrValue(this XmlNode node, string name)
+    public static bool HasAttrValue(XmlNode node, string name)
     {
       string res = null;
       // True even for an empty attribute; only absence gives false.
@@ -305,7 +305,7 @@ namespace EvbeRo.Utils.XmlUtils
     /// <summary>
     /// bool.TryParse ignores case, so the "True" or "False" written by bool.ToString reads back.
     /// </summary>
-    public static bool TryGetAttrValue(this XmlNode node, string name, out bool result)
+    public static bool TryGetAttrValue(XmlNode node, string name, out bool result)
     {
       // XmlNode.Attributes is null for non-element nodes such as text or comments. Every
       // TryGetAttrValue therefore needs an element node and throws otherwise.
@@ -317,7 +317,7 @@ namespace EvbeRo.Utils.XmlUtils
       return false;
     }
 
-    public static bool TryGetAttrValue(this XmlNode node, string name, out uint result)
+    public static bool TryGetAttrValue(XmlNode node, string name, out uint result)
     {
       var attr = node.Attributes[name];
       // NumberStyles.Any with the invariant culture accepts thousands separators and surrounding
@@ -330,7 +330,7 @@ namespace EvbeRo.Utils.XmlUtils
       return false;
     }
 
-    public static bool TryGetAttrValue(this XmlNode node, string name, out int result)
+    public static bool TryGetAttrValue(XmlNode node, string name, out int result)
     {
       var attr = node.Attributes[name];
       if (attr != null && int.TryParse(attr.Value, NumberStyles.Any, CultureInfo.InvariantCulture, out result))
@@ -340,7 +340,7 @@ namespace EvbeRo.Utils.XmlUtils
       return false;
     }
 
-    public static bool TryGetAttrValue(this XmlNode node, string name, out ulong result)
+    public static bool TryGetAttrValue(XmlNode node, string name, out ulong result)
     {
       var attr = node.Attributes[name];
       if (attr != null && ulong.TryParse(attr.Value, NumberStyles.Any, CultureInfo.InvariantCulture, out result))
@@ -350,7 +350,7 @@ namespace EvbeRo.Utils.XmlUtils
       return false;
     }
 
-    public static bool TryGetAttrValue(this XmlNode node, string name, out long result)
+    public static bool TryGetAttrValue(XmlNode node, string name, out long result)
     {
       var attr = node.Attributes[name];
       if (attr != null && long.TryParse(attr.Value, NumberStyles.Any, CultureInfo.InvariantCulture, out result))
@@ -360,7 +360,7 @@ namespace EvbeRo.Utils.XmlUtils
       return false;
     }
 
-    public static bool TryGetAttrValue(this XmlNode node, string name, out float result)
+    public static bool TryGetAttrValue(XmlNode node, string name, out float result)
     {
       var attr = node.Attributes[name];
       if (attr != null && float.TryParse(attr.Value, NumberStyles.Any, CultureInfo.InvariantCulture, out result))
@@ -370,7 +370,7 @@ namespace EvbeRo.Utils.XmlUtils
       return false;
     }
 
-    public static bool TryGetAttrValue(this XmlNode node, string name, out double result)
+    public static bool TryGetAttrValue(XmlNode node, string name, out double result)
     {
       var attr = node.Attributes[name];
       if (attr != null && double.TryParse(attr.Value, NumberStyles.Any, CultureInfo.InvariantCulture, out result))
@@ -380,7 +380,7 @@ namespace EvbeRo.Utils.XmlUtils
       return false;
     }
 
-    public static bool TryGetAttrValue(this XmlNode node, string name, out string result)
+    public static bool TryGetAttrValue(XmlNode node, string name, out string result)
     {
       var attr = node.Attributes[name];
       if (attr != null)
@@ -393,7 +393,7 @@ namespace EvbeRo.Utils.XmlUtils
       return false;
     }
 
-    public static bool TryGetAttrValue(this XmlNode node, string name, out DateTime result)
+    public static bool TryGetAttrValue(XmlNode node, string name, out DateTime result)
     {
       long timeStamp;
       // A purely numeric value is taken as a timestamp first. The two text formats are tried only
@@ -419,7 +419,7 @@ namespace EvbeRo.Utils.XmlUtils
       return false;
     }
 
-    public static bool TryGetAttrValue(this XmlNode node, string name, out TimeDelta result)
+    public static bool TryGetAttrValue(XmlNode node, string name, out TimeDelta result)
     {
       long ms_long;
       if (TryGetAttrValue(node, name, out ms_long))
@@ -432,7 +432,7 @@ namespace EvbeRo.Utils.XmlUtils
       return false;
     }
 
-    public static bool TryGetAttrValue(this XmlNode node, string name, out SystemLanguage result)
+    public static bool TryGetAttrValue(XmlNode node, string name, out SystemLanguage result)
     {
       string str;
       if (TryGetAttrValue(node, name, out str))
@@ -480,7 +480,7 @@ namespace EvbeRo.Utils.XmlUtils
 
     //  ***************************************************
 
-    public static bool TryChangeAttr(this XmlNode node, string name, Func<bool, bool> map_func)
+    public static bool TryChangeAttr(XmlNode node, string name, Func<bool, bool> map_func)
     {
       bool val;
       //  Если атрибут дотупен для чтения, то его можно и изменить
@@ -494,7 +494,7 @@ namespace EvbeRo.Utils.XmlUtils
       return false;
     }
 
-    public static bool TryChangeAttr(this XmlNode node, string name, Func<uint, uint> map_func)
+    public static bool TryChangeAttr(XmlNode node, string name, Func<uint, uint> map_func)
     {
       uint val;
       //  Если атрибут дотупен для чтения, то его можно и изменить
@@ -507,7 +507,7 @@ namespace EvbeRo.Utils.XmlUtils
       return false;
     }
 
-    public static bool TryChangeAttr(this XmlNode node, string name, Func<int, int> map_func)
+    public static bool TryChangeAttr(XmlNode node, string name, Func<int, int> map_func)
     {
       int val;
       //  Если атрибут дотупен для чтения, то его можно и изменить
@@ -520,7 +520,7 @@ namespace EvbeRo.Utils.XmlUtils
       return false;
     }
 
-    public static bool TryChangeAttr(this XmlNode node, string name, Func<ulong, ulong> map_func)
+    public static bool TryChangeAttr(XmlNode node, string name, Func<ulong, ulong> map_func)
     {
       ulong val;
       //  Если атрибут дотупен для чтения, то его можно и изменить
@@ -533,7 +533,7 @@ namespace EvbeRo.Utils.XmlUtils
       return false;
     }
 
-    public static bool TryChangeAttr(this XmlNode node, string name, Func<long, long> map_func)
+    public static bool TryChangeAttr(XmlNode node, string name, Func<long, long> map_func)
     {
       long val;
       //  Если атрибут дотупен для чтения, то его можно и изменить
@@ -546,7 +546,7 @@ namespace EvbeRo.Utils.XmlUtils
       return false;
     }
 
-    public static bool TryChangeAttr(this XmlNode node, string name, Func<float, float> map_func)
+    public static bool TryChangeAttr(XmlNode node, string name, Func<float, float> map_func)
     {
       float val;
       //  Если атрибут дотупен для чтения, то его можно и изменить
@@ -559,7 +559,7 @@ namespace EvbeRo.Utils.XmlUtils
       return false;
     }
 
-    public static bool TryChangeAttr(this XmlNode node, string name, Func<double, double> map_func)
+    public static bool TryChangeAttr(XmlNode node, string name, Func<double, double> map_func)
     {
       double val;
       //  Если атрибут дотупен для чтения, то его можно и изменить
@@ -572,7 +572,7 @@ namespace EvbeRo.Utils.XmlUtils
       return false;
     }
 
-    public static bool TryChangeAttr(this XmlNode node, string name, Func<string, string> map_func)
+    public static bool TryChangeAttr(XmlNode node, string name, Func<string, string> map_func)
     {
       string val;
       //  Если атрибут дотупен для чтения, то его можно и изменить
@@ -628,7 +628,7 @@ namespace EvbeRo.Utils.XmlUtils
     /// XPath. A null init is returned as is. Otherwise the result is whatever Load returns, which
     /// may be a different object from init.
     /// </summary>
-    public static T LoadFromXPath<T>(this XmlNode parent, string name, T init) where T : XmlNodeLoadable<T>
+    public static T LoadFromXPath<T>(XmlNode parent, string name, T init) where T : XmlNodeLoadable<T>
     {
       XmlNode node = null;
 
@@ -648,7 +648,7 @@ namespace EvbeRo.Utils.XmlUtils
       return init.Load(node);
     }
 
-    public static T LoadFromXPath<T>(this XmlNode parent, string parentName, string name, T init) where T : XmlNodeLoadable<T>
+    public static T LoadFromXPath<T>(XmlNode parent, string parentName, string name, T init) where T : XmlNodeLoadable<T>
     {
       XmlNode node = null;
 
@@ -677,7 +677,7 @@ namespace EvbeRo.Utils.XmlUtils
       return init.Load(node);
     }
 
-    public static T LoadFromXPathStrict<T>(this XmlNode parent, string xpath, T init) where T : XmlNodeLoadable<T>
+    public static T LoadFromXPathStrict<T>(XmlNode parent, string xpath, T init) where T : XmlNodeLoadable<T>
     {
       // Unlike the other loaders, this takes a real XPath expression, so it can reach nodes at any
       // depth.
@@ -786,7 +786,7 @@ namespace EvbeRo.Utils.XmlUtils
         return res;
     }
 
-    public static List<T> LoadNodeRawList<T>(this XmlNode node, string name, Func<XmlNode, T> factory)
+    public static List<T> LoadNodeRawList<T>(XmlNode node, string name, Func<XmlNode, T> factory)
     {
       var res = new List<T>();
       foreach (XmlNode child in node.ChildNodes)
@@ -802,7 +802,7 @@ namespace EvbeRo.Utils.XmlUtils
       return res;
     }
 
-    public static List<T> LoadNodeRawList<T>(this XmlNode node, string parentName, string name, Func<XmlNode, T> factory)
+    public static List<T> LoadNodeRawList<T>(XmlNode node, string parentName, string name, Func<XmlNode, T> factory)
     {
         var res = new List<T>();
 
@@ -1088,7 +1088,7 @@ namespace EvbeRo.Utils.XmlUtils
 
     //  ***************************************************
 
-    public static XmlElement AddNewChild(this XmlElement parent, string name)
+    public static XmlElement AddNewChild(XmlElement parent, string name)
     {
       var item = parent.OwnerDocument.CreateElement(name);
       parent.AppendChild(item);
@@ -1119,7 +1119,7 @@ namespace EvbeRo.Utils.XmlUtils
 
     //  ***************************************************
 
-    public static Vector2 CreateVectorFromNode(this XmlNode node)
+    public static Vector2 CreateVectorFromNode(XmlNode node)
     {
       // The literal 0 selects the int overload, so coordinates are read as whole numbers. "2.0"
       // reads as 2, while "1.5" fails to parse and becomes 0.
