@@ -163,10 +163,16 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
+        // Serialized, so that Instantiate copies them and a prefab's <Component type="RectTransform"> sets them.
+        [SerializeField] Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
+        [SerializeField] Vector2 _anchorMax = new Vector2(0.5f, 0.5f);
+        [SerializeField] Vector2 _pivot = new Vector2(0.5f, 0.5f);
+        [SerializeField] Vector2 _sizeDelta = new Vector2(100f, 100f);
+
+        public Vector2 anchorMin { get => _anchorMin; set => _anchorMin = value; }
+        public Vector2 anchorMax { get => _anchorMax; set => _anchorMax = value; }
+        public Vector2 pivot { get => _pivot; set => _pivot = value; }
+        public Vector2 sizeDelta { get => _sizeDelta; set => _sizeDelta = value; }
 
         public Vector2 anchoredPosition
         {
