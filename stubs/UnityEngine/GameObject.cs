@@ -82,22 +82,23 @@ namespace UnityEngine
         }
 
         // Recomputes activeInHierarchy below this object, then sends Awake/OnEnable/OnDisable as Unity does
-        // (so an Awake sees its children active), skipping objects whose state a message changed back.
+        // (so an Awake sees its children active), skipping each component whose object a message before it
+        // changed back (an Awake that deactivates its object holds the later components' Awake).
         internal void UpdateActivation()
         {
             var changed = new List<GameObject>();
             Recompute(changed);
             bool now = _activeInHierarchy;
             foreach (var go in changed)
-            {
-                if (go.destroyed || go._activeInHierarchy != now) continue;
                 foreach (var c in go.components.ToArray())
+                {
+                    if (go.destroyed || go._activeInHierarchy != now) break;
                     if (c is Behaviour b && !b.destroyed)
                     {
                         if (now) b.OnActivated();
                         else b.OnDeactivated();
                     }
-            }
+                }
         }
 
         void Recompute(List<GameObject> changed)
