@@ -2,7 +2,8 @@
 // no physics simulation, and a click is the host or a test calling OnMouseDown as Unity would. Triggers:
 // each frame, before Update, the world boxes of the active box colliders on different objects are compared,
 // and a pair that starts or stops overlapping sends OnTriggerEnter/OnTriggerExit(other) to the scripts of
-// both objects (no rigidbody is needed here).
+// both objects (no rigidbody is needed here); a pair whose collider is deactivated or destroyed is dropped
+// without a message, as in Unity, so a reactivated collider enters again.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -14,7 +15,7 @@ namespace UnityEngine
         internal static void Step()
         {
             var all = Object.FindObjectsOfType<BoxCollider>();
-            _touching.RemoveWhere(p => !p.Item1 || !p.Item2);
+            _touching.RemoveWhere(p => !Active(p.Item1) || !Active(p.Item2));
             for (int i = 0; i < all.Length; i++)
                 for (int j = i + 1; j < all.Length; j++)
                 {
@@ -29,6 +30,8 @@ namespace UnityEngine
                     foreach (var s in b.GetComponents<MonoBehaviour>()) s.Send(message, a);
                 }
         }
+
+        static bool Active(BoxCollider c) => c && c.gameObject.activeInHierarchy;
 
         static bool Overlap(Bounds a, Bounds b) =>
             a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y && a.min.z <= b.max.z && b.min.z <= a.max.z;
