@@ -219,7 +219,7 @@ namespace UnityEngine
                 if (!more)
                 {
                     co.stack.RemoveAt(co.stack.Count - 1);
-                    if (co.stack.Count == 0) StopCoroutine(co);
+                    if (co.stack.Count == 0) Finish(co);
                     continue;
                 }
                 var current = top.Current;
@@ -243,6 +243,13 @@ namespace UnityEngine
                 }
                 return;
             }
+        }
+
+        // A coroutine that waits on a finished one resumes in the same frame, as in Unity.
+        static void Finish(Coroutine co)
+        {
+            StopCoroutine(co);
+            foreach (var waiting in _coroutines.Where(c => c.waitFor == co).ToArray()) Step(waiting);
         }
 
         // ---- Invoke ----
