@@ -80,12 +80,8 @@ namespace UnityEngine
             foreach (var c in e.ChildNodes.OfType<XmlElement>().Where(c => c.Name == "Component"))
             {
                 var type = FindType(c.GetAttribute("type"));
-                var comp = type == typeof(Transform) || type == typeof(RectTransform) ? go.transform : go.GetComponent(type);
-                if (comp == null || comp.GetType() != type)
-                {
-                    comp = (Component)Object.New(type);
-                    go.Attach(comp);
-                }
+                var comp = type == typeof(Transform) || type == typeof(RectTransform) ? go.transform : (Component)Object.New(type);
+                if (comp != go.transform) go.Attach(comp);
                 if (comp is Behaviour b && c.HasAttribute("enabled")) b.SetEnabledSilently(c.GetAttribute("enabled") != "false");
                 SetFields(comp, c, root, refs);
             }
