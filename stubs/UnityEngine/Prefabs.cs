@@ -11,8 +11,9 @@
 //     </Component>
 //     <GameObject name="Panel"> ... </GameObject>
 //   </GameObject>
-// An asset is <Asset type="BoosterAssetBase"> with fields as above. Nested serializable classes take
-// their fields as child elements. Vectors, rects and colours are comma-separated numbers.
+// A ref or call target to a missing path throws. An asset is <Asset type="BoosterAssetBase"> with fields
+// as above but no ref or call target (it has no objects). Nested serializable classes take their fields
+// as child elements. Vectors, rects and colours are comma-separated numbers.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -59,12 +60,8 @@ namespace UnityEngine
                 SetFields(asset, root, null, refs);
                 result = asset;
             }
-            else
-            {
-                var go = Build(root, null, refs);
-                foreach (var r in refs) r();
-                result = go;
-            }
+            else result = Build(root, null, refs);
+            foreach (var r in refs) r();
             return _cache[path] = result;
         }
 
@@ -111,8 +108,7 @@ namespace UnityEngine
                 var component = e.HasAttribute("type") ? FindType(e.GetAttribute("type")) : type;
                 refs.Add(() =>
                 {
-                    var t = path == "" ? root.transform : root.transform.Find(path)
-                        ?? throw new ArgumentException("No object at " + path + " in " + root.name);
+                    var t = Resolve(root, path);
                     setLater(component == typeof(GameObject) || component == typeof(Object) ? t.gameObject
                         : component == typeof(Transform) ? t : (object)t.GetComponent(component));
                 });
@@ -133,7 +129,7 @@ namespace UnityEngine
                     ev.persistentCalls.Add(pc);
                     var path = call.GetAttribute("target");
                     var ctype = FindType(call.GetAttribute("type"));
-                    refs.Add(() => pc.target = (path == "" ? root.transform : root.transform.Find(path)).GetComponent(ctype));
+                    refs.Add(() => pc.target = Resolve(root, path).GetComponent(ctype));
                 }
                 return ev;
             }
@@ -159,6 +155,14 @@ namespace UnityEngine
                 return obj;
             }
             return Parse(type, e.HasAttribute("value") ? e.GetAttribute("value") : e.InnerText);
+        }
+
+        // The object at a path inside the prefab ("" is its root); an asset has no hierarchy to refer into.
+        static Transform Resolve(GameObject root, string path)
+        {
+            if (root == null) throw new ArgumentException("An asset has no objects to refer to: ref or target \"" + path + "\"");
+            return (path == "" ? root.transform : root.transform.Find(path))
+                ?? throw new ArgumentException("No object at " + path + " in " + root.name);
         }
 
         static object Parse(Type type, string text)
