@@ -1,8 +1,8 @@
 // Stand-in for Unity's player loop (Unity is a host program and is not rebuilt). Engine is the one entry
 // outside Unity's API: the host and the tests call Engine.RunFrame(s) to run frames, Engine.Focus/Pause/
 // Quit to deliver the application messages, and Engine.Reset to start from an empty world. A frame runs
-// Start for new behaviours, the trigger messages (Physics.cs), Update, the coroutines and invokes that
-// are due, LateUpdate, the end-of-frame coroutines, then the destroys of the frame. Time, the coroutine
+// Start for new behaviours, the trigger messages (Physics.cs), Update, the coroutines that are due,
+// LateUpdate, the end-of-frame coroutines, then the destroys of the frame. Time, the coroutine
 // yield types and AsyncOperation live here too.
 using System;
 using System.Collections;
@@ -16,7 +16,6 @@ namespace UnityEngine
     {
         static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> _coroutines = new List<Coroutine>();
-        static readonly List<Invocation> _invokes = new List<Invocation>();
         static readonly List<Object> _destroyQueue = new List<Object>();
         static readonly List<(float at, Action action)> _scheduled = new List<(float, Action)>();
         static readonly List<Action> _nextFrame = new List<Action>();
@@ -38,7 +37,6 @@ namespace UnityEngine
             foreach (var go in GameObject.All.ToArray()) go.DestroyNow();
             _behaviours.Clear();
             _coroutines.Clear();
-            _invokes.Clear();
             _destroyQueue.Clear();
             _scheduled.Clear();
             _nextFrame.Clear();
@@ -86,7 +84,6 @@ namespace UnityEngine
                 b.Send("Update");
             }
             RunScheduled();
-            RunInvokes();
             ResumeCoroutines(false);
             foreach (var b in Live())
                 if (b.started && b.isActiveAndEnabled) b.Send("LateUpdate");
@@ -250,41 +247,6 @@ namespace UnityEngine
         {
             StopCoroutine(co);
             foreach (var waiting in _coroutines.Where(c => c.waitFor == co).ToArray()) Step(waiting);
-        }
-
-        // ---- Invoke ----
-
-        class Invocation
-        {
-            public MonoBehaviour owner;
-            public string method;
-            public float at;
-            public float repeat;
-        }
-
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat) =>
-            _invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time, repeat = repeat });
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method) =>
-            _invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            _invokes.Any(i => ReferenceEquals(i.owner, owner) && i.method == method);
-
-        static void RunInvokes()
-        {
-            foreach (var inv in _invokes.ToArray())
-            {
-                if (!inv.owner)
-                {
-                    _invokes.Remove(inv);
-                    continue;
-                }
-                if (inv.at > Time.time || !inv.owner.isActiveAndEnabled) continue;
-                if (inv.repeat > 0f) inv.at += inv.repeat;
-                else _invokes.Remove(inv);
-                inv.owner.Send(inv.method);
-            }
         }
     }
 
