@@ -17,7 +17,6 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> _coroutines = new List<Coroutine>();
         static readonly List<Object> _destroyQueue = new List<Object>();
-        static readonly List<(float at, Action action)> _scheduled = new List<(float, Action)>();
         static readonly List<Action> _nextFrame = new List<Action>();
 
         /// <summary>Frame length used by RunFrame() when none is given.</summary>
@@ -38,7 +37,6 @@ namespace UnityEngine
             _behaviours.Clear();
             _coroutines.Clear();
             _destroyQueue.Clear();
-            _scheduled.Clear();
             _nextFrame.Clear();
             SceneLoading = null;
             SceneManager.ResetScenes();
@@ -83,7 +81,6 @@ namespace UnityEngine
                 }
                 b.Send("Update");
             }
-            RunScheduled();
             ResumeCoroutines(false);
             foreach (var b in Live())
                 if (b.started && b.isActiveAndEnabled) b.Send("LateUpdate");
@@ -129,17 +126,6 @@ namespace UnityEngine
         }
 
         internal static void NextFrame(Action action) => _nextFrame.Add(action);
-
-        internal static void Schedule(float delay, Action action) => _scheduled.Add((Time.time + delay, action));
-
-        static void RunScheduled()
-        {
-            foreach (var s in _scheduled.Where(s => s.at <= Time.time).ToArray())
-            {
-                _scheduled.Remove(s);
-                s.action();
-            }
-        }
 
         // ---- coroutines ----
 

@@ -44,13 +44,9 @@ namespace UnityEngine
 
         // ---- Destroy ----
 
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-
-        public static void Destroy(Object obj, float t)
+        public static void Destroy(Object obj)
         {
-            if (!obj) return;
-            if (t > 0f) Engine.Schedule(t, () => Destroy(obj));
-            else Engine.QueueDestroy(obj);
+            if (obj) Engine.QueueDestroy(obj);
         }
 
         public static void DestroyImmediate(Object obj)
