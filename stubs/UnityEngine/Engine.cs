@@ -244,11 +244,7 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time - _levelLoadTime;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
-
-        static float _levelLoadTime;
 
         internal static void Advance(float dt)
         {
@@ -259,12 +255,10 @@ namespace UnityEngine
             time += deltaTime;
         }
 
-        internal static void MarkLevelLoad() => _levelLoadTime = time;
-
         internal static void ResetClock()
         {
             timeScale = 1f;
-            deltaTime = unscaledDeltaTime = time = unscaledTime = _levelLoadTime = 0f;
+            deltaTime = unscaledDeltaTime = time = unscaledTime = 0f;
             frameCount = 0;
         }
     }
@@ -343,14 +337,11 @@ namespace UnityEngine
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
 
         internal void Complete()
         {
             progress = 1f;
             isDone = true;
-            completed?.Invoke(this);
         }
     }
 }

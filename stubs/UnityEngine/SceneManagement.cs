@@ -115,7 +115,6 @@ namespace UnityEngine.SceneManagement
                 foreach (var go in old.roots.ToArray()) go.DestroyNow();
                 old.isLoaded = false;
                 activeSceneData = scene;
-                Time.MarkLevelLoad();
                 sceneUnloaded?.Invoke(new Scene(old));
             }
             var saved = activeSceneData;
