@@ -57,8 +57,6 @@ namespace UnityEngine
 
         public GameObject gameObject => this;
 
-        public Scene scene => new Scene(transform.root.gameObject.sceneData);
-
         public bool activeSelf => _activeSelf;
 
         public bool activeInHierarchy => _activeInHierarchy;
