@@ -153,12 +153,6 @@ namespace UnityEngine
             _coroutines.Remove(co);
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var co in _coroutines.Where(c => c.owner == owner && c.stack.Count > 0 && c.stack.First() == routine).ToArray())
-                StopCoroutine(co);
-        }
-
         internal static void StopCoroutinesOf(MonoBehaviour owner)
         {
             foreach (var co in _coroutines.Where(c => ReferenceEquals(c.owner, owner)).ToArray()) StopCoroutine(co);

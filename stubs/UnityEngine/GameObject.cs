@@ -61,8 +61,6 @@ namespace UnityEngine
 
         public bool activeInHierarchy => _activeInHierarchy;
 
-        public bool isStatic { get; set; }
-
         internal void MoveToScene(SceneData scene)
         {
             sceneData?.roots.Remove(this);
@@ -137,28 +135,11 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
 
-        public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponents<T>());
-        }
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
         public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) =>
-            GetComponentsInChildren(type, includeInactive).FirstOrDefault();
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
@@ -191,8 +172,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public bool CompareTag(string tag) => this.tag == tag;
-
         // ---- lookup ----
 
         /// <summary>Finds an active object by name, or by a path of names separated by '/'.</summary>
@@ -213,10 +192,6 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public static GameObject FindWithTag(string tag) => All.FirstOrDefault(g => g && g.activeInHierarchy && g.tag == tag);
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) => All.Where(g => g && g.activeInHierarchy && g.tag == tag).ToArray();
 
         // ---- destruction ----
 

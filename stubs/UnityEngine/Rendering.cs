@@ -36,7 +36,7 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public float aspect = 16f / 9f;
 
-        public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.isActiveAndEnabled && c.CompareTag("MainCamera"));
+        public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.isActiveAndEnabled && c.gameObject.tag == "MainCamera");
 
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
