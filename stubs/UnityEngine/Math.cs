@@ -175,15 +175,6 @@ namespace UnityEngine
             }
         }
 
-        public static Quaternion LookRotation(Vector3 forward)
-        {
-            var f = forward.normalized;
-            if (f == Vector3.zero) return identity;
-            var yaw = Mathf.Atan2(f.x, f.z) * Mathf.Rad2Deg;
-            var pitch = -Mathf.Asin(Mathf.Clamp(f.y, -1f, 1f)) * Mathf.Rad2Deg;
-            return Euler(pitch, yaw, 0f);
-        }
-
         public override string ToString() => $"({x:F3}, {y:F3}, {z:F3}, {w:F3})";
     }
 
