@@ -18,8 +18,6 @@ namespace UnityEngine
 
         public virtual string name { get => _name; set => _name = value; }
 
-        public int GetInstanceID() => _id;
-
         internal virtual bool IsAlive => !destroyed;
 
         static bool Alive(Object o) => !ReferenceEquals(o, null) && o.IsAlive;
@@ -87,19 +85,16 @@ namespace UnityEngine
 
         // ---- Instantiate ----
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false);
+        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null);
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false);
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            (T)Clone(original, parent, worldPositionStays);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             Instantiate(original, position, rotation, null);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
-            var clone = (T)Clone(original, parent, false);
+            var clone = (T)Clone(original, parent);
             var t = (clone as GameObject)?.transform ?? (clone as Component)?.transform;
             if (t != null)
             {
@@ -109,9 +104,7 @@ namespace UnityEngine
             return clone;
         }
 
-        public static Object Instantiate(Object original) => Clone(original, null, false);
-
-        static Object Clone(Object original, Transform parent, bool worldPositionStays)
+        static Object Clone(Object original, Transform parent)
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<Object, Object>();
@@ -133,7 +126,7 @@ namespace UnityEngine
             root.transform.localPosition = sourceGo.transform.localPosition;
             root.transform.localRotation = sourceGo.transform.localRotation;
             root.transform.localScale = sourceGo.transform.localScale;
-            if (parent != null) root.transform.SetParent(parent, worldPositionStays);
+            if (parent != null) root.transform.SetParent(parent, false);
             root.Register();
             root.UpdateActivation();
             return map[original];
