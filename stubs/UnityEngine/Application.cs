@@ -24,8 +24,6 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage =>
             Enum.TryParse(Environment.GetEnvironmentVariable("SYSTEM_LANGUAGE"), out SystemLanguage lang) ? lang : SystemLanguage.English;
 
-        public static bool isPlaying => true;
-
         public static string version => Environment.GetEnvironmentVariable("APP_VERSION") ?? "1.0";
 
         public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
