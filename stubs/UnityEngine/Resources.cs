@@ -1,6 +1,6 @@
 // Stand-in for Unity's Resources, TextAsset and ScriptableObject (Unity is a host program and is not
 // rebuilt). Resources.Load reads the game's data from the Resources folder beside the program: a
-// TextAsset from <path>.xml, .txt or .json, a prefab or asset as Prefabs.cs says. A missing resource
+// TextAsset from <path>.xml or .txt, a prefab or asset as Prefabs.cs says. A missing resource
 // gives null, as in Unity.
 using System;
 using System.IO;
@@ -10,17 +10,15 @@ namespace UnityEngine
     public static class Resources
     {
         /// <summary>The folder that plays the part of the game's Resources folders.</summary>
-        public static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
+        internal static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
-        public static Object Load(string path) => Load(path, typeof(Object));
-
         public static Object Load(string path, Type type)
         {
-            if (type.IsAssignableFrom(typeof(TextAsset)) || type == typeof(TextAsset))
+            if (type.IsAssignableFrom(typeof(TextAsset)))
             {
-                foreach (var ext in new[] { ".xml", ".txt", ".json", ".bytes" })
+                foreach (var ext in new[] { ".xml", ".txt" })
                 {
                     var file = Path.Combine(Root, path + ext);
                     if (File.Exists(file)) return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
@@ -32,13 +30,9 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        public TextAsset() : this("") { }
-
         public TextAsset(string text) => this.text = text;
 
         public string text { get; }
-
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
     }
 
     public class ScriptableObject : Object
