@@ -1,5 +1,5 @@
 // Stand-ins for Unity's editor and serialization attributes (Unity is a host program and is not
-// rebuilt); they only mark the game's fields and classes.
+// rebuilt); they only mark the game's fields and classes, and GameObject.AddComponent reads RequireComponent.
 using System;
 
 namespace UnityEngine
@@ -28,11 +28,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        internal readonly Type type;
 
-        public RequireComponent(Type requiredComponent) => m_Type0 = requiredComponent;
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) =>
-            m_Type1 = requiredComponent2;
+        public RequireComponent(Type requiredComponent) => type = requiredComponent;
     }
 }

@@ -123,8 +123,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (GetComponent(req.type) == null) AddComponent(req.type);
             var c = (Component)New(type);
             Attach(c);
             if (_activeInHierarchy && c is Behaviour b) b.OnActivated();
