@@ -10,8 +10,6 @@ namespace BehaviorDesigner.Runtime
 
         public static GlobalVariables Instance => instance ??= new GlobalVariables();
 
-        public SharedVariable GetVariable(string name) => Variables.Find(variables, name);
-
         public void SetVariable(string name, SharedVariable item) => Variables.Set(variables, name, item);
 
         public void SetVariableValue(string name, object value) => Variables.SetValue(variables, name, value, "GlobalVariables");
