@@ -1,6 +1,6 @@
 // Stand-in for Spine's runtime data (Spine): skeleton data with its skins and animations (plain lists that
-// code fills), a skeleton wearing one skin, and an animation state recording the entry set on each track.
-// Nothing is drawn or animated, no event fires.
+// code fills), a skeleton whose SetSkin checks the skin exists, and an animation state recording the entry
+// set on each track. Nothing is drawn or animated, no event fires.
 using System;
 using System.Collections.Generic;
 
@@ -41,10 +41,10 @@ namespace Spine
 
         public Skeleton(SkeletonData data) => this.data = data;
 
-        public Skin Skin { get; private set; }
-
-        public void SetSkin(string skinName) =>
-            Skin = data.Skins.Find(s => s.Name == skinName) ?? throw new ArgumentException("Skin not found: " + skinName);
+        public void SetSkin(string skinName)
+        {
+            if (!data.Skins.Exists(s => s.Name == skinName)) throw new ArgumentException("Skin not found: " + skinName);
+        }
     }
 
     public class AnimationStateData
@@ -57,8 +57,6 @@ namespace Spine
     public class TrackEntry
     {
         public Animation Animation { get; internal set; }
-
-        public bool Loop { get; internal set; }
     }
 
     public class AnimationState
@@ -72,7 +70,7 @@ namespace Spine
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
             var animation = Data.SkeletonData.FindAnimation(animationName) ?? throw new ArgumentException("Animation not found: " + animationName);
-            return tracks[trackIndex] = new TrackEntry { Animation = animation, Loop = loop };
+            return tracks[trackIndex] = new TrackEntry { Animation = animation };
         }
 
         // Mixing out is not modelled: the track is emptied at once.
