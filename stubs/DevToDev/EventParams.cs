@@ -16,13 +16,11 @@ namespace DevToDev.Data
     public class LocationEventParams
     {
         public bool SuccessfulCompletion { get; private set; }
-        public int Duration { get; private set; }
         public Dictionary<string, int> Spent { get; private set; }
-        public Dictionary<string, int> Earned { get; private set; }
 
         public void SetSuccessfulCompletion(bool value) => SuccessfulCompletion = value;
-        public void SetDuration(int value) => Duration = value;
+        public void SetDuration(int value) { }
         public void SetSpent(Dictionary<string, int> value) => Spent = value;
-        public void SetEarned(Dictionary<string, int> value) => Earned = value;
+        public void SetEarned(Dictionary<string, int> value) { }
     }
 }
