@@ -26,10 +26,9 @@ namespace Firebase.Analytics
     public class Parameter
     {
         public readonly string Name;
-        public readonly object Value;
 
-        public Parameter(string name, string value) { Name = name; Value = value; }
-        public Parameter(string name, long value) { Name = name; Value = value; }
-        public Parameter(string name, double value) { Name = name; Value = value; }
+        public Parameter(string name, string value) => Name = name;
+        public Parameter(string name, long value) => Name = name;
+        public Parameter(string name, double value) => Name = name;
     }
 }
