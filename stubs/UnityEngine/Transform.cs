@@ -34,8 +34,6 @@ namespace UnityEngine
             var rot = rotation;
             var scale = lossyScale;
             SetParentSilently(parent);
-            if (parent == null) gameObject.MoveToScene(gameObject.sceneData ?? SceneManagement.SceneManager.activeSceneData);
-            else gameObject.MoveToScene(null);
             if (worldPositionStays)
             {
                 position = pos;
@@ -46,13 +44,15 @@ namespace UnityEngine
             gameObject.UpdateActivation();
         }
 
+        // Without activation messages or position changes. A child leaves its scene's roots; an object made
+        // a root joins the scene of its old root (the active scene if that had none).
         internal void SetParentSilently(Transform parent)
         {
-            var oldScene = root.gameObject.sceneData;
+            var scene = root.gameObject.sceneData ?? SceneManagement.SceneManager.activeSceneData;
             _parent?.children.Remove(this);
             _parent = parent;
             _parent?.children.Add(this);
-            if (parent == null && gameObject.sceneData == null && oldScene != null) gameObject.MoveToScene(oldScene);
+            gameObject.MoveToScene(parent == null ? scene : null);
         }
 
         // ---- sibling order ----
