@@ -62,23 +62,12 @@ namespace UnityEngine
             var pending = _nextFrame.ToArray();
             _nextFrame.Clear();
             foreach (var action in pending) action();
-            foreach (var b in Live())
-            {
-                if (!b.started && b.isActiveAndEnabled)
-                {
-                    b.started = true;
-                    b.Send("Start");
-                }
-            }
+            foreach (var b in Live()) EnsureStarted(b);
             Triggers.Step();
             foreach (var b in Live())
             {
                 if (!b.isActiveAndEnabled) continue;
-                if (!b.started)
-                {
-                    b.started = true;
-                    b.Send("Start");
-                }
+                EnsureStarted(b);
                 b.Send("Update");
             }
             ResumeCoroutines(false);
@@ -86,6 +75,14 @@ namespace UnityEngine
                 if (b.started && b.isActiveAndEnabled) b.Send("LateUpdate");
             ResumeCoroutines(true);
             FlushDestroys();
+        }
+
+        // Start, once, before a behaviour's first Update.
+        static void EnsureStarted(MonoBehaviour b)
+        {
+            if (b.started || !b.isActiveAndEnabled) return;
+            b.started = true;
+            b.Send("Start");
         }
 
         static MonoBehaviour[] Live()
