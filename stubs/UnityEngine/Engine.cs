@@ -126,18 +126,10 @@ namespace UnityEngine
 
         // ---- coroutines ----
 
+        /// <summary>A null owner makes a coroutine that no behaviour owns, such as a scene load.</summary>
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             var co = new Coroutine(owner, routine);
-            _coroutines.Add(co);
-            Step(co);
-            return co;
-        }
-
-        // A coroutine that no behaviour owns, such as a scene load.
-        internal static Coroutine StartDetached(IEnumerator routine)
-        {
-            var co = new Coroutine(null, routine) { detached = true };
             _coroutines.Add(co);
             Step(co);
             return co;
@@ -261,7 +253,7 @@ namespace UnityEngine
         internal readonly MonoBehaviour owner;
         internal readonly List<IEnumerator> stack = new List<IEnumerator>();
         internal bool done;
-        internal bool detached;
+        internal readonly bool detached;
         internal int startFrame;
         internal float resumeAt = float.MinValue;
         internal bool waitEndOfFrame;
@@ -271,6 +263,7 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
+            detached = owner is null;
             stack.Add(routine);
         }
 

@@ -54,7 +54,7 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             var op = new AsyncOperation();
-            Engine.StartDetached(Load(op, sceneName));
+            Engine.StartCoroutine(null, Load(op, sceneName));
             return op;
         }
 
