@@ -92,7 +92,7 @@ namespace UnityEngine
                     if (c is Behaviour b && !b.destroyed)
                     {
                         if (now) b.OnActivated();
-                        else b.OnDeactivated();
+                        else b.OnDisabled(true);
                     }
                 }
         }
@@ -200,7 +200,7 @@ namespace UnityEngine
             foreach (var child in transform.children.ToArray()) child.gameObject.DestroyNow();
             if (_activeInHierarchy)
                 foreach (var c in components.ToArray())
-                    if (c is Behaviour b && !b.destroyed) b.OnDeactivated();
+                    if (c is Behaviour b && !b.destroyed) b.OnDisabled(true);
             foreach (var c in components.ToArray()) c.DestroyComponent();
             transform.SetParentSilently(null);
             MoveToScene(null);
