@@ -1,8 +1,8 @@
 // Stand-in for Unity's player loop (Unity is a host program and is not rebuilt). Engine is the one entry
 // outside Unity's API: the host and the tests call Engine.RunFrame(s) to run frames, Engine.Focus/Pause/
 // Quit to deliver the application messages, and Engine.Reset to start from an empty world. A frame runs
-// Start for new behaviours, the trigger messages (Physics.cs), Update, the coroutines and invokes that
-// are due, LateUpdate, the end-of-frame coroutines, then the destroys of the frame. Time, the coroutine
+// Start for new behaviours, the trigger messages (Physics.cs), Update, the coroutines that are due,
+// LateUpdate, the end-of-frame coroutines, then the destroys of the frame. Time, the coroutine
 // yield types and AsyncOperation live here too.
 using System;
 using System.Collections;
@@ -16,9 +16,7 @@ namespace UnityEngine
     {
         static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> _coroutines = new List<Coroutine>();
-        static readonly List<Invocation> _invokes = new List<Invocation>();
         static readonly List<Object> _destroyQueue = new List<Object>();
-        static readonly List<(float at, Action action)> _scheduled = new List<(float, Action)>();
         static readonly List<Action> _nextFrame = new List<Action>();
 
         /// <summary>Frame length used by RunFrame() when none is given.</summary>
@@ -38,9 +36,7 @@ namespace UnityEngine
             foreach (var go in GameObject.All.ToArray()) go.DestroyNow();
             _behaviours.Clear();
             _coroutines.Clear();
-            _invokes.Clear();
             _destroyQueue.Clear();
-            _scheduled.Clear();
             _nextFrame.Clear();
             SceneLoading = null;
             SceneManager.ResetScenes();
@@ -66,32 +62,27 @@ namespace UnityEngine
             var pending = _nextFrame.ToArray();
             _nextFrame.Clear();
             foreach (var action in pending) action();
-            foreach (var b in Live())
-            {
-                if (!b.started && b.isActiveAndEnabled)
-                {
-                    b.started = true;
-                    b.Send("Start");
-                }
-            }
+            foreach (var b in Live()) EnsureStarted(b);
             Triggers.Step();
             foreach (var b in Live())
             {
                 if (!b.isActiveAndEnabled) continue;
-                if (!b.started)
-                {
-                    b.started = true;
-                    b.Send("Start");
-                }
+                EnsureStarted(b);
                 b.Send("Update");
             }
-            RunScheduled();
-            RunInvokes();
             ResumeCoroutines(false);
             foreach (var b in Live())
                 if (b.started && b.isActiveAndEnabled) b.Send("LateUpdate");
             ResumeCoroutines(true);
             FlushDestroys();
+        }
+
+        // Start, once, before a behaviour's first Update.
+        static void EnsureStarted(MonoBehaviour b)
+        {
+            if (b.started || !b.isActiveAndEnabled) return;
+            b.started = true;
+            b.Send("Start");
         }
 
         static MonoBehaviour[] Live()
@@ -133,31 +124,12 @@ namespace UnityEngine
 
         internal static void NextFrame(Action action) => _nextFrame.Add(action);
 
-        internal static void Schedule(float delay, Action action) => _scheduled.Add((Time.time + delay, action));
-
-        static void RunScheduled()
-        {
-            foreach (var s in _scheduled.Where(s => s.at <= Time.time).ToArray())
-            {
-                _scheduled.Remove(s);
-                s.action();
-            }
-        }
-
         // ---- coroutines ----
 
+        /// <summary>A null owner makes a coroutine that no behaviour owns, such as a scene load.</summary>
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             var co = new Coroutine(owner, routine);
-            _coroutines.Add(co);
-            Step(co);
-            return co;
-        }
-
-        // A coroutine that no behaviour owns, such as a scene load.
-        internal static Coroutine StartDetached(IEnumerator routine)
-        {
-            var co = new Coroutine(null, routine) { detached = true };
             _coroutines.Add(co);
             Step(co);
             return co;
@@ -168,12 +140,6 @@ namespace UnityEngine
             if (co == null) return;
             co.done = true;
             _coroutines.Remove(co);
-        }
-
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var co in _coroutines.Where(c => c.owner == owner && c.stack.Count > 0 && c.stack.First() == routine).ToArray())
-                StopCoroutine(co);
         }
 
         internal static void StopCoroutinesOf(MonoBehaviour owner)
@@ -219,7 +185,7 @@ namespace UnityEngine
                 if (!more)
                 {
                     co.stack.RemoveAt(co.stack.Count - 1);
-                    if (co.stack.Count == 0) StopCoroutine(co);
+                    if (co.stack.Count == 0) Finish(co);
                     continue;
                 }
                 var current = top.Current;
@@ -245,39 +211,11 @@ namespace UnityEngine
             }
         }
 
-        // ---- Invoke ----
-
-        class Invocation
+        // A coroutine that waits on a finished one resumes in the same frame, as in Unity.
+        static void Finish(Coroutine co)
         {
-            public MonoBehaviour owner;
-            public string method;
-            public float at;
-            public float repeat;
-        }
-
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat) =>
-            _invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time, repeat = repeat });
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method) =>
-            _invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            _invokes.Any(i => ReferenceEquals(i.owner, owner) && i.method == method);
-
-        static void RunInvokes()
-        {
-            foreach (var inv in _invokes.ToArray())
-            {
-                if (!inv.owner)
-                {
-                    _invokes.Remove(inv);
-                    continue;
-                }
-                if (inv.at > Time.time || !inv.owner.isActiveAndEnabled) continue;
-                if (inv.repeat > 0f) inv.at += inv.repeat;
-                else _invokes.Remove(inv);
-                inv.owner.Send(inv.method);
-            }
+            StopCoroutine(co);
+            foreach (var waiting in _coroutines.Where(c => c.waitFor == co).ToArray()) Step(waiting);
         }
     }
 
@@ -289,11 +227,7 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time - _levelLoadTime;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
-
-        static float _levelLoadTime;
 
         internal static void Advance(float dt)
         {
@@ -304,12 +238,10 @@ namespace UnityEngine
             time += deltaTime;
         }
 
-        internal static void MarkLevelLoad() => _levelLoadTime = time;
-
         internal static void ResetClock()
         {
             timeScale = 1f;
-            deltaTime = unscaledDeltaTime = time = unscaledTime = _levelLoadTime = 0f;
+            deltaTime = unscaledDeltaTime = time = unscaledTime = 0f;
             frameCount = 0;
         }
     }
@@ -321,7 +253,7 @@ namespace UnityEngine
         internal readonly MonoBehaviour owner;
         internal readonly List<IEnumerator> stack = new List<IEnumerator>();
         internal bool done;
-        internal bool detached;
+        internal readonly bool detached;
         internal int startFrame;
         internal float resumeAt = float.MinValue;
         internal bool waitEndOfFrame;
@@ -331,6 +263,7 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
+            detached = owner is null;
             stack.Add(routine);
         }
 
@@ -388,14 +321,11 @@ namespace UnityEngine
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
 
         internal void Complete()
         {
             progress = 1f;
             isDone = true;
-            completed?.Invoke(this);
         }
     }
 }

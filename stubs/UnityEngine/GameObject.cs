@@ -57,13 +57,9 @@ namespace UnityEngine
 
         public GameObject gameObject => this;
 
-        public Scene scene => new Scene(transform.root.gameObject.sceneData);
-
         public bool activeSelf => _activeSelf;
 
         public bool activeInHierarchy => _activeInHierarchy;
-
-        public bool isStatic { get; set; }
 
         internal void MoveToScene(SceneData scene)
         {
@@ -82,22 +78,23 @@ namespace UnityEngine
         }
 
         // Recomputes activeInHierarchy below this object, then sends Awake/OnEnable/OnDisable as Unity does
-        // (so an Awake sees its children active), skipping objects whose state a message changed back.
+        // (so an Awake sees its children active), skipping each component whose object a message before it
+        // changed back (an Awake that deactivates its object holds the later components' Awake).
         internal void UpdateActivation()
         {
             var changed = new List<GameObject>();
             Recompute(changed);
             bool now = _activeInHierarchy;
             foreach (var go in changed)
-            {
-                if (go.destroyed || go._activeInHierarchy != now) continue;
                 foreach (var c in go.components.ToArray())
+                {
+                    if (go.destroyed || go._activeInHierarchy != now) break;
                     if (c is Behaviour b && !b.destroyed)
                     {
                         if (now) b.OnActivated();
-                        else b.OnDeactivated();
+                        else b.OnDisabled(true);
                     }
-            }
+                }
         }
 
         void Recompute(List<GameObject> changed)
@@ -126,8 +123,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (GetComponent(req.type) == null) AddComponent(req.type);
             var c = (Component)New(type);
             Attach(c);
             if (_activeInHierarchy && c is Behaviour b) b.OnActivated();
@@ -138,28 +134,11 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
 
-        public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponents<T>());
-        }
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
         public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) =>
-            GetComponentsInChildren(type, includeInactive).FirstOrDefault();
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
@@ -192,8 +171,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public bool CompareTag(string tag) => this.tag == tag;
-
         // ---- lookup ----
 
         /// <summary>Finds an active object by name, or by a path of names separated by '/'.</summary>
@@ -215,10 +192,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) => All.FirstOrDefault(g => g && g.activeInHierarchy && g.tag == tag);
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) => All.Where(g => g && g.activeInHierarchy && g.tag == tag).ToArray();
-
         // ---- destruction ----
 
         internal void DestroyNow()
@@ -227,7 +200,7 @@ namespace UnityEngine
             foreach (var child in transform.children.ToArray()) child.gameObject.DestroyNow();
             if (_activeInHierarchy)
                 foreach (var c in components.ToArray())
-                    if (c is Behaviour b && !b.destroyed) b.OnDeactivated();
+                    if (c is Behaviour b && !b.destroyed) b.OnDisabled(true);
             foreach (var c in components.ToArray()) c.DestroyComponent();
             transform.SetParentSilently(null);
             MoveToScene(null);
