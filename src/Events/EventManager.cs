@@ -19,7 +19,8 @@ namespace EvbeRo.Events
 
         static List<Handler> Handlers(Type type)
         {
-            if (!_handlers.TryGetValue(type, out var list))
+            List<Handler> list;
+            if (!_handlers.TryGetValue(type, out list))
                 _handlers[type] = list = new List<Handler>();
             return list;
         }
@@ -55,7 +56,7 @@ namespace EvbeRo.Events
             {
                 if (!list.Contains(h))
                     continue;
-                if (h.Owner is UnityEngine.Object o && o == null)
+                if (h.Owner is UnityEngine.Object && (UnityEngine.Object)h.Owner == null)
                     list.Remove(h);
                 else
                     ((Action<T>)h.Action)(e);

@@ -30,7 +30,8 @@ namespace EvbeRo.Game
         public bool IsPlaying { get; set; }
 
         /// <summary>
-        /// Starts the current level: its objectives, then the goal intro, after which play is on.
+        /// Starts the current level: its objectives, then the goal intro, after which play is on and
+        /// the clock runs.
         /// A cutscene scene has a LevelController too, and no level starts there.
         /// </summary>
         protected override void Start()
@@ -43,9 +44,18 @@ namespace EvbeRo.Game
             EventManager.Subscribe<State_AppFocus>(this, e => { if (!e.Focus && IsPlaying) WindowManager.ShowWindow<PauseWindow>(); });
             var intro = FindObjectOfType<ObjectivesAwesome>();
             if (intro)
-                intro.StartObjectives().AppendCallback(() => IsPlaying = true);
+                intro.StartObjectives().AppendCallback(StartPlaying);
             else
-                IsPlaying = true;
+                StartPlaying();
+        }
+
+        /// <summary>
+        /// Play is on and the level clock starts counting.
+        /// </summary>
+        void StartPlaying()
+        {
+            IsPlaying = true;
+            ObjectivesController.TimeObjective.Start();
         }
 
         /// <summary>

@@ -66,12 +66,13 @@ namespace EvbeRo.State
         }
 
         /// <summary>
-        /// The level has begun: its active objectives start counting.
+        /// The level has begun: its active objectives start counting, but for the clock, which
+        /// starts with play (LevelController).
         /// </summary>
         public void StartObjectives()
         {
             foreach (var o in All)
-                if (o.IsActive)
+                if (o.IsActive && o != TimeObjective)
                     o.Start();
         }
     }

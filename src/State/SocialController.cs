@@ -103,7 +103,11 @@ namespace EvbeRo.State
             });
         }
 
-        static string Field(IDictionary<string, object> d, string key, string def) => d.TryGetValue(key, out var v) ? v.ToString() : def;
+        static string Field(IDictionary<string, object> d, string key, string def)
+        {
+            object v;
+            return d.TryGetValue(key, out v) ? v.ToString() : def;
+        }
 
         /// <summary>
         /// The name is what %username% stands for in translated texts.

@@ -128,7 +128,7 @@ namespace EvbeRo.UI
                 chestGO.transform.localPosition = chestPos;
 
                 TooltipSummoner tooltip = chestGO.GetComponentInChildren<TooltipSummoner>(true);
-                int levelsToNext = levelId.TotalLevel + (info.Level - levelId.Level);
+                int levelsToNext = info.Level - levelId.Level;
 
                 tooltip.SetText(levelId.Level >= info.Level
                     ? StateController<LocaleController>.Instance.Trans("Tooltip.Chest.Gained")

@@ -6,8 +6,8 @@ using UnityEngine.UI;
 namespace EvbeRo.UI
 {
     /// <summary>
-    /// The main menu's play button: opens PlayWindow for the current level, or LastLevelWindow once
-    /// every level is won, and plays its animator's "Animate" trigger on Animate_PlayButton.
+    /// The main menu's play button: opens PlayWindow for the current level (the lives offer with no
+    /// life left), or LastLevelWindow once every level is won, and plays its animator's "Animate" trigger on Animate_PlayButton.
     /// </summary>
     public class PlayButtonWidget : MonoBehaviour
     {
@@ -26,8 +26,10 @@ namespace EvbeRo.UI
         {
             if (StateController<ProgressController>.Instance.IsLevelsEnded())
                 WindowManager.ShowWindow<LastLevelWindow>();
-            else
+            else if (StateController<LivesController>.Instance.Lives > 0)
                 WindowManager.ShowWindow<PlayWindow>();
+            else
+                WindowManager.ShowWindow<AdditionalWindow>(w => w.Show("Live"));
         }
 
         private void OnAnimatePlayButton(Animate_PlayButton e)

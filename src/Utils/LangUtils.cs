@@ -16,8 +16,11 @@ namespace EvbeRo.Utils
 
         public static uint CRC32String(string text) => Crc32.HashToUInt32(Encoding.UTF8.GetBytes(text));
 
-        public static TValue GetFromDict<TKey, TValue>(Dictionary<TKey, TValue> dict, TKey key, TValue def) =>
-            dict.TryGetValue(key, out var value) ? value : def;
+        public static TValue GetFromDict<TKey, TValue>(Dictionary<TKey, TValue> dict, TKey key, TValue def)
+        {
+            TValue value;
+            return dict.TryGetValue(key, out value) ? value : def;
+        }
 
         /// <summary>
         /// For string keys, so that a caller names only the value type.
@@ -30,7 +33,8 @@ namespace EvbeRo.Utils
         /// </summary>
         public static TValue GetOrCreateFromDict<TKey, TValue>(Dictionary<TKey, TValue> dict, TKey key, Func<TValue> factory)
         {
-            if (!dict.TryGetValue(key, out var value))
+            TValue value;
+            if (!dict.TryGetValue(key, out value))
                 dict[key] = value = factory();
             return value;
         }

@@ -220,7 +220,7 @@ namespace EvbeRo.Utils.XmlUtils
       return res;
     }
 
-    public static ulong GetAttrValue(this XmlNode node, string name, ulong def)
+    public static ulong GetAttrValue(XmlNode node, string name, ulong def)
     {
       ulong res;
       if (!TryGetAttrValue(node, name, out res))
@@ -229,7 +229,7 @@ namespace EvbeRo.Utils.XmlUtils
       return res;
     }
 
-    public static long GetAttrValue(this XmlNode node, string name, long def)
+    public static long GetAttrValue(XmlNode node, string name, long def)
     {
       long res;
       if (!TryGetAttrValue(node, name, out res))
@@ -238,7 +238,7 @@ namespace EvbeRo.Utils.XmlUtils
       return res;
     }
 
-    public static float GetAttrValue(this XmlNode node, string name, float def)
+    public static float GetAttrValue(XmlNode node, string name, float def)
     {
       float res;
       if (!TryGetAttrValue(node, name, out res))
@@ -247,7 +247,7 @@ namespace EvbeRo.Utils.XmlUtils
       return res;
     }
 
-    public static double GetAttrValue(this XmlNode node, string name, double def)
+    public static double GetAttrValue(XmlNode node, string name, double def)
     {
       double res;
       if (!TryGetAttrValue(node, name, out res))
@@ -456,14 +456,14 @@ namespace EvbeRo.Utils.XmlUtils
     public static void AddAttrValue(this XmlElement elem, string name, bool value) => AddAttrValue(elem, name, value.ToString());
     public static void AddAttrValue(this XmlElement elem, string name, uint value) => AddAttrValue(elem, name, value.ToString());
     public static void AddAttrValue(this XmlElement elem, string name, int value) => AddAttrValue(elem, name, value.ToString());
-    public static void AddAttrValue(this XmlElement elem, string name, ulong value) => AddAttrValue(elem, name, value.ToString());
-    public static void AddAttrValue(this XmlElement elem, string name, long value) => AddAttrValue(elem, name, value.ToString());
+    public static void AddAttrValue(XmlElement elem, string name, ulong value) => AddAttrValue(elem, name, value.ToString());
+    public static void AddAttrValue(XmlElement elem, string name, long value) => AddAttrValue(elem, name, value.ToString());
     /// <summary>
     /// Float and double are written with the invariant culture, so the decimal separator matches
     /// the invariant parse in TryGetAttrValue.
     /// </summary>
-    public static void AddAttrValue(this XmlElement elem, string name, float value) => AddAttrValue(elem, name, value.ToString(CultureInfo.InvariantCulture));
-    public static void AddAttrValue(this XmlElement elem, string name, double value) => AddAttrValue(elem, name, value.ToString(CultureInfo.InvariantCulture));
+    public static void AddAttrValue(XmlElement elem, string name, float value) => AddAttrValue(elem, name, value.ToString(CultureInfo.InvariantCulture));
+    public static void AddAttrValue(XmlElement elem, string name, double value) => AddAttrValue(elem, name, value.ToString(CultureInfo.InvariantCulture));
     public static void AddAttrValue(this XmlElement elem, string name, string value)
     {
         XmlAttribute attr = elem.OwnerDocument.CreateAttribute(name);
@@ -587,7 +587,7 @@ namespace EvbeRo.Utils.XmlUtils
 
     //  ***************************************************
 
-    public static XmlNode SelectSingleNode(this XmlNode parent, string name)
+    public static XmlNode SelectSingleNode(XmlNode parent, string name)
     {
       if (parent == null)
         return null;
@@ -601,7 +601,7 @@ namespace EvbeRo.Utils.XmlUtils
       return null;
     }
 
-    public static XmlNode SelectSingleNode(this XmlNode parent, string parentName, string name)
+    public static XmlNode SelectSingleNode(XmlNode parent, string parentName, string name)
     {
       //  Work with easiest variant !
       foreach (XmlNode node in parent.ChildNodes)
@@ -702,7 +702,7 @@ namespace EvbeRo.Utils.XmlUtils
       return res;
     }
 
-    public static List<int> LoadNodeList(this XmlNode node, string parentName, string name, string attrName, int attrDef)
+    public static List<int> LoadNodeList(XmlNode node, string parentName, string name, string attrName, int attrDef)
     {
         var res = new List<int>();
 
@@ -722,7 +722,7 @@ namespace EvbeRo.Utils.XmlUtils
         return res;
     }
 
-    public static List<string> LoadNodeList(this XmlNode node, string name, string attrName)
+    public static List<string> LoadNodeList(XmlNode node, string name, string attrName)
     {
         var res = new List<string>();
         foreach (XmlNode child in node.ChildNodes)
@@ -840,7 +840,7 @@ namespace EvbeRo.Utils.XmlUtils
       }
     }
 
-    public static void SaveNodeList(this XmlElement elem, string name, string attr_name, List<string> value)
+    public static void SaveNodeList(XmlElement elem, string name, string attr_name, List<string> value)
     {
         foreach (var val in value)
         {
@@ -862,7 +862,7 @@ namespace EvbeRo.Utils.XmlUtils
 
     //  ***************************************************
 
-    public static Dictionary<string, bool> LoadNodeDict(this XmlNode node, string name, bool def)
+    public static Dictionary<string, bool> LoadNodeDict(XmlNode node, string name, bool def)
     {
       var res = new Dictionary<string, bool>();
       foreach (XmlNode child in node.ChildNodes)
@@ -880,7 +880,7 @@ namespace EvbeRo.Utils.XmlUtils
       return res;
     }
 
-    public static Dictionary<string, bool> LoadNodeDict(this XmlNode node, string parentName, string name, bool def)
+    public static Dictionary<string, bool> LoadNodeDict(XmlNode node, string parentName, string name, bool def)
     {
         var res = new Dictionary<string, bool>();
 
@@ -904,7 +904,7 @@ namespace EvbeRo.Utils.XmlUtils
         return res;
     }
 
-    public static Dictionary<string, int> LoadNodeDict(this XmlNode node, string name, int def)
+    public static Dictionary<string, int> LoadNodeDict(XmlNode node, string name, int def)
     {
       var res = new Dictionary<string, int>();
       foreach (XmlNode child in node.ChildNodes)
@@ -920,7 +920,7 @@ namespace EvbeRo.Utils.XmlUtils
       return res;
     }
 
-    public static Dictionary<string, int> LoadNodeDict(this XmlNode node, string parentName, string name, int def)
+    public static Dictionary<string, int> LoadNodeDict(XmlNode node, string parentName, string name, int def)
     {
         var res = new Dictionary<string, int>();
 
@@ -944,7 +944,7 @@ namespace EvbeRo.Utils.XmlUtils
         return res;
     }
 
-    public static Dictionary<string, long> LoadNodeDict(this XmlNode node, string name, long def)
+    public static Dictionary<string, long> LoadNodeDict(XmlNode node, string name, long def)
     {
       var res = new Dictionary<string, long>();
       foreach (XmlNode child in node.ChildNodes)
@@ -1005,7 +1005,7 @@ namespace EvbeRo.Utils.XmlUtils
         return res;
     }
 
-    public static Dictionary<string, T> LoadNodeDict<T>(this XmlNode node, string parentName, string name, Func<string, int, T> factory) where T : XmlNodeLoadable<T>
+    public static Dictionary<string, T> LoadNodeDict<T>(XmlNode node, string parentName, string name, Func<string, int, T> factory) where T : XmlNodeLoadable<T>
     {
         int counter = 0;
         var res = new Dictionary<string, T>();
@@ -1036,7 +1036,7 @@ namespace EvbeRo.Utils.XmlUtils
 
     //  ***************************************************
 
-    public static void SaveNodeDict(this XmlElement elem, string name, Dictionary<string, bool> value)
+    public static void SaveNodeDict(XmlElement elem, string name, Dictionary<string, bool> value)
     {
       foreach (var item_value in value)
       {
@@ -1047,7 +1047,7 @@ namespace EvbeRo.Utils.XmlUtils
       }
     }
 
-    public static void SaveNodeDict(this XmlElement elem, string name, Dictionary<string, int> value)
+    public static void SaveNodeDict(XmlElement elem, string name, Dictionary<string, int> value)
     {
       foreach (var item_value in value)
       {
@@ -1058,7 +1058,7 @@ namespace EvbeRo.Utils.XmlUtils
       }
     }
 
-    public static void SaveNodeDict(this XmlElement elem, string name, Dictionary<string, long> value)
+    public static void SaveNodeDict(XmlElement elem, string name, Dictionary<string, long> value)
     {
       foreach (var item_value in value)
       {
@@ -1095,14 +1095,14 @@ namespace EvbeRo.Utils.XmlUtils
       return item;
     }
 
-    public static void SaveToNewChild<T>(this XmlElement parent, string name, XmlNodeSerializable<T> node)
+    public static void SaveToNewChild<T>(XmlElement parent, string name, XmlNodeSerializable<T> node)
     {
       var item = parent.OwnerDocument.CreateElement(name);
       node.Save(item);
       parent.AppendChild(item);
     }
 
-    public static void SaveToNewChild(this XmlElement parent, string name)
+    public static void SaveToNewChild(XmlElement parent, string name)
     {
       var item = parent.OwnerDocument.CreateElement(name);
       parent.AppendChild(item);

@@ -1,4 +1,5 @@
-// Stand-in for DevToDev's event parameters (DevToDev.Data): plain holders that tests read back.
+// Stand-in for DevToDev's event parameters (DevToDev.Data): plain holders that tests read back. A
+// progression keeps only its completion flag and the boosters spent; duration and earnings are dropped.
 using System.Collections.Generic;
 
 namespace DevToDev.Data

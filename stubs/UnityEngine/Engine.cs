@@ -1,9 +1,9 @@
 // Stand-in for Unity's player loop (Unity is a host program and is not rebuilt). Engine is the one entry
 // outside Unity's API: the host and the tests call Engine.RunFrame(s) to run frames, Engine.Focus/Pause/
-// Quit to deliver the application messages, and Engine.Reset to start from an empty world. A frame runs
-// Start for new behaviours, the trigger messages (Physics.cs), Update, the coroutines that are due,
-// LateUpdate, the end-of-frame coroutines, then the destroys of the frame. Time, the coroutine
-// yield types and AsyncOperation live here too.
+// Quit to deliver the application messages, Engine.PressKey to press a key for the next frame, and
+// Engine.Reset to start from an empty world. A frame runs Start for new behaviours, the trigger messages
+// (Physics.cs), Update, the coroutines that are due, LateUpdate, the end-of-frame coroutines, then the
+// destroys of the frame. Time, the coroutine yield types and AsyncOperation live here too.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -38,6 +38,7 @@ namespace UnityEngine
             _coroutines.Clear();
             _destroyQueue.Clear();
             _nextFrame.Clear();
+            Input.downAt.Clear();
             SceneLoading = null;
             SceneManager.ResetScenes();
             Prefabs.ClearCache();
@@ -98,6 +99,9 @@ namespace UnityEngine
         public static void Pause(bool paused) => Broadcast("OnApplicationPause", paused);
 
         public static void Quit() => Broadcast("OnApplicationQuit");
+
+        /// <summary>Presses a key for the next frame (the device's back button is KeyCode.Escape).</summary>
+        public static void PressKey(KeyCode key) => Input.downAt[key] = Time.frameCount + 1;
 
         static void Broadcast(string message, params object[] args)
         {

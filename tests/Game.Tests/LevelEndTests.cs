@@ -73,7 +73,7 @@ namespace Game.Tests
         public void LevelStartsItsObjectivesAndMeetingThemWinsIt()
         {
             var goals = Play(0);
-            Assert.Equal((100, 120f, true), (ObjectivesController.ScoreObjective.TargetScore, ObjectivesController.TimeObjective.MaxTime, ObjectivesController.TimeObjective.TimerStarted));
+            Assert.Equal((100, 120f, false), (ObjectivesController.ScoreObjective.TargetScore, ObjectivesController.TimeObjective.MaxTime, ObjectivesController.TimeObjective.TimerStarted));
             Assert.Equal(4, LivesController.Instance.Lives);
             Assert.False(LevelController.Instance.IsPlaying);
             Intro(goals);
@@ -97,10 +97,10 @@ namespace Game.Tests
             Engine.RunFor(0.5f);
             Assert.True(Top<PlayWindow>());
 
-            Play(0);
-            Engine.RunFor(148);
+            Intro(Play(0)); // the clock starts with play
+            Engine.RunFor(149);
             Assert.Single(ends);
-            Engine.RunFor(3);
+            Engine.RunFor(2);
             Assert.Equal(2, ends.Count);
             Assert.True(Top<LevelFailedWindow>().scoreObj.activeSelf);
 

@@ -62,6 +62,7 @@ namespace Game.Tests
             Assert.Contains("Custom event sent ScreenShown", log);
             Assert.Contains(AnalyticsEvent.Calls, c => c.Call == "Custom" && c.Args[0].Equals("ScreenShown"));
             Assert.False(MainMenuController.Instance.InterfaceBlocker.activeSelf);
+            Assert.True(MainMenuController.Instance.transform.Find("TutorPlay").gameObject.activeSelf);
 
             LivesController.Instance.DropLive();
             LivesController.Instance.DropLive();
@@ -93,14 +94,10 @@ namespace Game.Tests
             Assert.Equal("0", Find<TMP_Text>("Lives/Count").text);
             Assert.Matches(@"^(29:5\d|30:00)$", Find<TMP_Text>("Lives/Timer").text);
             Assert.EndsWith(Find<TMP_Text>("Lives/Timer").text, Find<TooltipSummoner>("Lives").Text);
-            Find<LivesWidget>("Lives").OnPointerClick(null);
+            Find<Button>("Play").onClick.Invoke();
             Engine.RunFrames(2);
             var additional = WindowManager.Instance.CurrentWindow.GetComponent<AdditionalWindow>();
             Assert.True(additional && additional.livePlace.activeSelf);
-
-            Find<Button>("Play").onClick.Invoke();
-            Engine.RunFrames(2);
-            Assert.True(WindowManager.Instance.CurrentWindow.GetComponent<PlayWindow>());
 
             ImmortalityController.Instance.BecomeImmortal(3600);
             Engine.RunFrame();
@@ -147,6 +144,24 @@ namespace Game.Tests
             Assert.Null(manager.CurrentWindow);
             Assert.True(ran);
             Assert.False(backdrop.gameObject.activeSelf || settings.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void BackButtonClosesOnlyATopWindowThatAllowsIt()
+        {
+            Menu();
+            WindowManager.ShowWindow<PlayWindow>();
+            Engine.RunFor(0.5f);
+            WindowManager.ShowWindow<AdditionalWindow>(w => w.Show("Live"));
+            Engine.RunFor(0.5f);
+            Engine.PressKey(KeyCode.Escape);
+            Engine.RunFor(0.5f);
+            Assert.True(WindowManager.Instance.CurrentWindow.GetComponent<PlayWindow>());
+            WindowManager.ShowWindow<EnterNameWindow>();
+            Engine.RunFor(0.5f);
+            Engine.PressKey(KeyCode.Escape);
+            Engine.RunFor(0.5f);
+            Assert.True(WindowManager.Instance.CurrentWindow.GetComponent<EnterNameWindow>());
         }
 
         [Fact]

@@ -355,6 +355,7 @@ namespace Game.Tests
             var objectives = ObjectivesController.Instance;
             objectives.BuildObjectives(ConfsController.Instance.FindLevelInfo(new LevelId(0, 1, 1, 0, 0)));
             objectives.StartObjectives();
+            ObjectivesController.TimeObjective.Start(); // as the level does when play starts
 
             ObjectivesController.ScoreObjective.Score = 260;
             Assert.True(ObjectivesController.ScoreObjective.IsComplete);

@@ -179,6 +179,7 @@ namespace Game.Tests
             Assert.Equal(150, BalanceController.Instance.Coins);
             Assert.Equal(2, BoostersController.Instance.GetBoosterCount(BoosterName.SuperBellboy));
             Assert.Equal(2f / 3f, Find<Image>("ChapterChest/Bar").fillAmount, 3);
+            Assert.Equal("Сундук через 1 ур.", Find<Image>("ChapterChest/Bar").GetComponentsInChildren<TooltipSummoner>().Last().Text);
             Assert.False(MainMenuController.Instance.InterfaceBlocker.activeSelf);
         }
 

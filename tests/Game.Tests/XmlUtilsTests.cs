@@ -54,7 +54,7 @@ namespace Game.Tests
             var node = XmlUtils.LoadXmlDocumentFromText("<n i='x' f='1.5' b='True'/>", false).DocumentElement;
             Assert.Equal(7, node.GetAttrValue("i", 7));
             Assert.Equal(7, node.GetAttrValue("missing", 7));
-            Assert.Equal(1.5f, node.GetAttrValue("f", 0f));
+            Assert.Equal(1.5f, XmlUtils.GetAttrValue(node, "f", 0f));
             Assert.True(node.GetAttrValue("b", false));
             Assert.False(node.GetAttrValue("i", false));
             Assert.Equal(TimeDelta.Zero, node.GetAttrValue("f", TimeDelta.Zero));

@@ -26,7 +26,7 @@ namespace EvbeRo.State.ChapterChest
         {
             elem.AddAttrValue("rewards_collected", RewardsCollected);
             if (CurrentRewardInfo != null)
-                elem.SaveToNewChild("reward", CurrentRewardInfo);
+                XmlUtils.SaveToNewChild(elem, "reward", CurrentRewardInfo);
         }
     }
 }
