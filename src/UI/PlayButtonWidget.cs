@@ -7,7 +7,8 @@ namespace EvbeRo.UI
 {
     /// <summary>
     /// The main menu's play button: opens PlayWindow for the current level (the lives offer with no
-    /// life left), or LastLevelWindow once every level is won, and plays its animator's "Animate" trigger on Animate_PlayButton.
+    /// life left), or LastLevelWindow once every level is won, and plays its animator's "Animate"
+    /// trigger on Animate_PlayButton.
     /// </summary>
     public class PlayButtonWidget : MonoBehaviour
     {

@@ -1,5 +1,6 @@
 // Stand-in for Firebase Analytics (Firebase.Analytics): records the events the game logs in
-// FirebaseAnalytics.Logged, each with its parameters' names (not their values), no network. The names are Firebase's documented event and parameter names.
+// FirebaseAnalytics.Logged, each with its parameters' names (not their values), no network. The names
+// are Firebase's documented event and parameter names.
 using System.Collections.Generic;
 
 namespace Firebase.Analytics
