@@ -115,9 +115,9 @@ namespace EvbeRo.State {
         {
             if (activeBoosters.Contains(booster_name))
             {
-                // Every entry for this booster is removed, but only one is returned to the stock.
-                activeBoosters.RemoveAll(b => b == booster_name);
-                AddBooster(booster_name, 1);
+                // Every entry for this booster is removed, and each one is returned to the stock.
+                var removed = activeBoosters.RemoveAll(b => b == booster_name);
+                AddBooster(booster_name, removed);
                 Owner.Save();
             }
         }

@@ -1,8 +1,9 @@
 namespace EvbeRo.Utils
     {
     /// <summary>
-    /// Each cue names its sound group through AudioGroup. Members before the explicit 29 take
-    /// implicit values in order, so inserting one renumbers all later cues.
+    /// Each cue names its sound group through AudioGroup. Members take implicit values in order
+    /// but for the explicit ChestLootCounter (42) and ChestEpicLoot (29), so inserting one
+    /// renumbers the later cues up to the next explicit one.
     /// </summary>
     public enum AudioEvent
     {
@@ -100,7 +101,7 @@ namespace EvbeRo.Utils
 		ChestlootFly,
 
 		[AudioGroup(AudioGroupAttribute.Group.Common)]
-		ChestLootCounter,
+		ChestLootCounter = 42,
 
 		/// <summary>
 		/// Explicit value; members below continue from it, so WomanOffended is 30 and

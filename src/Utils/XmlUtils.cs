@@ -1121,10 +1121,10 @@ namespace EvbeRo.Utils.XmlUtils
 
     public static Vector2 CreateVectorFromNode(XmlNode node)
     {
-      // The literal 0 selects the int overload, so coordinates are read as whole numbers. "2.0"
-      // reads as 2, while "1.5" fails to parse and becomes 0.
-      var y = GetAttrValue(node, "y", 0);
-      var x = GetAttrValue(node, "x", 0);
+      // The literal 0f selects the float overload, so "1.5" reads as 1.5; a missing or
+      // unparsable coordinate becomes 0.
+      var y = GetAttrValue(node, "y", 0f);
+      var x = GetAttrValue(node, "x", 0f);
 
       return new Vector2(x, y);
     }

@@ -1,4 +1,5 @@
 using EvbeRo;
+using EvbeRo.Utils;
 using UnityEngine;
 using Xunit;
 
@@ -54,6 +55,12 @@ namespace Game.Tests
             Object.Destroy(root);
             Engine.RunFrame();
             Assert.Null(Director.Instance);
+        }
+
+        [Fact]
+        public void EachChestCueKeepsItsOwnName()
+        {
+            Assert.Equal(("ChestLootCounter", "ChestEpicLoot"), (AudioEvent.ChestLootCounter.ToString(), AudioEvent.ChestEpicLoot.ToString()));
         }
     }
 }

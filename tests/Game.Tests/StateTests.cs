@@ -169,6 +169,13 @@ namespace Game.Tests
             Assert.Equal(3, boosters.GetBoosterCount(BoosterName.SuperBellboy));
             state.Reload(false);
             Assert.Equal(3, BoostersController.Instance.GetBoosterCount(BoosterName.SuperBellboy));
+
+            boosters = BoostersController.Instance;
+            boosters.ActivateBooster(BoosterName.SuperBellboy);
+            boosters.ActivateBooster(BoosterName.SuperBellboy);
+            boosters.DeactivateBooster(BoosterName.SuperBellboy);
+            Assert.False(boosters.IsBoosterActive(BoosterName.SuperBellboy));
+            Assert.Equal(3, boosters.GetBoosterCount(BoosterName.SuperBellboy));
         }
 
         [Fact]
@@ -192,6 +199,25 @@ namespace Game.Tests
             Assert.Equal(new[] { 4, 3, 2 }, counts.Take(3));
             Assert.Contains(4, counts.Skip(3));
             Assert.Equal(5, counts.Last());
+        }
+
+        [Fact]
+        public void TimeZoneTimerTicksThroughItsPeriod()
+        {
+            var tz = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Etc/GMT+5"); // a device five hours behind UTC
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                var timer = OffTimer.Zero;
+                timer.PostInit(OffTimer.CurrentTimeZoneTime, TimeDelta.FromSec(600), true);
+                Assert.True(timer.IsTicking);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", tz);
+                TimeZoneInfo.ClearCachedData();
+            }
         }
 
         [Fact]
@@ -373,6 +399,8 @@ namespace Game.Tests
             }
             Assert.True(custom.IsComplete);
             Assert.False(custom.IsActive);
+            director.SendEvent("Trash");
+            Assert.Equal(0, custom.Count);
 
             Engine.RunFor(199, 1f);
             Assert.False(ObjectivesController.TimeObjective.ForceLevelEnd);

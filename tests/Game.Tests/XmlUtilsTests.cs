@@ -51,13 +51,15 @@ namespace Game.Tests
         [Fact]
         public void TypedGettersFallBackToDefault()
         {
-            var node = XmlUtils.LoadXmlDocumentFromText("<n i='x' f='1.5' b='True'/>", false).DocumentElement;
+            var node = XmlUtils.LoadXmlDocumentFromText("<n i='x' f='1.5' b='True' x='1.5' y='-2.25'/>", false).DocumentElement;
             Assert.Equal(7, node.GetAttrValue("i", 7));
             Assert.Equal(7, node.GetAttrValue("missing", 7));
             Assert.Equal(1.5f, XmlUtils.GetAttrValue(node, "f", 0f));
             Assert.True(node.GetAttrValue("b", false));
             Assert.False(node.GetAttrValue("i", false));
             Assert.Equal(TimeDelta.Zero, node.GetAttrValue("f", TimeDelta.Zero));
+            var point = XmlUtils.CreateVectorFromNode(node);
+            Assert.Equal((1.5f, -2.25f), (point.x, point.y));
         }
 
         [Fact]

@@ -299,9 +299,9 @@ namespace EvbeRo.State.Common
 
         public bool IsTicking
         {
-            // True until StartTime plus DeltaTime has passed. It compares against CurrentTime
-            // regardless of UseTimeZone.
-            get { return StartTime.ConvertToUnixTimestamp() + DeltaTime.Sec > CurrentTime.ConvertToUnixTimestamp(); }
+            // True until StartTime plus DeltaTime has passed. It compares against CurrentTimerTime,
+            // the same clock StartTime is set from.
+            get { return StartTime.ConvertToUnixTimestamp() + DeltaTime.Sec > CurrentTimerTime.ConvertToUnixTimestamp(); }
         }
     }
 }

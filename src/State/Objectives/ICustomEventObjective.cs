@@ -58,10 +58,12 @@ namespace EvbeRo.State.Objectives
 
         /// <summary>
         /// Each decrement goes through the setter, so both the count-change and update events fire.
-        /// The last one completes the objective.
+        /// The last one completes the objective; later firings leave the count at zero.
         /// </summary>
         void OnCustomEvent()
         {
+            if (count <= 0)
+                return;
             isComplete = count <= 1;
             Count--;
         }
