@@ -33,7 +33,7 @@ namespace EvbeRo
                 cutScene = Resources.Load<GameObject>(path);
                 if(cutScene != null)
                 {
-                    Instantiate(cutScene, transform);
+                    cutScene = Instantiate(cutScene, transform);
                 }
             }
             
@@ -66,7 +66,10 @@ namespace EvbeRo
             if (cutScene != null)
             {
                 anim = cutScene.GetComponent<Animation>(); 
-                anim.Play(); 
+                if (anim != null)
+                {
+                    anim.Play(); 
+                }
             }
             
             operation = SceneManager.LoadSceneAsync(sceneName,LoadSceneMode.Single);

@@ -51,13 +51,15 @@ public class ObjectiveOutline : MonoBehaviour, IPointerClickHandler
 
         im.SetNativeSize();
         
+        // An instance copy, so recolouring one outline leaves the shared material asset alone.
+        material = new Material(material);
         im.material = material;
         im.material.SetFloat("_AlphaThreshold", alphaThreshold);
 
         // Parenting to this object first makes the zero position and added scale relative to it;
-        // at scale 1 with 0.04 the copy is 1.04 times as large.
+        // with 0.04 the copy is 1.04 times as large as this object, whatever its scale.
         go.transform.parent = transform;
-        go.transform.localScale = new Vector3(transform.localScale.x + scale, transform.localScale.y + scale, 1);
+        go.transform.localScale = new Vector3(1 + scale, 1 + scale, 1);
         go.transform.localPosition = Vector3.zero;
         // Reparenting keeps the copy's world position and size.
         go.transform.parent = transform.parent;

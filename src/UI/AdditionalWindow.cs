@@ -60,6 +60,7 @@ namespace EvbeRo.UI
 
 		public void Init(string life)
 		{
+			booster = BoosterName.None;
 			boostersPlace.gameObject.SetActive(false);
 			livePlace.SetActive(true);
 			_controller = this.GetComponent<WindowController>();

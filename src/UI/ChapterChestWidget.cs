@@ -52,7 +52,7 @@ namespace EvbeRo.UI
         private void Setup()
         {
             // The interface stays blocked while a chest reward is pending. It is unblocked in
-            // ShowRewardWindow or after the ChestWindow closes.
+            // ShowRewardWindow, after the ChestWindow closes, or when the bar is hidden.
             isRewardTime = StateController<ChapterChestController>.Instance.IsRewardTime;
             FindObjectOfType<MainMenuController>().BlockInterface(isRewardTime);
             currentLevelId = StateController<ProgressController>.Instance.LevelId;
@@ -89,6 +89,7 @@ namespace EvbeRo.UI
 
             if (HideWidget(chapterInfo))
             {
+                FindObjectOfType<MainMenuController>().BlockInterface(false);
                 gameObject.SetActive(false);
                 return;
             }
@@ -180,7 +181,7 @@ namespace EvbeRo.UI
                 }
             }
 
-            rewards = chapterInfo.Rewards;
+            rewards = chapterInfo?.Rewards;
             if (rewards == null || (rewards.Count == 0))
             {
                 return true;

@@ -69,14 +69,14 @@ namespace EvbeRo.UI
 			{
 				TimeDelta t = TimeDelta.FromSec(reward.Immortality);
 				string vv;
-				// Span.Hours and Span.Minutes are components. For example, 5400 s shows 1 h 30 min
-				// and 7200 s shows hours only.
-				if (t.Span.Hours > 0)
+				// Whole hours (days included) and the minutes left. For example, 5400 s shows 1 h
+				// 30 min, 7200 s shows hours only and 86400 s shows 24 h.
+				if (t.Span.TotalHours >= 1)
 				{
 					if (t.Span.Minutes > 0)
-						vv = LocaleController.Instance.TransFormat("Lives.TimeHoursMins", t.Span.Hours, t.Span.Minutes);
+						vv = LocaleController.Instance.TransFormat("Lives.TimeHoursMins", (int)t.Span.TotalHours, t.Span.Minutes);
 					else
-						vv = LocaleController.Instance.TransFormat("Lives.TimeHours", t.Span.Hours);
+						vv = LocaleController.Instance.TransFormat("Lives.TimeHours", (int)t.Span.TotalHours);
 				}
 				else
 				{

@@ -113,11 +113,11 @@ namespace EvbeRo.UI
             ShowImmortality(e.IsAvailable);
             TimeDelta time = e.Timer;
             string text;
-            // Span.Hours excludes days. For example, 1 h 5 min 9 s shows "01:05:09", and under an
-            // hour shows "05:09".
-            if (time.Span.Hours > 0)
+            // Hours include days. For example, 1 h 5 min 9 s shows "01:05:09", a day shows
+            // "24:00:00", and under an hour shows "05:09".
+            if (time.Span.TotalHours >= 1)
             {
-                text = string.Format("{0:D2}:{1:D2}:{2:D2}", time.Span.Hours, time.Span.Minutes, time.Span.Seconds);
+                text = string.Format("{0:D2}:{1:D2}:{2:D2}", (int)time.Span.TotalHours, time.Span.Minutes, time.Span.Seconds);
             }
             else
             {

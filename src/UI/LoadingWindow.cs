@@ -58,11 +58,11 @@ namespace EvbeRo.UI
 				{
 					var loadingProgress = Mathf.Clamp01(operation.progress / 1f);
 					progressBar.fillAmount = loadingProgress;
-					// Async progress holds at 0.9 until scene activation is allowed.
-					if (operation.progress < 0.9f)
-						yield return null;
-					operation.allowSceneActivation = true;
 				}
+				// Async progress holds at 0.9 until scene activation is allowed.
+				if (operation.progress < 0.9f)
+					yield return null;
+				operation.allowSceneActivation = true;
 				yield return null;
 			}
 		}

@@ -107,6 +107,8 @@ namespace EvbeRo.UI
 
         private void OnShow(Window_Show e)
         {
+            if (e.Window != _controller)
+                return;
             // Moves the in-level goal panel under this window, so its icons start from here.
             objs.transform.SetParent(objsPlace);
             GenerateFlyObjectivesSeq();

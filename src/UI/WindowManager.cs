@@ -465,9 +465,11 @@ namespace EvbeRo.UI
                     "Try to hide non-top window ({0} instead of {1}).",
                     window,
                     _windows.Peek());
+                // A lower window leaves the stack by itself; the top window stays.
+                SafeRemoveWindowFromStack(window);
+                return;
             }
 
-            // The top entry is popped whichever window was passed; a mismatch is only logged.
             _windows.Pop();
 
             if (_windows.Count > 0)
@@ -489,10 +491,9 @@ namespace EvbeRo.UI
             {
                 Background.Hide(!window.WithBackground);
 
-                // The queue advances only when the stack becomes empty, and by one action per
-                // emptying. If a dequeued callback opens no window, the remaining entries wait
-                // until some later window closes.
-                if (_queue.Count > 0)
+                // The queue advances only when the stack becomes empty, and goes on to the next
+                // action until one opens a window or starts loading one.
+                while (_queue.Count > 0 && _windows.Count == 0 && _loadCoro == null && !_isLoading)
                 {
                     Debug.LogFormat("Show enqueued window/make enqueued action.");
                     WindowAction nextAction = _queue.Dequeue();
@@ -609,9 +610,9 @@ namespace EvbeRo.UI
         }
 
         /// <summary>
-        /// Assumes Hide pops the top window synchronously through the Disappear event; otherwise
-        /// Peek keeps returning the same window and the loop does not end. It stops at the first
-        /// window not closable by backdrop, and the callback runs either way.
+        /// Hide pops a shown top window synchronously through the Disappear event. It stops at the
+        /// first window not closable by backdrop or left on top by Hide (one still appearing), and
+        /// the callback runs either way.
         /// </summary>
         public void TryToHideAllWindows(Action callback)
         {
@@ -624,6 +625,10 @@ namespace EvbeRo.UI
                 }
 
                 window.Hide();
+                if (CurrentWindow == window)
+                {
+                    break;
+                }
             }
 
             callback?.Invoke();

@@ -53,6 +53,13 @@ namespace DG.Tweening
                 return p => t.localPosition = Vector3.LerpUnclamped(a, end, p);
             });
 
+        public static Tweener DOMove(this Transform t, Vector3 end, float duration) =>
+            new Tweener(t, duration, () =>
+            {
+                var a = t.position;
+                return p => t.position = Vector3.LerpUnclamped(a, end, p);
+            });
+
         public static Tweener DOMoveX(this Transform t, float end, float duration) =>
             new Tweener(t, duration, () =>
             {

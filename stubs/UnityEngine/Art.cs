@@ -25,6 +25,16 @@ namespace UnityEngine
 
         public Color color { get; set; } = Color.white;
 
+        public Material() { }
+
+        /// <summary>A copy of source (its name, colour and floats), as Unity's new Material(source).</summary>
+        public Material(Material source)
+        {
+            name = source.name;
+            color = source.color;
+            foreach (var kv in source._floats) _floats[kv.Key] = kv.Value;
+        }
+
         public void SetFloat(string name, float value) => _floats[name] = value;
     }
 

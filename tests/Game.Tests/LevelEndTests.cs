@@ -215,6 +215,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EachGoalBannerFliesToBesideItsIcon()
+        {
+            var goals = Play(2);
+            Intro(goals);
+            foreach (var wow in goals.wows.Where(w => w.transform.parent.gameObject.activeSelf))
+                Assert.Equal(wow.target.position - new Vector3(239f, 0f, 0f), wow.valkyrie.transform.position);
+        }
+
+        [Fact]
+        public void AClickedObjectiveOutlineRecoloursOnlyItsOwnMaterial()
+        {
+            var shared = new Material();
+            var outlines = new[] { 0, 1 }.Select(i =>
+            {
+                var go = new GameObject("Goal" + i);
+                go.SetActive(false);
+                var outline = go.AddComponent<ObjectiveOutline>();
+                outline.material = shared;
+                go.SetActive(true);
+                return outline;
+            }).ToArray();
+            outlines[0].OnPointerClick(null);
+            Assert.Equal((outlines[0].onColor, Color.white, Color.white), (outlines[0].material.color, outlines[1].material.color, shared.color));
+        }
+
+        [Fact]
         public void GoalWidgetsShowTheActiveGoalsCountDownAndTheIntroBringsThemIn()
         {
             var goals = Play(2); // Level_1_3: 200 likes, 3 builds, no trash, 8 guests

@@ -147,6 +147,38 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HidingALowerWindowKeepsTheTopQueuedCallbacksAllRunAndHideAllStopsAtAnOpeningWindow()
+        {
+            Menu();
+            var manager = WindowManager.Instance;
+            WindowManager.ShowWindow<SettingsWindow>();
+            Engine.RunFor(0.5f);
+            var settings = manager.CurrentWindow;
+            WindowManager.ShowWindow<ShopWindow>();
+            Engine.RunFor(0.5f);
+            var shop = manager.CurrentWindow;
+            var ran = new List<int>();
+            WindowManager.EnqueueCallback(() => ran.Add(1));
+            WindowManager.EnqueueCallback(() => ran.Add(2));
+
+            settings.Hide();
+            Engine.RunFor(0.5f);
+            Assert.Same(shop, manager.CurrentWindow);
+            Assert.Empty(ran);
+            shop.Hide();
+            Engine.RunFor(0.5f);
+            Assert.Null(manager.CurrentWindow);
+            Assert.Equal(new[] { 1, 2 }, ran);
+            WindowManager.EnqueueCallback(() => ran.Add(3));
+            Assert.Equal(new[] { 1, 2, 3 }, ran);
+
+            WindowManager.ShowWindow<ShopWindow>();
+            RunUntil(() => manager.CurrentWindow); // still appearing: Hide leaves it on top
+            Assert.True(System.Threading.Tasks.Task.Run(() => manager.TryToHideAllWindows(() => ran.Add(4))).Wait(2000));
+            Assert.Equal(4, ran.Last());
+        }
+
+        [Fact]
         public void BackButtonClosesOnlyATopWindowThatAllowsIt()
         {
             Menu();
@@ -203,6 +235,15 @@ namespace Game.Tests
             Assert.Contains("Sound loop stopped: ServantWork", log);
             GameState.Instance.Reload(false);
             Assert.True(SettingsController.Instance.MusicOn && SettingsController.Instance.SoundsOn);
+        }
+
+        [Fact]
+        public void TheLoadingWindowLetsTheSceneInWithoutABar()
+        {
+            Menu();
+            WindowManager.ShowWindowImmediate<LoadingWindow>(w => { w.progressBar = null; w.Show("Level_1_1"); });
+            Engine.RunFrames(5);
+            Assert.Equal("Level_1_1", SceneManager.GetActiveScene().name);
         }
 
         [Fact]

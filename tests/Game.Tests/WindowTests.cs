@@ -151,6 +151,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ThePreloadedBuyWindowShownForABoosterThenForALifeBuysALife()
+        {
+            Menu();
+            WindowManager.Instance.Preload();
+            Engine.RunFor(0.5f);
+            WindowManager.ShowWindow<AdditionalWindow>(w => w.Show(BoosterName.SuperBellboy));
+            Engine.RunFor(0.5f);
+            var buy = Top.GetComponent<AdditionalWindow>();
+            Top.Hide();
+            Engine.RunFor(0.5f);
+            for (int i = 0; i < 5; i++)
+                LivesController.Instance.DropLive();
+            Find<LivesWidget>("Lives").OnPointerClick(null);
+            Engine.RunFor(0.5f);
+            Assert.Same(buy, Top.GetComponent<AdditionalWindow>());
+            buy.buyBtn.onClick.Invoke();
+            Engine.RunFor(0.5f);
+            Assert.Equal((1, 50), (LivesController.Instance.Lives, BalanceController.Instance.Coins));
+        }
+
+        [Fact]
         public void ChestOpensOnATapAndGetGrantsTheRewardOnce()
         {
             Won(2);
@@ -180,6 +201,18 @@ namespace Game.Tests
             Assert.Equal(2, BoostersController.Instance.GetBoosterCount(BoosterName.SuperBellboy));
             Assert.Equal(2f / 3f, Find<Image>("ChapterChest/Bar").fillAmount, 3);
             Assert.Equal("Сундук через 1 ур.", Find<Image>("ChapterChest/Bar").GetComponentsInChildren<TooltipSummoner>().Last().Text);
+            Assert.False(MainMenuController.Instance.InterfaceBlocker.activeSelf);
+        }
+
+        [Fact]
+        public void AChestPendingOnALevelPastTheConfiguredChaptersHidesTheBarAndLeavesTheMenuFree()
+        {
+            Won(5);
+            ProgressController.Instance.LevelId.Chapter = 2;
+            GameState.Instance.Save();
+            Menu();
+            Assert.True(ChapterChestController.Instance.IsRewardTime);
+            Assert.False(Find<ChapterChestWidget>("ChapterChest").gameObject.activeSelf);
             Assert.False(MainMenuController.Instance.InterfaceBlocker.activeSelf);
         }
 

@@ -64,7 +64,7 @@ namespace EvbeRo.UI.Stage
             var anim = valkyrie.GetComponent<Animation>();
             var seq = DOTween.Sequence();
             var pos = new Vector3(target.position.x - 239f, target.position.y, target.position.z);
-            seq.Append(valkyrie.transform.DOLocalMove(pos, 0.5f))
+            seq.Append(valkyrie.transform.DOMove(pos, 0.5f))
                 .SetDelay(textDisappearL)
                 .AppendCallback(() =>
                 {

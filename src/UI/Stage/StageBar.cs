@@ -177,6 +177,7 @@ namespace EvbeRo.UI.Stage
         public override void Reset()
         {
             Score = 0;
+            barFillAmount = 0;
         }
     }
 }
