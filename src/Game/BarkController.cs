@@ -36,7 +36,7 @@ namespace EvbeRo.Game {
 
         public BarkBubble Play(Transform point, string text, bool pause = false, bool tapToHide = false) {
             var bubble = pool.Get().GetComponent<BarkBubble>();
-            bubble.Play(point, text, false);
+            bubble.Play(point, text, pause);
 
             if (tapToHide) {
                 tapQueue.Enqueue(bubble);

@@ -50,6 +50,8 @@ namespace EvbeRo.Game {
                     guestComp.itemSlot.GetComponent<Spine.Unity.BoneFollower>().followZPosition = true;
                 }
 
+                // The item-consumer child copied at conversion goes with the Guest.
+                UnityEngine.Object.Destroy(guestComp.itemReceiver.gameObject);
                 UnityEngine.Object.Destroy(guestComp);
 
                 this.servantComp = servantComp;

@@ -22,7 +22,7 @@ namespace EvbeRo.Game
             if (target.Value)
             {
                 var delta = target.Value.transform.position - walker.transform.position;
-                walker.Face(delta.x >= 0);
+                walker.Face(delta.x < 0);
             }
             else if (direction == Direction.Flip)
             {

@@ -149,7 +149,8 @@ namespace EvbeRo.Game
 
 		/// <summary>
 		/// Breadth-first search over lift links. The route excludes this floor and ends with
-		/// targetFloor; it returns null when the target is unreachable.
+		/// targetFloor, and is empty when targetFloor is this floor; it returns null when the
+		/// target is unreachable.
 		/// </summary>
 		public Floor[] GetRouteTo(Floor targetFloor)
 		{
@@ -199,7 +200,10 @@ namespace EvbeRo.Game
 			else
 			{
 				Floor[] route = new Floor[depthId];
-				route[depthId - 1] = targetFloor;
+				if (depthId > 0)
+				{
+					route[depthId - 1] = targetFloor;
+				}
 
 				for (int i = depthId - 2; i >= 0; i--)
 				{

@@ -121,8 +121,17 @@ namespace EvbeRo.Game
             if (list[index].status == TaskStatus.Success || list[index].status == TaskStatus.Failure)
             {
                 // Each finished entry gets OnEnd, and the result is decided on the following call.
+                // The stop-early modes skip the remaining entries after their first such result.
                 list[index].interactable.OnEnd(servant, list[index].status);
-                index++;
+                if ((executeMode == ExecuteMode.UntilFirstSuccess && list[index].status == TaskStatus.Success)
+                    || (executeMode == ExecuteMode.UntilFirstFailure && list[index].status == TaskStatus.Failure))
+                {
+                    index = list.Length;
+                }
+                else
+                {
+                    index++;
+                }
                 return TaskStatus.Running;
             }
 

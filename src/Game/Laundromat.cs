@@ -85,22 +85,21 @@ namespace EvbeRo.Game {
 		
 		public override void OnEnd(Servant servant, BehaviorDesigner.Runtime.Tasks.TaskStatus status) {
 			if (status == BehaviorDesigner.Runtime.Tasks.TaskStatus.Success) {
-				// Read before the pickup below sets isEmpty, so dirty laundry is loaded only into
-				// a machine that was idle when the task ended.
+				// Dirty laundry is loaded only into a machine that was idle when the task ended.
 				var dirty = servant.HasItem(dirtyLaundry) && isEmpty ? servant.UseItem(dirtyLaundry, false) : null;
 
 				var clean = Array.Find(cleans, g => g.activeInHierarchy);
 				var free_clean = Array.Find(cleans, g => !g.activeInHierarchy);
 				if (clean && servant.HasFreeHands(1)) {
 					servant.PickUpItem(pool.Get());
-					isEmpty = true;
 					clean.SetActive(false);
 				} else if (AllowStoreClean && free_clean && servant.HasItem(cleanLaundry)) {
 					SpawnClean();
 					servant.UseItem(cleanLaundry, false);
 				}
-				// Loading overrides the isEmpty set by a pickup in the same step, so picking up
-				// and loading at once leaves the machine running.
+				// A pickup leaves isEmpty as it is: a running cycle goes on, and only its end in
+				// SpawnClean marks the machine idle. Picking up and loading at once leaves it
+				// running.
 				if (dirty) {
 					isEmpty = false;
 					behavior.SendEvent("dirty-loaded");

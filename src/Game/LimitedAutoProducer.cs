@@ -25,7 +25,8 @@ namespace EvbeRo.Game {
         /// set isRunning, so a failed start costs nothing.
         /// </summary>
         public override void TryStart() {
-            if (produceCount <= 0)
+            // A running producer starts no new run, so nothing is used.
+            if (produceCount <= 0 || isRunning)
                 return;
                 
             base.TryStart();

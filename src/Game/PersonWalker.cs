@@ -230,9 +230,8 @@ namespace EvbeRo.Game
             {
                 targetFloor = dest.GetComponent<Floor>();
                 var rooms = dest.GetComponentsInChildren<RoomBase>();
-                // Picks a child room by scaling a random value by the count; with 3 rooms, 0.7
-                // gives index 2.
-                var col = rooms[(int)Mathf.Floor(UnityEngine.Random.value * rooms.Length)].GetComponent<BoxCollider>();
+                // Picks a child room at random; with 3 rooms, the index is 0, 1 or 2.
+                var col = rooms[UnityEngine.Random.Range(0, rooms.Length)].GetComponent<BoxCollider>();
                 dest = SetRandomDestination(col);
                 rerollOnPartial = col;
             }

@@ -122,7 +122,7 @@ namespace EvbeRo.Game {
 				currentGuest.RoutineBehavior.SendEvent<object>("suite-ready", moveInTo ? moveInTo.gameObject : null);
 
 				// After a successful check-in, the next servable guest's order is unlocked.
-				var next_guest = queue.FindFirst(c => c != currentGuest && c.GetComponent<Guest>().order.state == Order.State.SERVABLE);
+				var next_guest = queue.FindFirst(c => c != currentGuest && c.order != null && c.order.state == Order.State.SERVABLE);
 				if (next_guest)
 				{
 					next_guest.GetComponent<Guest>().order.IsLocked = false;

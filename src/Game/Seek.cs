@@ -115,7 +115,7 @@ namespace EvbeRo.Game
                 s = s0 + v0 * t + acceleration * t * t / 2f;
                 if (t >= tAcc)
                 {
-                    d = tAcc - t;
+                    d -= t - tAcc;
                     t = 0;
                     s = s0 + s1;
                     state = tVel > 0 ? State.ConstantVelocity : State.Braking;
@@ -131,7 +131,7 @@ namespace EvbeRo.Game
                 s = s0 + s1 + v1 * t;
                 if (t >= tVel)
                 {
-                    d = tVel - t;
+                    d -= t - tVel;
                     t = 0;
                     s = s0 + s1 + s2;
                     state = State.Braking;
@@ -147,7 +147,7 @@ namespace EvbeRo.Game
                 s = s0 + s1 + s2 + v1 * t - acceleration * t * t / 2f;
                 if (t >= tBrake)
                 {
-                    d = tBrake - t;
+                    d -= t - tBrake;
                     s = s0 + s1 + s2 + s3;
                     t = 0;
                     state = State.Stopped;

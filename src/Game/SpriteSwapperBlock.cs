@@ -40,7 +40,9 @@ namespace EvbeRo.Game
 
         public void OnDisable()
         {
-            renderer.sharedMaterial = defMat;
+            // Puts the material back only if OnEnable swapped it, under the same test.
+            if (renderer && sprite && material)
+                renderer.sharedMaterial = defMat;
             DayNightCycler.Instance.spriteSwappers.Remove(this);
         }
 

@@ -160,7 +160,9 @@ namespace EvbeRo.Game
 		{
 			foreach (var instance in Instances)
 			{
-				instance.Value.Clear();
+				// A destroyed queue leaves a null entry; there is nothing of it to clear.
+				if (instance.Value)
+					instance.Value.Clear();
 			}
 		}
 

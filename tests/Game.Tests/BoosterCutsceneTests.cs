@@ -104,9 +104,9 @@ namespace Game.Tests
             (sample.text, sample.speechFrame) = (Child(sample.transform, "text", typeof(TMP_Text)).GetComponent<TMP_Text>(), Child(sample.transform, "frame", typeof(RectTransform)).GetComponent<RectTransform>());
             barks.gameObject.AddComponent<ObjectPool>().sample = sample.gameObject;
             Child(level.stageUI.transform, "timer").AddComponent<StageTimer>();
-            var talker = Spawn(new Bark { text = "Boosters.Rocket", time = 1 });
+            var talker = Spawn(new Bark { text = "Boosters.Rocket", time = 1, pause = false });
             var clock = ObjectivesController.TimeObjective; // the level has started it
-            var asker = Spawn(new Bark { text = "Notification.Title" });
+            var asker = Spawn(new Bark { text = "Notification.Title", pause = false });
             BarkBubble Of(Guest g) => Object.FindObjectsOfType<BarkBubble>().Single(b => b.GetComponent<CanvasPin>().pinnedTo == g.bubblePin);
             var (said, asked) = (Of(talker), Of(asker));
             Assert.Equal((LocaleController.Instance.Trans("Boosters.Rocket"), LocaleController.Instance.Trans("Notification.Title")), (said.text.text, asked.text.text));
@@ -123,6 +123,12 @@ namespace Game.Tests
             asked.gameObject.SetActive(false);
             Engine.RunFrame();
             Assert.Equal((TaskStatus.Success, true, false), (asker.LogicBehavior.ExecutionStatus, clock.TimerStarted, barks.GetComponent<BoxCollider2D>().enabled));
+
+            var pauser = Spawn(new Bark { text = "Notification.Title" }); // pause is on by default
+            Assert.Equal(0f, Time.timeScale);
+            barks.OnMouseDown();
+            Of(pauser).gameObject.SetActive(false);
+            Assert.Equal(1f, Time.timeScale);
         }
 
         [Fact]

@@ -75,6 +75,22 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>An order that no Routine tree performs, and its asset.</summary>
+        public class PlainOrder : Order
+        {
+            public override Interactable Interactable => null;
+        }
+
+        public class PlainOrderAsset : OrderAsset
+        {
+            public override Order CreateOrder(Guest guest)
+            {
+                var order = CreateInstance<PlainOrder>();
+                (order.guest, order.asset, order.servant, order.config) = (guest, this, servant, config);
+                return order;
+            }
+        }
+
         readonly LevelController level;
         readonly Transform prefabs;
         readonly GuestAsset guests = ScriptableObject.CreateInstance<GuestAsset>();
@@ -311,6 +327,7 @@ namespace Game.Tests
             var guest = Spawn(Perform(moveIn));
             Engine.RunFrame();
             var desk = Desk("MoveInReception");
+            desk.queue.Enqueue(Spawn(null).gameObject); // a guest whose order is still to come
 
             level.IsPlaying = false;
             desk.OnMouseDown();
@@ -345,6 +362,7 @@ namespace Game.Tests
             dirty.selector.OnMouseDown();
             Engine.RunFrames(3);
             Assert.Same(dirty, guest.suite);
+            Assert.False(odd.selector.gameObject.activeSelf);
             Assert.Equal(5 + 4 + 2, guest.order.Reward.likes);
             Assert.Equal(new LikesBonus(2), guest.GetComponent<LikesModifier>().bonus);
         }
@@ -396,6 +414,26 @@ namespace Game.Tests
             BubbleOf(served).ShowLikes(); // the Complete clip's event
             Engine.RunFor(1);
             Assert.Equal((12, "12"), (ObjectivesController.ScoreObjective.Score, score.label.text));
+        }
+
+        [Fact]
+        public void OrderWithoutRoutineShowsItsBubbleAndEndsOnExpiry()
+        {
+            var guest = Spawn(Perform(Asset<PlainOrderAsset>(Servant.Role.Bellboy, 1, 2, 3, 5)));
+            guest.order.state = Order.State.SERVABLE;
+            Assert.True(BubbleOf(guest).gameObject.activeSelf);
+            Engine.RunFor(3.1f);
+            Assert.Equal((Order.State.EXPIRED, TaskStatus.Success), (guest.order.state, guest.LogicBehavior.ExecutionStatus));
+        }
+
+        [Fact]
+        public void SpriteSwapperPutsBackOnlyTheMaterialItSwapped()
+        {
+            new GameObject("day and night").AddComponent<DayNightCycler>();
+            var own = new Material();
+            var swapper = Make<SpriteSwapperBlock>("wall", 0, s => s.material = new Material(), go => go.AddComponent<SpriteRenderer>().sharedMaterial = own);
+            swapper.enabled = false;
+            Assert.Same(own, swapper.GetComponent<SpriteRenderer>().sharedMaterial);
         }
 
         [Fact]

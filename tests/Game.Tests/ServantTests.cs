@@ -238,8 +238,9 @@ namespace Game.Tests
             }
             Assert.Equal((0, 0), (press.targetHeap.Count, press.ProduceCount));
             press.ProduceCount = 1;
+            press.ProduceCount = 1; // set again during the run: it starts nothing and uses nothing
             Engine.RunFor(1.1f);
-            Assert.Equal(1, press.targetHeap.Count);
+            Assert.Equal((1, 1), (press.targetHeap.Count, press.ProduceCount));
         }
 
         [Fact]
@@ -366,6 +367,7 @@ namespace Game.Tests
             Assert.Equal(new Vector3(3, 20), bellboy.transform.position);
             Assert.Equal((floors[2], lounge), (bellboy.GetComponent<PersonWalker>().currentFloor, bellboy.GetComponent<PersonWalker>().currentRoom));
             Assert.Equal(new[] { true, true, true }, fakes.Select(f => f.door.activeSelf));
+            Assert.Empty(floors[2].GetRouteTo(floors[2]));
 
             var stops = floors.Select(f => Make<LiftStop>("stop " + f.index, 8, s => s.door = Child(s.transform, "door"), parent: f.transform)).ToArray();
             var currentStop = new SharedTransform { Name = "currentStop" };
@@ -525,6 +527,69 @@ namespace Game.Tests
             repair.OnMouseDown();
             Assert.Equal(TaskStatus.Success, Work(bellboy));
             Assert.Equal((false, 3f), (repair.enabled, Mathf.Round(repair.totalProgress)));
+
+            var sip = Make<InteractableSequence>("sip", 1, q => (q.options, q.executeMode) = (new Interactable[] { cup, kettle }, InteractableSequence.ExecuteMode.UntilFirstFailure));
+            sip.OnMouseDown();
+            Assert.Equal((TaskStatus.Success, false), (Work(bellboy), bellboy.HasItem("tea")));
+            var make = Make<InteractableSequence>("make", 1, q => (q.options, q.executeMode) = (new Interactable[] { kettle, cup }, InteractableSequence.ExecuteMode.UntilFirstSuccess));
+            make.OnMouseDown();
+            Assert.Equal((TaskStatus.Success, true, 2), (Work(bellboy), bellboy.HasItem("tea"), drunk));
+        }
+
+        [Fact]
+        public void SeekKeepsEachFramesTimeAcrossSpeedingUpCruisingAndBrakingThenFacesItsTarget()
+        {
+            var spot = new GameObject("spot");
+            spot.transform.position = new Vector3(12, 0);
+            var bellboy = Bellboy(0, new Seq { tasks = new Task[] { SeekTo("targetTransform"), new Face { target = new SharedGameObject { Value = spot } } } });
+            Make<Interactable>("bell", 10).OnMouseDown();
+            bellboy.LogicBehavior.EnableBehavior();
+            // Speed 4 and acceleration 20: speeding up ends at 0.2 s (0.4), cruising at 2.5 s, braking at 2.7 s (10).
+            float S(float t) => t < 0.2f ? 10 * t * t : t < 2.5f ? 0.4f + 4 * (t - 0.2f) : t < 2.7f ? 9.6f + 4 * (t - 2.5f) - 10 * (t - 2.5f) * (t - 2.5f) : 10;
+            var walked = new List<float>();
+            for (int i = 0; i < 40; i++)
+            {
+                Engine.RunFrame(0.08f);
+                if (bellboy.transform.position.x > 0) walked.Add(bellboy.transform.position.x);
+            }
+            for (int n = 0; n < 34; n++)
+                Assert.Equal(S((n + 1) * 0.08f), walked[n], 3);
+            var walker = bellboy.GetComponent<PersonWalker>();
+            Assert.Equal((0f, false), ((float)System.Math.Round(walker.velocity, 3), walker.IsFacingLeft));
+        }
+
+        [Fact]
+        public void LaundromatRunsOnWhenACleanLoadIsTakenMidCycle()
+        {
+            var bellboy = Bellboy();
+            var dirty = Heap("dirty", 1, 1, 1);
+            Laundromat.PoopDirtyLaundry = false; // two clean loads the scene shows
+            try
+            {
+                var laundry = Make<Laundromat>("laundry", 2, l =>
+                {
+                    (l.dirtyLaundry, l.cleanLaundry, l.roomLight) = ("dirty", Type("clean"), Child(l.transform, "light"));
+                    (l.animation, l.cleans) = (Child(l.transform, "drum", typeof(Animation)).GetComponent<Animation>(), new[] { Child(l.transform, "clean"), Child(l.transform, "clean") });
+                }, go => go.AddComponent<BehaviorTree>());
+                dirty.OnMouseDown();
+                laundry.OnMouseDown();
+                Assert.Equal((TaskStatus.Success, TaskStatus.Success), (Work(bellboy), Work(bellboy)));
+                laundry.OnMouseDown();
+                Assert.Equal(TaskStatus.Success, Work(bellboy));
+                Assert.Equal((false, true, false), (laundry.isEmpty, laundry.roomLight.activeSelf, laundry.cleans[1].activeSelf));
+            }
+            finally { Laundromat.PoopDirtyLaundry = true; }
+        }
+
+        [Fact]
+        public void ClearAllClearsTheLiveQueuesPastADestroyedOne()
+        {
+            Bellboy();
+            var bell = Make<Interactable>("bell", 2);
+            bell.OnMouseDown();
+            Object.DestroyImmediate(Make<TaskQueue>("hostess tasks", 0, q => (q.servantRole, q.markerPrefab, q.specialSprites) = (Servant.Role.Hostess, new GameObject("marker"), new Sprite[0])).gameObject);
+            TaskQueue.ClearAll();
+            Assert.Equal((true, false), (TaskQueue.GetInstance(Servant.Role.Bellboy).IsEmpty(), bell.isQueued));
         }
 }
 }

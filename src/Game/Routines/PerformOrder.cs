@@ -117,7 +117,9 @@ namespace EvbeRo.Game.Routines
 
         public void OnOrderUpdate(Order order)
         {
-            this.orderState.Value = order.state;
+            // Only a routine order has a tree variable to follow its state.
+            if (!noRoutine)
+                this.orderState.Value = order.state;
             switch (order.state)
             {
                 case Order.State.EXPIRED:
