@@ -53,7 +53,8 @@ namespace EvbeRo.Game {
 
         public override TaskStatus OnUpdate() {
             if (time > 0) {
-                t += Time.deltaTime;
+                // Unscaled, so a bark that pauses the game still hides in time.
+                t += Time.unscaledDeltaTime;
 
                 if (t >= time) {
                     bubble.Hide();

@@ -104,31 +104,25 @@ namespace Game.Tests
             (sample.text, sample.speechFrame) = (Child(sample.transform, "text", typeof(TMP_Text)).GetComponent<TMP_Text>(), Child(sample.transform, "frame", typeof(RectTransform)).GetComponent<RectTransform>());
             barks.gameObject.AddComponent<ObjectPool>().sample = sample.gameObject;
             Child(level.stageUI.transform, "timer").AddComponent<StageTimer>();
-            var talker = Spawn(new Bark { text = "Boosters.Rocket", time = 1, pause = false });
+            var talker = Spawn(new Bark { text = "Boosters.Rocket", time = 1 }); // pause is on by default
             var clock = ObjectivesController.TimeObjective; // the level has started it
             var asker = Spawn(new Bark { text = "Notification.Title", pause = false });
             BarkBubble Of(Guest g) => Object.FindObjectsOfType<BarkBubble>().Single(b => b.GetComponent<CanvasPin>().pinnedTo == g.bubblePin);
             var (said, asked) = (Of(talker), Of(asker));
             Assert.Equal((LocaleController.Instance.Trans("Boosters.Rocket"), LocaleController.Instance.Trans("Notification.Title")), (said.text.text, asked.text.text));
             Assert.NotEqual("Boosters.Rocket", said.text.text);
-            Assert.Equal((false, true, true, 1f), (clock.TimerStarted, barks.tapString.gameObject.activeSelf, barks.GetComponent<BoxCollider2D>().enabled, Time.timeScale));
+            Assert.Equal((false, true, true, 0f), (clock.TimerStarted, barks.tapString.gameObject.activeSelf, barks.GetComponent<BoxCollider2D>().enabled, Time.timeScale));
 
             Engine.RunFor(1);
             Assert.Equal((true, false), (said.GetComponent<Animator>().GetBool("Disappear"), asked.GetComponent<Animator>().GetBool("Disappear")));
             said.gameObject.SetActive(false); // the end of the Disappear clip
             Engine.RunFrame();
-            Assert.Equal((TaskStatus.Success, TaskStatus.Running), (talker.LogicBehavior.ExecutionStatus, asker.LogicBehavior.ExecutionStatus));
+            Assert.Equal((TaskStatus.Success, TaskStatus.Running, 1f), (talker.LogicBehavior.ExecutionStatus, asker.LogicBehavior.ExecutionStatus, Time.timeScale));
             barks.OnMouseDown();
             Assert.True(asked.GetComponent<Animator>().GetBool("Disappear"));
             asked.gameObject.SetActive(false);
             Engine.RunFrame();
             Assert.Equal((TaskStatus.Success, true, false), (asker.LogicBehavior.ExecutionStatus, clock.TimerStarted, barks.GetComponent<BoxCollider2D>().enabled));
-
-            var pauser = Spawn(new Bark { text = "Notification.Title" }); // pause is on by default
-            Assert.Equal(0f, Time.timeScale);
-            barks.OnMouseDown();
-            Of(pauser).gameObject.SetActive(false);
-            Assert.Equal(1f, Time.timeScale);
         }
 
         [Fact]
