@@ -46,6 +46,7 @@ namespace EvbeRo.UI
         {
             EventManager.Unsubscribe<Lives_CountChange>(OnLivesHadChanged);
             EventManager.Unsubscribe<Lives_TimerChange>(OnLiveTimerHadChanged);
+            EventManager.Unsubscribe<Lives_ImmortalTimerChange>(OnImmortalTimerHadChanged);
         }
 
         private void OnLivesHadChanged(Lives_CountChange e)
