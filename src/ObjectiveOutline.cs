@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using CustomExtentions;
 using UnityEngine.EventSystems;
 
 /** Script for creating a pseudo outline for the immune objective View.

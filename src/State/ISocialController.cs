@@ -1,5 +1,4 @@
 using UnityEngine;
-using EvbeRo.Service;
 using System;
 
 namespace EvbeRo.State

@@ -1,6 +1,5 @@
 using EvbeRo.Configs;
 using EvbeRo.Events;
-using EvbeRo.Requests;
 using EvbeRo.State;
 using EvbeRo.Utils;
 using UnityEngine;

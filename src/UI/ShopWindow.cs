@@ -1,4 +1,3 @@
-using EvbeRo.Common;
 using EvbeRo.Configs;
 using EvbeRo.Events;
 using EvbeRo.State;

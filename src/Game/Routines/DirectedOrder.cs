@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using DG.Tweening.Plugins;
-using EvbeRo.Game.Queue;
 
 namespace EvbeRo.Game.Routines
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using EvbeRo.Game;
-using EvbeRo.Game.LevelGraphs;
 using EvbeRo.Game.Routines;
 using EvbeRo.State;
 
