@@ -358,8 +358,8 @@ namespace EvbeRo.State
                 var fullpath = GetStatePath(localSave);
 
                 File.Delete(fullpath);
-                File.Delete(fullpath + ".tmp");
-                File.Delete(fullpath + ".bac");
+                File.Delete(fullpath + XmlUtils.TempExt);
+                File.Delete(fullpath + XmlUtils.BackupExt);
             }
             catch (Exception e)
             {

@@ -76,7 +76,7 @@ namespace EvbeRo.State
 
         public void RemoveImmortal()
         {
-            _state.ImmortalTimer.UpdateDelta(TimeDelta.FromSec(0));
+            _state.ImmortalTimer.UpdateDelta(TimeDelta.Zero);
             _state.ImmortalTimer = OffTimer.Zero;
             OnImmortalTimerHadChanged();
         }
