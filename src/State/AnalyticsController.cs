@@ -384,7 +384,7 @@ namespace EvbeRo.State
                 }
                 else if (type == typeof(float))
                 {
-                    result.AddParam(key,(double)(float)  val);
+                    result.AddParam(key, (float) val);
                 }
                 else if (type == typeof(long))
                 {
