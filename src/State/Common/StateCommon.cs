@@ -80,7 +80,7 @@ namespace EvbeRo.State.Common
 
         #endregion
 
-        #region XmlNodeLoadable<LevelId_> members
+        #region XmlNodeLoadable<LevelId> members
 
         public LevelId Load(XmlNode node)
         {
@@ -96,7 +96,7 @@ namespace EvbeRo.State.Common
 
         #endregion
 
-        #region XmlNodeSaveable<LevelId_> members
+        #region XmlNodeSaveable<LevelId> members
 
         public void Save(XmlElement elem)
         {
