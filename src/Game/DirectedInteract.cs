@@ -6,19 +6,19 @@ namespace EvbeRo.Game {
     public class DirectedInteract : Action {
         public SharedGameObject interactable;
 
-        private Interactable i;
+        private Interactable target;
 
         public override void OnStart() {
         
-            i = interactable.Value.GetComponent<Interactable>();
+            target = interactable.Value.GetComponent<Interactable>();
             // Queues the interactable for the nearest free servant of its role. The task finishes
             // only after something clears isQueued.
-            i.isQueued = TaskQueue.GetInstance(i.servantRole).Enqueue(i);
+            target.isQueued = TaskQueue.GetInstance(target.servantRole).Enqueue(target);
 
         }
 
         public override TaskStatus OnUpdate() {
-            if (!i.isQueued) {
+            if (!target.isQueued) {
                 return TaskStatus.Success;
             }
             return TaskStatus.Running;

@@ -17,9 +17,9 @@ namespace EvbeRo.Game
             for (int i = 0; i < targets.Length - 1; i++)
             {
                 int index = UnityEngine.Random.Range(i + 1, targets.Length);
-                var t = targets[index];
+                var target = targets[index];
                 targets[index] = targets[i];
-                targets[i] = t;
+                targets[i] = target;
             }
             launched = 0;
             t = 0;

@@ -36,16 +36,16 @@ namespace EvbeRo.Game
 
             // Target priority: the transform, then the object's transform, then the waypoint
             // looked up by tag.
-            Transform _target = target.Value ? target.Value : 
+            Transform destination = target.Value ? target.Value : 
                 targetObject.Value ? targetObject.Value.transform : null;
             
-            if (_target == null)
+            if (destination == null)
             {
                 Waypoint waypoint = Waypoint.Get(tag);
-                _target = waypoint ? waypoint.transform : null;
+                destination = waypoint ? waypoint.transform : null;
             }
 
-            if (_target == null)
+            if (destination == null)
             {
                 Debug.LogWarning(gameObject.name + " GoTo: empty target!");
             }
@@ -53,11 +53,11 @@ namespace EvbeRo.Game
             // Clearing this stops Seek from rerolling a partial path onto a random destination, so
             // the partial path is walked as is.
             personWalker.rerollOnPartial = null;
-            personWalker.SetDestination(_target, out Floor targetFloor);
+            personWalker.SetDestination(destination, out Floor targetFloor);
 
             behavior.SetVariableValue("self", gameObject);
             behavior.SetVariableValue("targetFloor", targetFloor.transform);
-            behavior.SetVariableValue("targetTransform", _target);
+            behavior.SetVariableValue("targetTransform", destination);
 
             // Lift routing is set up only when the destination floor differs from the walker's
             // floor.

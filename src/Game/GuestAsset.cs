@@ -47,9 +47,9 @@ namespace EvbeRo.Game
             if(anim != null)
             {
 
-                var skin = anim.SkeletonDataAsset.GetSkeletonData(true).Skins;
+                var skins = anim.SkeletonDataAsset.GetSkeletonData(true).Skins;
                 // A skeleton with only one skin keeps it.
-                if (skin.Count > 1)
+                if (skins.Count > 1)
                 {
                     if (!skinsDeck.ContainsKey(visual.name))
                     {
@@ -63,7 +63,7 @@ namespace EvbeRo.Game
                         // Skips the first skin, drops any named "default", then shuffles the rest.
                         // Every skin is used once before the deck is refilled; skins default, a,
                         // b, c give a deck of three.
-                        foreach (var sk in skin.ToArray().Skip(1).Take(skin.Count - 1).OrderBy(x => rnd.Next()).ToArray())
+                        foreach (var sk in skins.ToArray().Skip(1).Take(skins.Count - 1).OrderBy(x => rnd.Next()).ToArray())
                         {
                             if (sk.Name != "default")
                             {

@@ -44,12 +44,12 @@ namespace EvbeRo.Game
             var instance = pings.Get();
 
             //convert to canvas space
-            var trans = target.GetComponent<Interactable>();
+            var interactable = target.GetComponent<Interactable>();
 
             // Uses the marker if the object has one, else the object's own position. It projects
             // through the main camera to the viewport, then into the stage UI camera's world
             // space.
-            var pos = (trans && trans.markerTransform ? trans.markerTransform.transform : target.transform).position;
+            var pos = (interactable && interactable.markerTransform ? interactable.markerTransform.transform : target.transform).position;
             pos = Camera.main.WorldToViewportPoint(pos);
             instance.transform.position = LevelController.Instance.stageUI.UICamera.ViewportToWorldPoint(pos);
 

@@ -52,10 +52,10 @@ namespace EvbeRo.Game
 				return;
 			// Read before the drop. When both hands hold the same type, the remaining one is shown
 			// on the right and the left is emptied.
-			bool boo = leftType == rightType;
+			bool sameType = leftType == rightType;
 			// Expects a bellboy in the scene.
 			System.Array.Find(FindObjectsOfType<Servant>(), s => s.role == Servant.Role.Bellboy).DropItem(leftType, true);
-			if (boo)
+			if (sameType)
 			{
 				rightType = leftType;
 				leftType = default(ItemType);

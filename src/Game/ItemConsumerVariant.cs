@@ -34,11 +34,11 @@ namespace EvbeRo.Game
                 }
             }
 
-            var nobody = true;
+            var first = true;
             foreach (ItemType key in variants.Keys)
             {
-                HintController.Show(key, nobody ? servant : null);
-                nobody = false;
+                HintController.Show(key, first ? servant : null);
+                first = false;
             }
             return false;
         }

@@ -168,8 +168,8 @@ namespace EvbeRo.Game {
 			var suites = FindObjectsOfType<Suite>();
 			bool anyFree = false;
 			
-			foreach (var suit in suites) {
-				var s = suit;
+			foreach (var suite in suites) {
+				var s = suite;
 				var selector = s.selector;
 
 				anyFree |= selector.IsSelectable = !s.Owner && s.IsClean();
@@ -177,9 +177,9 @@ namespace EvbeRo.Game {
 				selector.onSelected = () => moveInTo = s;
 			}
 
-			foreach (var suit in suites) {
+			foreach (var suite in suites) {
 				if (anyFree) {
-					suit.selector.gameObject.SetActive(true);
+					suite.selector.gameObject.SetActive(true);
 				}
 			}
 
@@ -190,9 +190,9 @@ namespace EvbeRo.Game {
 			var suites = FindObjectsOfType<Suite>();
 			var result = new List<Suite>();
 			
-			foreach (var suit in suites) {
-				if (!suit.owner && suit.IsClean()) {
-					result.Add(suit);
+			foreach (var suite in suites) {
+				if (!suite.owner && suite.IsClean()) {
+					result.Add(suite);
 				}
 			}
 

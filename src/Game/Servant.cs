@@ -62,7 +62,7 @@ namespace EvbeRo.Game {
         /// busy or none exists.
         /// </summary>
         public static Servant GetServant(Role role, Transform target) {
-            var avilableServants = Array.FindAll(
+            var servants = Array.FindAll(
                 FindObjectsOfType<Servant>(),
                 s => s.role == role
             );
@@ -70,8 +70,8 @@ namespace EvbeRo.Game {
             Servant currentServant = null;
             float minDistance = float.MaxValue;
 
-            for(int i = 0; i < avilableServants.Length; i++) {
-                var servant = avilableServants[i];
+            for(int i = 0; i < servants.Length; i++) {
+                var servant = servants[i];
 
                 if (servant.IsBusy) continue;
 

@@ -96,7 +96,7 @@ namespace EvbeRo.Game
 			return true;
 		}
 
-		public bool Cancel(Interactable task, bool replaceAcitve = false)
+		public bool Cancel(Interactable task, bool replaceActive = false)
 		{
 			bool removed = false;
 			const bool mark = true;
@@ -106,7 +106,7 @@ namespace EvbeRo.Game
 				removed |= mark;
 				queue.Remove(task);
 			}
-			if (task == activeTask && replaceAcitve)
+			if (task == activeTask && replaceActive)
 			{
 				// The active task is replaced by a FailedInteractable placeholder at its position,
 				// so the servant stays on a valid target after the real one is cancelled.
@@ -115,10 +115,10 @@ namespace EvbeRo.Game
 				activeTask = dummy.AddComponent<FailedInteractable>();
 				if (task.markerTransform)
 				{
-					GameObject dummyTransform = new GameObject("markerTransform");
-					dummyTransform.transform.parent = dummy.transform;
-					dummyTransform.transform.position = task.markerTransform.position;
-					activeTask.markerTransform = dummyTransform.transform;
+					GameObject dummyMarker = new GameObject("markerTransform");
+					dummyMarker.transform.parent = dummy.transform;
+					dummyMarker.transform.position = task.markerTransform.position;
+					activeTask.markerTransform = dummyMarker.transform;
 				}
 				// Expects a servant whose CurrentTask is this task.
 				var servant = System.Array.Find(FindObjectsOfType<Servant>(), s => s.CurrentTask == task);

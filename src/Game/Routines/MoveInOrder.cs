@@ -61,9 +61,9 @@ namespace EvbeRo.Game.Routines
 
             // suiteType comes from the suite being left or the one moved into. With neither, it
             // keeps the enum default.
-            var a = asset as MoveInAsset;
-            if (a.suites.ContainsKey(suiteType))
-                bonus.Apply(a.suites[suiteType]);
+            var moveInAsset = asset as MoveInAsset;
+            if (moveInAsset.suites.ContainsKey(suiteType))
+                bonus.Apply(moveInAsset.suites[suiteType]);
 
             return bonus;
         }
@@ -74,20 +74,20 @@ namespace EvbeRo.Game.Routines
         /// </summary>
         public bool TryMoveIn(Suite suite)
         {
-            var a = asset as MoveInAsset;
+            var moveInAsset = asset as MoveInAsset;
 
             // A suiteEffect entry also applies its modifier once here. Any suites bonus for the
             // type is still added later by GetLikes.
-            if (a.suiteEffect.ContainsKey(suite.type))
+            if (moveInAsset.suiteEffect.ContainsKey(suite.type))
             {
                 guest.suite = suite;
                 suiteType = suite.type;
-                a.suiteEffect[suite.type].ApplyModifier(guest);
+                moveInAsset.suiteEffect[suite.type].ApplyModifier(guest);
                 guest.animator.SetBool("WalkHappy", true);
                 return true;
             }
 
-            if (a.suites.ContainsKey(suite.type))
+            if (moveInAsset.suites.ContainsKey(suite.type))
             {
                 guest.suite = suite;
                 suiteType = suite.type;

@@ -12,9 +12,9 @@ namespace EvbeRo.Game.Routines
         /// </summary>
         public override Order CreateOrder(Guest guest)
         {
-            var item = base.ICreateOrder(guest);
-            item.itemType = itemType;
-            return item;
+            var order = base.ICreateOrder(guest);
+            order.itemType = itemType;
+            return order;
         }
 
     }

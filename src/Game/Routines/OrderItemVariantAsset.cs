@@ -22,10 +22,10 @@ namespace EvbeRo.Game.Routines
         /// </summary>
         public override Order CreateOrder(Guest guest)
         {
-            var iv = base.ICreateOrder(guest);
-            iv.itemType = itemType;
-            iv.variants = variants;
-            return iv;
+            var order = base.ICreateOrder(guest);
+            order.itemType = itemType;
+            order.variants = variants;
+            return order;
         }
     }
 }

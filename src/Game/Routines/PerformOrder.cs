@@ -21,8 +21,8 @@ namespace EvbeRo.Game.Routines
         public void SetOrder(Order order)
         {
             this.order = order;
-            var a = order as RoutineOrder;
-            noRoutine = a == null;
+            var routineOrder = order as RoutineOrder;
+            noRoutine = routineOrder == null;
             if (!noRoutine)
             {
                 // Base start runs here rather than in OnStart, so only routine orders start the
@@ -38,7 +38,7 @@ namespace EvbeRo.Game.Routines
                     behavior.SetVariable("orderState", orderState);
                 }
 
-                a.InitBehavior(behavior);
+                routineOrder.InitBehavior(behavior);
                 behavior.RegisterEvent("get-angry", GetAngry);
             }
             guest.order = order;
