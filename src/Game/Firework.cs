@@ -33,11 +33,6 @@ namespace EvbeRo.Game
                 mood.Happiness += happinessBonus;
             }
 
-            var briefers = FindObjectsOfType<Guest>();
-            foreach (var briefer in briefers)
-            {
-            }
-
             // Hiding makes the firework one-shot.
             gameObject.SetActive(false);
         }

@@ -89,8 +89,7 @@ namespace EvbeRo.Game
 
             if (itemTypes.ContainsKey(hint))
             {
-                var itemType = itemTypes[hint];
-                return itemType.icon;
+                return itemTypes[hint].icon;
             }
 
             return null;

@@ -32,12 +32,10 @@ namespace EvbeRo.Game
 
             foreach (var pas in lift.passengers)
             {
-                var pasTransform = pas.transform;
                 // Passengers are parented to the lift with their agents off, so they ride along
                 // rather than staying on the navmesh.
-                pasTransform.parent = lift.transform;
-                var agent = pas.GetComponent<NavMeshAgent>();
-                agent.enabled = false;
+                pas.transform.parent = lift.transform;
+                pas.GetComponent<NavMeshAgent>().enabled = false;
             }
 
             t = 0;

@@ -90,8 +90,7 @@ namespace EvbeRo.Game {
 
 			if (isTapTap)
 			{
-				var enot = GetComponentInChildren<EnotScript>(true);
-				enot.Tap();
+				GetComponentInChildren<EnotScript>(true).Tap();
 
 				if (StateController<BoostersController>.Instance.IsBoosterActive(BoosterName.SuperCoon))
 				{

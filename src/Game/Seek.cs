@@ -298,8 +298,7 @@ namespace EvbeRo.Game
                 var delta = (next - previous).normalized;
                 // The squared xy share of the normalized step scales the reported speed. Movement
                 // in xy only gives full speed, and movement in z only gives 0.
-                float v = Mathf.Abs(personWalker.velocity * (new Vector2(delta.x, delta.y)).sqrMagnitude);
-                personWalker.CurrentSpeed = v;
+                personWalker.CurrentSpeed = Mathf.Abs(personWalker.velocity * (new Vector2(delta.x, delta.y)).sqrMagnitude);
 
                 // A step with no x motion keeps the current facing.
                 if (delta.x != 0)

@@ -99,11 +99,10 @@ namespace EvbeRo.Game
 		public bool Cancel(Interactable task, bool replaceActive = false)
 		{
 			bool removed = false;
-			const bool mark = true;
 			// Removes every occurrence, not just the first.
 			while (queue.Contains(task))
 			{
-				removed |= mark;
+				removed = true;
 				queue.Remove(task);
 			}
 			if (task == activeTask && replaceActive)
@@ -130,7 +129,7 @@ namespace EvbeRo.Game
 				{
 					targetTransform.Value = dummy.transform;
 				}
-				removed |= mark;
+				removed = true;
 			}
 			if (removed)
 				UpdateMarkers();

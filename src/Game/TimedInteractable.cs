@@ -51,7 +51,6 @@ namespace EvbeRo.Game
             // A copy, so editing operationTime mid-task doesn't change the running progress.
             _operationTime = operationTime;
 
-            var booster = servant.GetComponent<SpeedBooster>();
             t = _operationTime;
             timerMask = null;
 

@@ -13,7 +13,7 @@ namespace EvbeRo.Game.Routines
 			// forwarded to it.
 			base.OnAwake();
 
-			(performOrder as DirectedOrder).orderQueue = orderQueue;
+			performOrder.orderQueue = orderQueue;
 		}
 	}
 }

@@ -47,7 +47,7 @@ namespace EvbeRo.Game.Routines
             var type = behavior.GetVariable("itemType") as SharedString;
             if (type != null)
             {
-                type.Value = (string)itemType;
+                type.Value = itemType;
             }
             // Cleared so an item from a previous run is not consumed when this order ends.
             item = null;
