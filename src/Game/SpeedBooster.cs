@@ -13,34 +13,34 @@ namespace EvbeRo.Game
 
 		public void OnEnable()
 		{
-			if (this.pw == null)
+			if (pw == null)
 			{
-				pw = this.GetComponent<PersonWalker>();
+				pw = GetComponent<PersonWalker>();
 			}
 			// The current speed is saved so OnDisable can restore it; OnDisable relies on pw
 			// having been set here.
-			this.normalSpeed = this.pw.speed;
-			this.pw.speed = this.boostedSpeed;
+			normalSpeed = pw.speed;
+			pw.speed = boostedSpeed;
 			// The walker's behavior tree is told to pick up the changed speed.
-			this.pw.behaviorTree.SendEvent("speed-changed");
-			if (this.fx)
-				this.fx.SetActive(true);
+			pw.behaviorTree.SendEvent("speed-changed");
+			if (fx)
+				fx.SetActive(true);
 		}
 
 		public void OnDisable()
 		{
-			this.pw.speed = this.normalSpeed;
-			this.pw.behaviorTree.SendEvent("speed-changed");
-			if (this.fx)
-				this.fx.SetActive(false);
+			pw.speed = normalSpeed;
+			pw.behaviorTree.SendEvent("speed-changed");
+			if (fx)
+				fx.SetActive(false);
 		}
 
 		public void ActivateHeels()
 		{
-			if (this.pw != null)
+			if (pw != null)
 			{
 				// Heels effect is shown only while the walker is moving.
-				this.heelsFx.SetActive(this.pw.CurrentSpeed > 0);
+				heelsFx.SetActive(pw.CurrentSpeed > 0);
 			}
 		}
 	};
