@@ -28,9 +28,9 @@ namespace EvbeRo.UI
 		private BoosterInfo boosterInfo;
 		private WindowController _controller;
 
-		public void Init(BoosterName b)
+		public void Init(BoosterName boosterName)
 		{
-			booster = b;
+			booster = boosterName;
 			boosterInfo = ConfsController.Instance.GetBoosterInfo(booster);
 			title.text = LocaleController.Instance.Trans(string.Format("Boosters.{0}", booster.ToString()));
 			description.text = LocaleController.Instance.Trans(string.Format("AdditionalWindow.Description.{0}", booster.ToString()));
@@ -49,9 +49,9 @@ namespace EvbeRo.UI
 			_controller.EnablePause(SceneManager.GetActiveScene().name != "MainMenu");
 		}
 
-		public void Show(BoosterName b)
+		public void Show(BoosterName boosterName)
 		{
-			Init(b);
+			Init(boosterName);
 			// OnDisable clears this listener, so handlers don't pile up across shows that disable
 			// the object in between.
 			buyBtn.onClick.AddListener(OnBuyButtonClick);

@@ -97,8 +97,8 @@ namespace EvbeRo.UI
             // Until the fill animation has run, the bar is drawn one level short so
             // ShowRewardWindow can animate the last step. For example, level 4 of 10 draws 0.3 and
             // then tweens to 0.4.
-            int isInSmoothTime = (barFilled ? 0 : (isLevelJustCompleted ? 1 : (isRewardTime ? 1 : 0)));
-            var percent = (float)(levelId.Level - isInSmoothTime) / (float)chapterInfo.Levels.Count;
+            int levelsToAnimate = (barFilled ? 0 : (isLevelJustCompleted ? 1 : (isRewardTime ? 1 : 0)));
+            var percent = (float)(levelId.Level - levelsToAnimate) / (float)chapterInfo.Levels.Count;
             bar.fillAmount = percent;
             barOverlight.fillAmount = percent;
             barOverlight.color = new Color(1, 1, 1, 1);

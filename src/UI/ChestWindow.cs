@@ -20,7 +20,7 @@ namespace EvbeRo.UI
 		public Sprite liveImmortal;
 		public Sprite coinsSprite;
 
-		private List<ChestRewardPlaceHolder> phs = new List<ChestRewardPlaceHolder>();
+		private List<ChestRewardPlaceHolder> placeHolders = new List<ChestRewardPlaceHolder>();
 		private WindowController _controller;
 		private Button getBtn;
 		private bool openedOnce;
@@ -61,28 +61,28 @@ namespace EvbeRo.UI
 			// Inactive template, found including inactive children. Each reward is a clone of it.
 			rewardHolder = GetComponentInChildren<ChestRewardPlaceHolder>(true);
 			for (int i = 0; i < reward.Boosters.Count; i++) {
-				var s = BoostersController.GetSprite(
+				var sprite = BoostersController.GetSprite(
 					(BoosterName)System.Enum.Parse(typeof(BoosterName), reward.Boosters[i].Name), "big");
-				SetPlaceHolder(s, reward.Boosters[i].Value.ToString(), true);
+				SetPlaceHolder(sprite, reward.Boosters[i].Value.ToString(), true);
 			}
 			if (reward.Immortality > 0)
 			{
 				TimeDelta t = TimeDelta.FromSec(reward.Immortality);
-				string vv;
+				string timeText;
 				// Whole hours (days included) and the minutes left. For example, 5400 s shows 1 h
 				// 30 min, 7200 s shows hours only and 86400 s shows 24 h.
 				if (t.Span.TotalHours >= 1)
 				{
 					if (t.Span.Minutes > 0)
-						vv = LocaleController.Instance.TransFormat("Lives.TimeHoursMins", (int)t.Span.TotalHours, t.Span.Minutes);
+						timeText = LocaleController.Instance.TransFormat("Lives.TimeHoursMins", (int)t.Span.TotalHours, t.Span.Minutes);
 					else
-						vv = LocaleController.Instance.TransFormat("Lives.TimeHours", (int)t.Span.TotalHours);
+						timeText = LocaleController.Instance.TransFormat("Lives.TimeHours", (int)t.Span.TotalHours);
 				}
 				else
 				{
-					vv = LocaleController.Instance.TransFormat("Lives.TimeMins", t.Span.Minutes);
+					timeText = LocaleController.Instance.TransFormat("Lives.TimeMins", t.Span.Minutes);
 				}
-				SetPlaceHolder(liveImmortal, vv);
+				SetPlaceHolder(liveImmortal, timeText);
 			}
 			if (reward.Coins > 0)
 			{
@@ -96,10 +96,10 @@ namespace EvbeRo.UI
 			// Fly moves are appended, so they run one after another at 0.3 s each. The get button
 			// fades in only after the last one.
 			seq.SetDelay(1.5f);
-			for (int i = 0; i < phs.Count; i++)
+			for (int i = 0; i < placeHolders.Count; i++)
 			{
-				phs[i].GetComponent<Animation>().Play();
-				seq.SetDelay(0.02f).Append(phs[i].FLY.DOLocalMove(Vector3.zero, 0.3f));
+				placeHolders[i].GetComponent<Animation>().Play();
+				seq.SetDelay(0.02f).Append(placeHolders[i].FLY.DOLocalMove(Vector3.zero, 0.3f));
 			}
 			seq.Append(ShowGetButton());
 			seq.Play();
@@ -139,26 +139,26 @@ namespace EvbeRo.UI
 
 		private void SetPlaceHolder(Sprite sprite, string val, bool isBoost = false)
 		{
-			GameObject lil = Object.Instantiate(rewardHolder.gameObject, Layout.transform);
-			lil.SetActive(true);
-			ChestRewardPlaceHolder cr = lil.GetComponent<ChestRewardPlaceHolder>();
+			GameObject clone = Object.Instantiate(rewardHolder.gameObject, Layout.transform);
+			clone.SetActive(true);
+			ChestRewardPlaceHolder placeHolder = clone.GetComponent<ChestRewardPlaceHolder>();
 			// Each clone's FLY starts at the template's position and later moves to its own local
 			// origin.
-			cr.FLY.localPosition = rewardHolder.transform.localPosition;
+			placeHolder.FLY.localPosition = rewardHolder.transform.localPosition;
 			if (isBoost)
 			{
-				cr.BoostIcon.sprite = sprite;
-				cr.BoostIcon.transform.parent.gameObject.SetActive(true);
-				cr.SimpleIcon.gameObject.SetActive(false);
+				placeHolder.BoostIcon.sprite = sprite;
+				placeHolder.BoostIcon.transform.parent.gameObject.SetActive(true);
+				placeHolder.SimpleIcon.gameObject.SetActive(false);
 			}
 			else
 			{
-				cr.SimpleIcon.sprite = sprite;
-				cr.SimpleIcon.gameObject.SetActive(true);
-				cr.BoostIcon.transform.parent.gameObject.SetActive(false);
+				placeHolder.SimpleIcon.sprite = sprite;
+				placeHolder.SimpleIcon.gameObject.SetActive(true);
+				placeHolder.BoostIcon.transform.parent.gameObject.SetActive(false);
 			}
-			cr.counter.text = val;
-			phs.Add(cr);
+			placeHolder.counter.text = val;
+			placeHolders.Add(placeHolder);
 		}
 	}
 }

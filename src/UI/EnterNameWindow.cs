@@ -31,9 +31,9 @@ namespace EvbeRo.UI
 		{
 			// Only spaces are stripped. For example, "a b" counts as 2 and passes, while " a "
 			// fails.
-			bool b = str.Replace(" ", "").Length >= 2;
-			button.interactable = b;
-			buttonLabel.color = new Color(1f, 1f, 1f, b ? 1f : 0.5f);
+			bool valid = str.Replace(" ", "").Length >= 2;
+			button.interactable = valid;
+			buttonLabel.color = new Color(1f, 1f, 1f, valid ? 1f : 0.5f);
 		}
 
 		private void OnBtnClick()
@@ -48,13 +48,13 @@ namespace EvbeRo.UI
 			{
 				SocialController.Instance.SetPlayerName(input.text);
 				GetComponent<WindowController>().Hide();
-				EvbeRo.Game.LevelDirector ld = FindObjectOfType<EvbeRo.Game.LevelDirector>();
-				if (ld)
+				EvbeRo.Game.LevelDirector director = FindObjectOfType<EvbeRo.Game.LevelDirector>();
+				if (director)
 				{
 					// If present, the level's behavior tree gets "name-entered".
-					var dir = ld.gameObject.GetComponent<BehaviorDesigner.Runtime.BehaviorTree>();
-					if (dir)
-						dir.SendEvent("name-entered");
+					var tree = director.gameObject.GetComponent<BehaviorDesigner.Runtime.BehaviorTree>();
+					if (tree)
+						tree.SendEvent("name-entered");
 				}
 			}
 		}

@@ -183,9 +183,9 @@ namespace EvbeRo.UI
 			if (order != null)
 			{
 				// Fill shows the share still left, e.g. a decay of 0.25 gives a fill of 0.75.
-				var p = 1.0f - order.GetStageDecayPercent();
-				smallFill.fillAmount = p;
-				bigFill.fillAmount = p;
+				var fill = 1.0f - order.GetStageDecayPercent();
+				smallFill.fillAmount = fill;
+				bigFill.fillAmount = fill;
 
 				smallBase.color = smallColor;
 				smallFill.color = smallColor;
@@ -199,16 +199,16 @@ namespace EvbeRo.UI
 				{
 					var time = 1.0f - order.GetRemainingTime() / GrayOutTime;
 					var grayPercent = grayOutCurve.Evaluate(time);
-					var smallColor_ = new Color(smallColor.r, smallColor.g, smallColor.b, Mathf.Lerp(0.0f, 1.0f, grayPercent));
-					var bigColor_ = new Color(bigColor.r, bigColor.g, bigColor.b, Mathf.Lerp(0.0f, 1.0f, grayPercent));
+					var smallGrayColor = new Color(smallColor.r, smallColor.g, smallColor.b, Mathf.Lerp(0.0f, 1.0f, grayPercent));
+					var bigGrayColor = new Color(bigColor.r, bigColor.g, bigColor.b, Mathf.Lerp(0.0f, 1.0f, grayPercent));
 
 					// The gray fill copies the coloured fill so the overlay covers it exactly.
-					smallFillGray.fillAmount = p;
-					bigFillGray.fillAmount = p;
-					smallBaseGray.color = smallColor_;
-					smallFillGray.color = smallColor_;
-					bigBaseGray.color = bigColor_;
-					bigFillGray.color = bigColor_;
+					smallFillGray.fillAmount = fill;
+					bigFillGray.fillAmount = fill;
+					smallBaseGray.color = smallGrayColor;
+					smallFillGray.color = smallGrayColor;
+					bigBaseGray.color = bigGrayColor;
+					bigFillGray.color = bigGrayColor;
 				}
 
 				smallBaseGray.gameObject.SetActive(graying);
@@ -260,9 +260,9 @@ namespace EvbeRo.UI
 		{
 			// The order's own interactable takes precedence. The Interactable property is used
 			// when no order is attached. Inactive targets ignore the click.
-			var it = order != null ? order.Interactable : Interactable;
-			if(it && it.gameObject.activeSelf)
-				it.OnMouseDown();
+			var interactable = order != null ? order.Interactable : Interactable;
+			if(interactable && interactable.gameObject.activeSelf)
+				interactable.OnMouseDown();
 		}
 		#endregion
 

@@ -35,11 +35,11 @@ namespace EvbeRo.UI
 			PauseController.Instance.UnpauseAll();
 			SelectBack();
 			gameObject.SetActive(true);
-			RectTransform r = GetComponent<RectTransform>();
-			r.localScale = Vector3.one;
+			RectTransform rect = GetComponent<RectTransform>();
+			rect.localScale = Vector3.one;
 			// Zero offsets make the rect match its anchors.
-			r.offsetMin = Vector2.zero;
-			r.offsetMax = Vector2.zero;
+			rect.offsetMin = Vector2.zero;
+			rect.offsetMax = Vector2.zero;
 			// The current scene reloads synchronously; other scenes load asynchronously with a
 			// progress bar.
 			if (SceneManager.GetActiveScene().name != sceneName)

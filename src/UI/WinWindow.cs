@@ -136,23 +136,23 @@ namespace EvbeRo.UI
             var objsIcons = objs.GetObjsIcons();
             for (var i = 0; i < objsIcons.Count; i++)
             {
-                var img = objsIcons[i];
+                var icon = objsIcons[i];
                 // The score icon is left out when the halved surplus is below one coin, matching
                 // the award given below.
-                if(img.type == ObjectiveType.Score)
+                if(icon.type == ObjectiveType.Score)
                     if ((ObjectivesController.ScoreObjective.Score - ObjectivesController.ScoreObjective.TargetScore) / 2 < 1)
                         continue;
-                if (img.gameObject.activeSelf)
+                if (icon.gameObject.activeSelf)
                 {
                     // Each icon curves through a random point inside the borderMin/borderMax box
                     // on its way to the counter.
                     var randPos = new Vector3(UnityEngine.Random.Range(borderMin.position.x, borderMax.position.x),
                         UnityEngine.Random.Range(borderMin.position.y, borderMax.position.y), 0f);
-                    var flyPath = new[] { img.transform.position, randPos, coin.position };
+                    var flyPath = new[] { icon.transform.position, randPos, coin.position };
                     // Icons fly one after another, 0.8 s each.
-                    flyObjectivesSeq.AppendCallback(() => { img.ShowTrail();})
-                        .Append(img.transform.DOPath(flyPath, 0.8f, PathType.CatmullRom).SetEase(Ease.InOutQuad));
-                    if (img.type == ObjectiveType.Score)
+                    flyObjectivesSeq.AppendCallback(() => { icon.ShowTrail();})
+                        .Append(icon.transform.DOPath(flyPath, 0.8f, PathType.CatmullRom).SetEase(Ease.InOutQuad));
+                    if (icon.type == ObjectiveType.Score)
                     {
                         var scoreObj = FindObjectOfType<ScoreObjWidget>();
                         if (scoreObj != null)
@@ -171,8 +171,8 @@ namespace EvbeRo.UI
                         {
                             // Coins are added 0.1 s after the burst. The score icon adds the
                             // halved surplus; every other goal adds a flat AdditionalCoinsPerObj.
-                            img.gameObject.SetActive(false);
-                            if (img.type == ObjectiveType.Score)
+                            icon.gameObject.SetActive(false);
+                            if (icon.type == ObjectiveType.Score)
                             {
                                 var award = (ObjectivesController.ScoreObjective.Score -
                                              ObjectivesController.ScoreObjective.TargetScore) / 2;

@@ -103,8 +103,8 @@ namespace EvbeRo.UI
                 // not looked up again.
                 if ((object)_currentUIParent == null)
                 {
-                    GameObject camGo = GameObject.Find("UICanvas");
-                    _currentUIParent = camGo.GetComponent<RectTransform>();
+                    GameObject canvasGo = GameObject.Find("UICanvas");
+                    _currentUIParent = canvasGo.GetComponent<RectTransform>();
                 }
                 return _currentUIParent;
             }
@@ -682,14 +682,14 @@ namespace EvbeRo.UI
         {
             Type type = typeof(T);
 
-            WindowController controllerDebug = null;
-            if (_instanceCache.TryGetValue(type, out controllerDebug))
+            WindowController cached = null;
+            if (_instanceCache.TryGetValue(type, out cached))
             {
-                if (controllerDebug)
+                if (cached)
                 {
-                    controllerDebug.SetActive(true);
+                    cached.SetActive(true);
 
-                    WindowController controller = controllerDebug.GetComponent<WindowController>();
+                    WindowController controller = cached.GetComponent<WindowController>();
                     if (controller)
                     {
                         Debug.LogFormat("Show window from instance cache: {0}", typeof(T));

@@ -28,9 +28,9 @@ namespace EvbeRo.UI.Stage
 				return;
 			}
 
-			foreach (var obj in transform.GetComponentsInChildren<ObjectiveIcon>(true))
+			foreach (var icon in transform.GetComponentsInChildren<ObjectiveIcon>(true))
 			{
-				obj.type = ObjectivesController.CustomObjective.Type;
+				icon.type = ObjectivesController.CustomObjective.Type;
 			}
 
 			text.Id = "Objectives." + ObjectivesController.CustomObjective.Type;

@@ -23,7 +23,7 @@ namespace EvbeRo.UI.Stage
         /// Set by TextDisappear and read by FlyToTarget as its delay, so TextDisappear must be
         /// built first.
         /// </summary>
-        private float textDisappearL;
+        private float textDisappearLength;
 
         private void Awake()
         {
@@ -55,7 +55,7 @@ namespace EvbeRo.UI.Stage
             var seq = DOTween.Sequence();
             seq.AppendCallback(() => { anim.Play(textDisappearAnim); });
             // The clip length is read when the sequence is built, not when it plays.
-            textDisappearL = anim.GetClip(textDisappearAnim).length;
+            textDisappearLength = anim.GetClip(textDisappearAnim).length;
             return seq;
         }
 
@@ -65,7 +65,7 @@ namespace EvbeRo.UI.Stage
             var seq = DOTween.Sequence();
             var pos = new Vector3(target.position.x - 239f, target.position.y, target.position.z);
             seq.Append(valkyrie.transform.DOMove(pos, 0.5f))
-                .SetDelay(textDisappearL)
+                .SetDelay(textDisappearLength)
                 .AppendCallback(() =>
                 {
                     anim.Play(popAnim);

@@ -49,13 +49,13 @@ namespace EvbeRo.UI.Stage
             var waitTimeAfter = 2f + 0.6f * availWow.Count;
             seq.AppendInterval(waitTimeAfter);
 
-            var sc = DOTween.Sequence();
+            var textSeq = DOTween.Sequence();
             foreach (var objWow in availWow)
             {
-                sc.Join(objWow.TextDisappear());
+                textSeq.Join(objWow.TextDisappear());
             }
 
-            seq.Append(sc);
+            seq.Append(textSeq);
 
             // Join puts every flight at the start of the text group, so flights and text fades
             // begin together.
@@ -76,10 +76,10 @@ namespace EvbeRo.UI.Stage
         public List<ObjectiveIcon> GetObjsIcons()
         {
             var list = new List<ObjectiveIcon>();
-            var componentsInChildren = GetComponentsInChildren<ObjWidget>();
-            for (var i = 0; i < componentsInChildren.Length; i++)
+            var widgets = GetComponentsInChildren<ObjWidget>();
+            for (var i = 0; i < widgets.Length; i++)
             {
-                list.Add(componentsInChildren[i].GetIcon());
+                list.Add(widgets[i].GetIcon());
             }
             return list;
         }
