@@ -42,18 +42,18 @@ public class ObjectiveOutline : MonoBehaviour, IPointerClickHandler
 
     void Awake()
     {
-        Image g = GetComponent<Image>();
+        Image source = GetComponent<Image>();
 
         GameObject go = new GameObject();
-        Image im = go.AddComponent<Image>();
-        im.sprite = g.sprite;
+        Image outline = go.AddComponent<Image>();
+        outline.sprite = source.sprite;
 
-        im.SetNativeSize();
+        outline.SetNativeSize();
         
         // An instance copy, so recolouring one outline leaves the shared material asset alone.
         material = new Material(material);
-        im.material = material;
-        im.material.SetFloat("_AlphaThreshold", alphaThreshold);
+        outline.material = material;
+        outline.material.SetFloat("_AlphaThreshold", alphaThreshold);
 
         // Parenting to this object first makes the zero position and added scale relative to it;
         // with 0.04 the copy is 1.04 times as large as this object, whatever its scale.
