@@ -216,7 +216,7 @@ namespace EvbeRo.UI
             float percent = (float)actualLevelId.Level / (float)currentChapter.Levels.Count;
             float overallLength = bar.rectTransform.rect.width;
             Vector3 barSparkingLocalPosition = barSparking.transform.localPosition;
-            barSparkingLocalPosition = new Vector3(overallLength * (float)(-1 + percent), barSparkingLocalPosition.y, 0);
+            barSparkingLocalPosition = new Vector3(overallLength * (-1 + percent), barSparkingLocalPosition.y, 0);
 
             seq
                 .AppendCallback(() =>
@@ -225,10 +225,10 @@ namespace EvbeRo.UI
                     barOverlight.gameObject.SetActive(true);
             })
                 .Append(
-                    bar.DOFillAmount((float)percent, duration).SetEase(Ease.Linear)
+                    bar.DOFillAmount(percent, duration).SetEase(Ease.Linear)
                 )
                 .Join(
-                    barOverlight.DOFillAmount((float)percent, duration).SetEase(Ease.Linear)
+                    barOverlight.DOFillAmount(percent, duration).SetEase(Ease.Linear)
                 )
                 .Join(
                     barSparking.transform.DOLocalMove(barSparkingLocalPosition, duration).SetEase(Ease.Linear)

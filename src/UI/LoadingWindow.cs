@@ -56,8 +56,7 @@ namespace EvbeRo.UI
 			{
 				if (progressBar != null)
 				{
-					var loadingProgress = Mathf.Clamp01(operation.progress / 1f);
-					progressBar.fillAmount = loadingProgress;
+					progressBar.fillAmount = Mathf.Clamp01(operation.progress);
 				}
 				// Async progress holds at 0.9 until scene activation is allowed.
 				if (operation.progress < 0.9f)

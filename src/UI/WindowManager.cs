@@ -978,8 +978,7 @@ namespace EvbeRo.UI
                 return;
             }
 
-            Type typeT = typeof(T);
-            if (IsTypeEnqueued(typeT))
+            if (IsTypeEnqueued(typeof(T)))
             {
                 return;
             }

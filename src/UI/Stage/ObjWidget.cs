@@ -9,13 +9,7 @@ namespace EvbeRo.UI.Stage
         /// </summary>
         public virtual ObjectiveIcon GetIcon()
         {
-            var iconComp = this.GetComponentInChildren<ObjectiveIcon>(true);
-            if (iconComp != null)
-            {
-                return iconComp;
-            }
-
-            return null;
+            return GetComponentInChildren<ObjectiveIcon>(true);
         }
     }
 }
