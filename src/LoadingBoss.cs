@@ -86,8 +86,7 @@ namespace EvbeRo
                 {
                     // With activation held, Unity's load progress stops at 0.9, so it is rescaled
                     // to fill the bar. For example, 0.45 shows as 0.5.
-                    float progress = Mathf.Clamp01(operation.progress / 0.9f);
-                    progressBar.fillAmount = progress;
+                    progressBar.fillAmount = Mathf.Clamp01(operation.progress / 0.9f);
                 }
 
                 // Progress 0.9 means loaded and waiting. Activation is allowed only once no cut

@@ -67,7 +67,7 @@ public class ObjectPool : MonoBehaviour {
 		//make as many as asked
 		for (int i = 0; i < count; i++)
 		{
-			go = (GameObject) GameObject.Instantiate(sample);
+			go = GameObject.Instantiate(sample);
 			pool.Add(go);
 			PooledObject po = go.GetComponent<PooledObject>();
 			if (!po)
