@@ -113,12 +113,12 @@ namespace EvbeRo
         /// </summary>
         private void SelectBack()
         {
-            var objects = backs.GetComponentsInChildren<Image>();
-            if (objects == null || objects.Length == 0)
+            var backgrounds = backs.GetComponentsInChildren<Image>();
+            if (backgrounds == null || backgrounds.Length == 0)
                 return;
-            foreach (var o in objects)
-                o.gameObject.SetActive(false);
-            objects[UnityEngine.Random.Range(0, objects.Length)].gameObject.SetActive(true);
+            foreach (var background in backgrounds)
+                background.gameObject.SetActive(false);
+            backgrounds[UnityEngine.Random.Range(0, backgrounds.Length)].gameObject.SetActive(true);
         }
         
         /// <summary>
