@@ -46,7 +46,7 @@ namespace EvbeRo.UI
 			amountText.text = (boosterInfo.Price * boosterInfo.PackAmount).ToString();
 
 			// Pause is enabled everywhere except the main menu scene.
-			_controller.EnablePause(SceneManager.GetActiveScene().name != "MainMenu");
+			_controller.EnablePause(SceneManager.GetActiveScene().name != ScenesController.MenuScene);
 		}
 
 		public void Show(BoosterName boosterName)
@@ -69,7 +69,7 @@ namespace EvbeRo.UI
 			buyText.text = LocaleController.Instance.Trans("AdditionalWindow.Buy");
 			amountText.text = (Configs.GeneralConfigs.LiveRestoreAmount * Configs.GeneralConfigs.LivePrice).ToString();
 
-			_controller.EnablePause(SceneManager.GetActiveScene().name != "MainMenu");
+			_controller.EnablePause(SceneManager.GetActiveScene().name != ScenesController.MenuScene);
 		}
 
 		public void Show(string live)

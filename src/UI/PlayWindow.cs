@@ -80,7 +80,7 @@ namespace EvbeRo.UI
 		private void OnDisappear(Window_Disappear e)
 		{
 			// Disappearing outside the main menu returns to the menu. Inside it, nothing happens.
-			if (SceneManager.GetActiveScene().name != "MainMenu" && e.Window == _controller)
+			if (SceneManager.GetActiveScene().name != ScenesController.MenuScene && e.Window == _controller)
 				ScenesController.Instance.ToMenu();
 		}
 

@@ -15,7 +15,7 @@ namespace EvbeRo.UI
         {
             _controller = GetComponent<WindowController>();
             // The game is paused only when the shop opens in a scene other than MainMenu.
-            _controller.EnablePause(SceneManager.GetActiveScene().name != "MainMenu");
+            _controller.EnablePause(SceneManager.GetActiveScene().name != ScenesController.MenuScene);
         }
     }
 }
